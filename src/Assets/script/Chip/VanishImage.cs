@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class VanishImage : MonoBehaviour {
+	void VanishThisImage () {
+		GetComponent<UnityEngine.UI.Image> ().enabled = false;
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class ParticleSwitch : MonoBehaviour {
+
+	private ParticleSystem ps;
+	public bool startOnAwake;
+	// Use this for initialization
+	void Start () {
+		ps = GetComponent<ParticleSystem> ();
+		if (!startOnAwake) {
+			ParticleOff ();
+		}
+	}
+
+	private void EmitParticle () {
+		ps.enableEmission = true;
+	}
+	
+	private void ParticleOn () {
+		ps.enableEmission = true;
+	}
+
+	private void ParticleOff () {
+		ps.enableEmission = false;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Riding : MonoBehaviour
+{
+    public GameObject ridingPoint;
+}
