@@ -684,7 +684,7 @@ public class UIOperator : MonoBehaviour
 
     GameObject infoPopWindowObj;
 
-    public void ShowInfoText(int num, bool touchClose)
+    public void ShowInfoText(int num, bool touchClose=true)
     {
         if (infoPopWindowObj)
         {
@@ -711,7 +711,7 @@ public class UIOperator : MonoBehaviour
         infoTextWindow = iw;
     }
 
-    public void ShowInfoText2(int num, bool touchClose)
+    public void ShowInfoText2(int num, bool touchClose=true)
     {
         if (infoPopWindowObj)
         {

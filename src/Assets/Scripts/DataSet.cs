@@ -135,6 +135,8 @@ public class DataSet : MonoBehaviour {
 	public bool infoMessageHPMP;
 	public string instDiaryTitle;
 	public bool fastMoonCharge;
+	public enum Switch { witch_tuto_1 = 300, school_bus_tuto, witch_tuto_fire, witch_tuto_camp, witch_move, witch_tuto_camp_2, witch_tuto_camp_3 }
+	public enum SwitchList { beginner_ok = 310, home_sleep }
 
 	IEnumerator DoDown() {
 		WWWForm form = new WWWForm(); 

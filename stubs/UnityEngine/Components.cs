@@ -1,0 +1,320 @@
+// Stand-in for Unity's built-in components: colliders, rigidbody, renderers, camera, light, audio, particles,
+// navigation (a NavMeshAgent walks straight to its destination) and animation (Animator remembers its state).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		public Vector3 center, extents;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		public Vector3 size { get { return extents * 2; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+		public bool Intersects(Bounds b)
+		{
+			return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+		}
+		public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		internal virtual Vector3 Size() { return Vector3.one; }
+		internal virtual Vector3 Center() { return Vector3.zero; }
+		public Bounds bounds { get { return Bounds(); } }
+		internal Bounds Bounds()
+		{
+			Vector3 s = transform.lossyScale;
+			Vector3 size = Vector3.Scale(Size(), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+			return new Bounds(transform.TransformPoint(Center()), size);
+		}
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		internal override Vector3 Size() { return size; }
+		internal override Vector3 Center() { return center; }
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		internal override Vector3 Size() { return Vector3.one * radius * 2; }
+		internal override Vector3 Center() { return center; }
+	}
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public float height = 2f;
+		internal override Vector3 Size() { return new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2); }
+		internal override Vector3 Center() { return center; }
+	}
+	public class MeshCollider : Collider { }
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic;
+		public bool useGravity = true;
+		public Vector3 velocity;
+		public void AddForce(Vector3 f) { velocity += f; }
+		public void AddForce(Vector3 f, ForceMode mode) { velocity += f; }
+		internal override void EngineUpdate(float dt) { if (!isKinematic) transform.position += velocity * dt; }
+	}
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public void SetColor(string n, Color c) { color = c; }
+		public void SetTexture(string n, Texture t) { mainTexture = t; }
+	}
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material();
+		public Material sharedMaterial;
+		public Material[] materials = new Material[0];
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+
+	public class Projector : Behaviour { public Material material; public float orthographicSize; }
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60;
+		public float orthographicSize = 5;
+		public bool orthographic;
+		public Color backgroundColor;
+		public int cullingMask = -1;
+		public float depth;
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject g in Engine.SceneObjects())
+					if (g.tag == "MainCamera" && g.activeInHierarchy && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
+				return null;
+			}
+		}
+		// a ray from the camera through a screen point: straight along the camera's forward from the point's place on its plane
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			float sx = (p.x / Math.Max(1, Screen.width) - 0.5f) * 2 * orthographicSize * Screen.width / Math.Max(1, Screen.height);
+			float sy = (p.y / Math.Max(1, Screen.height) - 0.5f) * 2 * orthographicSize;
+			return new Ray(transform.position + transform.right * sx + transform.up * sy, transform.forward);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			return new Vector3(Screen.width / 2f + l.x / orthographicSize * Screen.height / 2f, Screen.height / 2f + l.y / orthographicSize * Screen.height / 2f, l.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Ray r = ScreenPointToRay(p);
+			return r.origin + r.direction * p.z;
+		}
+	}
+
+	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; public float range = 10; }
+
+	public class AudioClip : Object { public float length = 1; }
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1;
+		public float pitch = 1;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		public float time;
+		public bool isPlaying;
+		public void Play() { isPlaying = clip != null; time = 0; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float v) { }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying = true;
+		public float startSize = 1;
+		public float startSpeed = 1;
+		public float startLifetime = 1;
+		public Color startColor = Color.white;
+		public float emissionRate = 10;
+		public bool loop = true;
+		public float duration = 1;
+		public bool playOnAwake = true;
+		public float startDelay;
+		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
+		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void Clear() { }
+		public struct EmissionModule
+		{
+			internal ParticleSystem system;
+			public bool enabled { get { return system.isPlaying; } set { system.isPlaying = value; } }
+		}
+	}
+
+	public class NavMeshAgent : Behaviour
+	{
+		public float speed = 3.5f;
+		public float angularSpeed = 120;
+		public float acceleration = 8;
+		public float stoppingDistance;
+		public float radius = 0.5f;
+		public float height = 2f;
+		public float baseOffset;
+		public bool updateRotation = true;
+		public bool autoBraking = true;
+		public int avoidancePriority = 50;
+		public Vector3 destination;
+		public bool isStopped;
+		public Vector3 velocity;
+		bool hasPath;
+		public bool hasPath_ { get { return hasPath; } }
+
+		public bool SetDestination(Vector3 target) { destination = target; hasPath = true; isStopped = false; return true; }
+		public void Stop() { isStopped = true; velocity = Vector3.zero; }
+		public void Stop(bool b) { Stop(); }
+		public void Resume() { isStopped = false; }
+		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
+		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
+		public float remainingDistance { get { return hasPath ? Flat(destination - transform.position).magnitude : 0; } }
+		public Vector3 desiredVelocity { get { return velocity; } }
+		public bool pathPending { get { return false; } }
+		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
+
+		internal override void EngineUpdate(float dt)
+		{
+			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
+			Vector3 pos = transform.position;
+			Vector3 to = Flat(destination - pos);
+			float step = speed * dt;
+			if (to.magnitude <= Math.Max(stoppingDistance, 1e-4f)) { velocity = Vector3.zero; return; }
+			Vector3 move = to.magnitude <= step ? to : to.normalized * step;
+			velocity = dt > 0 ? move / dt : Vector3.zero;
+			transform.position = pos + move;
+			if (updateRotation && move.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(move);
+		}
+	}
+	public class NavMeshObstacle : Behaviour { public bool carving; public float radius = 0.5f; public NavMeshObstacleShape shape; }
+	public enum NavMeshObstacleShape { Capsule, Box }
+
+	public struct AnimatorStateInfo
+	{
+		internal string state;
+		internal float time;
+		public float normalizedTime { get { return time; } }
+		public float length { get { return 1f; } }
+		public bool IsName(string name) { return state == name; }
+	}
+
+	public class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+	public class ScriptableObject : Object { }
+
+	// Remembers the state it was told to play and how long it has played; events ("state>Method;...") are
+	// animation events: the method is sent to the object once the state has played for one second.
+	public class Animator : Behaviour
+	{
+		public string events = string.Empty;
+		public string behaviours = string.Empty;
+		public float speed = 1;
+		public bool applyRootMotion;
+		public string state = string.Empty;
+		public float stateTime;
+		internal bool eventSent;
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		readonly List<StateMachineBehaviour> stateBehaviours = new List<StateMachineBehaviour>();
+
+		public void Play(string name) { Play(name, -1, 0); }
+		public void Play(string name, int layer) { Play(name, layer, 0); }
+		public void Play(string name, int layer, float normalizedTime)
+		{
+			state = name; stateTime = normalizedTime; eventSent = false;
+			foreach (StateMachineBehaviour b in Behaviours()) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+		}
+		public void CrossFade(string name, float t) { Play(name); }
+		public bool IsInTransition(int layer) { return false; }
+		public void SetTrigger(string name) { bools[name] = true; }
+		public void ResetTrigger(string name) { bools[name] = false; }
+		public void SetBool(string name, bool v) { bools[name] = v; }
+		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
+		public void SetFloat(string name, float v) { floats[name] = v; }
+		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0; }
+		public void SetInteger(string name, int v) { ints[name] = v; }
+		public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state, time = stateTime }; }
+
+		// state behaviours named as "state>Type"
+		List<StateMachineBehaviour> Behaviours()
+		{
+			List<StateMachineBehaviour> list = new List<StateMachineBehaviour>();
+			foreach (string pair in behaviours.Split(';'))
+			{
+				string[] p = pair.Split('>');
+				if (p.Length != 2 || p[0] != state) continue;
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type t = a.GetType(p[1]);
+					if (t != null) { list.Add((StateMachineBehaviour)Activator.CreateInstance(t)); break; }
+				}
+			}
+			return list;
+		}
+
+		internal override void EngineUpdate(float dt)
+		{
+			if (state.Length == 0) return;
+			stateTime += dt * speed;
+			foreach (StateMachineBehaviour b in Behaviours()) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
+			if (eventSent || stateTime < 1f) return;
+			eventSent = true;
+			foreach (string pair in events.Split(';'))
+			{
+				string[] p = pair.Split('>');
+				if (p.Length == 2 && p[0] == state) gameObject.SendMessage(p[1]);
+			}
+		}
+	}
+
+	public class AnimationState { public float speed = 1; public float time; public float length = 1; public float normalizedTime; }
+	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public class Animation : Behaviour
+	{
+		public string clipName = string.Empty;
+		public bool isPlaying;
+		public WrapMode wrapMode;
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		public bool Play() { isPlaying = true; return true; }
+		public bool Play(string name) { clipName = name; isPlaying = true; return true; }
+		public void CrossFade(string name) { Play(name); }
+		public void CrossFade(string name, float t) { Play(name); }
+		public void Stop() { isPlaying = false; }
+		public bool IsPlaying(string name) { return isPlaying && clipName == name; }
+		public AnimationState this[string name]
+		{
+			get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState(); return s; }
+		}
+	}
+}

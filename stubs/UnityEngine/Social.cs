@@ -1,0 +1,41 @@
+// Stand-in for Unity's Social API and Google Play's sign-in behind it: a local player that signs in at once;
+// achievements reported are kept in memory.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser { bool authenticated { get; } string userName { get; } void Authenticate(Action<bool> callback); }
+	public interface ISocialPlatform { ILocalUser localUser { get; } }
+	namespace Impl
+	{
+		public class LocalUser : ILocalUser
+		{
+			internal bool signedIn;
+			public bool authenticated { get { return signedIn; } }
+			public string userName { get { return signedIn ? "Player" : string.Empty; } }
+			public void Authenticate(Action<bool> callback) { signedIn = true; if (callback != null) callback(true); }
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	using UnityEngine.SocialPlatforms;
+	public static class Social
+	{
+		static readonly SocialPlatforms.Impl.LocalUser user = new SocialPlatforms.Impl.LocalUser();
+		public static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+		public static ISocialPlatform Active;
+		public static ILocalUser localUser { get { return user; } }
+		public static void ReportProgress(string id, double progress, Action<bool> callback)
+		{
+			bool ok = user.signedIn;
+			if (ok) achievements[id] = progress;
+			if (callback != null) callback(ok);
+		}
+		public static void ShowAchievementsUI() { }
+		// signing out (Google Play's own call, not in Unity's Social API)
+		public static void SignOut() { user.signedIn = false; }
+	}
+}
