@@ -10,7 +10,7 @@ public static class Game
 	public static void Reset(string language = "kr")
 	{
 		Engine.Reset();
-		Engine.DataFolder = Path.Combine(Path.GetTempPath(), "luna-tests");
+		Engine.DataFolder = Path.Combine(Path.GetTempPath(), "luna-tests-" + Environment.ProcessId);
 		if (Directory.Exists(Engine.DataFolder)) Directory.Delete(Engine.DataFolder, true);
 		PlayerPrefs.DeleteAll();
 		if (language != null) PlayerPrefs.SetString("languageOption", language);
