@@ -1,5 +1,4 @@
 // The diary: save in a slot, load a slot, clear a slot (DiaryPanel with DataSet.Save / SetLoadedFile).
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -22,7 +21,7 @@ public class DiaryTests
 		return d;
 	}
 
-	// in the house: the player stands somewhere, the diary opened for saving as HomeControl.OpenSave does
+	// in the house, with the player standing somewhere (what DataSet.Save reads)
 	static DataSet HouseDiary()
 	{
 		DataSet d = World("LunaHouse_cave");
@@ -31,6 +30,7 @@ public class DiaryTests
 		return d;
 	}
 
+	// as the title's OpenDiary does (load); for saving HomeControl.OpenSave then sets opening = false
 	static void OpenDiary(DataSet d, bool forSaving)
 	{
 		UIOperator ui = d.GetComponent<UIOperator>();
