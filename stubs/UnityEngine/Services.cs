@@ -240,6 +240,8 @@ namespace UnityEngine
 		public string text { get; internal set; }
 		public TextAsset(string text) { this.text = text; }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+		// as in Unity, a text asset's string is its text
+		public override string ToString() { return text; }
 	}
 	// art: blank placeholders named after their path
 	public class Texture : Object { public int width = 1, height = 1; }
