@@ -89,7 +89,7 @@ public class DiaryTests
 		OpenDiary(d, false);
 		Assert.Equal("일기 읽기", Game.Text("diaryPanel/diaryPanel_sub/TitleText"));
 		Assert.Null(GameObject.Find(Slots + "2/clearDiary"));
-		Assert.StartsWith("1장 달의 숲\n장소 : 동굴 속 집", Game.Text(Slots + "2/Text"));
+		Assert.StartsWith("1장 달빛 아래의 소녀\n장소 : 동굴 속 집", Game.Text(Slots + "2/Text"));
 
 		Game.Click(Slots + "2");
 		Assert.Equal("3번 일기를 읽을까요?", Game.Text("questionPanel_YN/questionPanel_YN_sub/infoText"));
