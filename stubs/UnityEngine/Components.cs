@@ -220,7 +220,8 @@ namespace UnityEngine
 		internal float time;
 		public float normalizedTime { get { return time; } }
 		public float length { get { return 1f; } }
-		public bool IsName(string name) { return state == name; }
+		// the state's name, or its full path "Layer.state"
+		public bool IsName(string name) { return state == name || name.EndsWith("." + state) && state.Length > 0; }
 	}
 
 	public class StateMachineBehaviour : ScriptableObject
