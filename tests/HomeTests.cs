@@ -171,4 +171,158 @@ public class HomeTests
 		Assert.Equal(At(-3, 3), Luna());
 		Assert.Equal("첫째 슬롯 (위력 130%)", Game.Text(Book + "slotText"));
 	}
+
+	// the pot with three recipes: an item, a magic circle and a pet
+	static DataSet AtThePot(params string[] items)
+	{
+		DataSet d = Home(x => { x.makingList.AddRange(new[] { "boarMeat2", "m#innc3f", "badRabit-pat" }); x.myItemList.AddRange(items); });
+		Open("potPanel");
+		return d;
+	}
+
+	static string Need(int i) { return Game.Text(Pot + "itemCount_" + i); }
+
+	static void MakeAndTakeTheResult()
+	{
+		Game.Click(Pot + "button_make");
+		Game.Wait(1f);
+		Close("makingResultPanel/makingResultPanel_sub/button_close");
+	}
+
+	[Fact]
+	public void ThePotMakesTwoOfARecipeFromItsIngredients()
+	{
+		DataSet d = AtThePot("rabitMeat2+5", "portion_hp+3");
+		Assert.Equal("멧돼지 고기", Game.Text(Pot + "text_itemName"));
+		Assert.Equal("5/2", Need(0));
+		Assert.Equal("3/1", Need(1));
+		Game.Click(Pot + "button_countUp");
+		Assert.Equal("만들 개수: 2", Game.Text(Pot + "itemCount_main"));
+		Assert.Equal("5/4", Need(0));
+
+		Game.Click(Pot + "button_make");
+		Assert.Equal("rabitMeat2|portion_hp", string.Join("|", d.myItemList));
+		Game.Wait(1f);
+		Assert.Equal("멧돼지 고기", Game.Text("makingResultPanel/makingResultPanel_sub/nameText"));
+		Close("makingResultPanel/makingResultPanel_sub/button_close");
+		Assert.Equal("boarMeat2+2|rabitMeat2|portion_hp", string.Join("|", d.myItemList));
+		Assert.Equal("1/2", Need(0));
+	}
+
+	[Fact]
+	public void ThePotRefusesShortIngredientsAndCountsOnlyOneToNine()
+	{
+		DataSet d = AtThePot("rabitMeat2+3", "portion_hp");
+		Game.Click(Pot + "button_countUp");
+		Assert.Equal("3/4", Need(0));
+		Assert.Equal(new Color(1, 0, 0, 1), Game.Find(Pot + "itemCount_0").GetComponent<Text>().color);
+		Game.Click(Pot + "button_make");
+		Assert.Equal("재료가 모자란다.", InfoWindow());
+		Assert.Equal("rabitMeat2+3|portion_hp", string.Join("|", d.myItemList));
+		Close("infoWindow/infoWindow_sub/button_close");
+
+		for (int i = 0; i < 8; i++) Game.Click(Pot + "button_countUp");
+		Assert.Equal("한 번에 9개까지 만들 수 있다.", InfoWindow());
+		Assert.Equal("만들 개수: 9", Game.Text(Pot + "itemCount_main"));
+		Close("infoWindow/infoWindow_sub/button_close");
+		for (int i = 0; i < 10; i++) Game.Click(Pot + "button_countDown");
+		Assert.Equal("만들 개수: 1", Game.Text(Pot + "itemCount_main"));
+	}
+
+	[Fact]
+	public void ThePotMakesAMagicCircleAndAPetOnlyOnce()
+	{
+		DataSet d = AtThePot("rabitMeat2+9");
+		d.switchList[31] = true; // the first circle's tutorial is over
+		Game.Click(Pot + "button_magic1");
+		Game.Wait(0.2f);
+		ClickListed(Pot + "itemListPanel/Viewport/Content", "m#innc3f");
+		Assert.Equal("화염 마법진", Game.Text(Pot + "text_itemName"));
+		MakeAndTakeTheResult();
+		Assert.Equal("m#innc3f+0", string.Join("|", d.magicList));
+
+		ClickListed(Pot + "itemListPanel/Viewport/Content", "badRabit-pat");
+		Assert.Equal("8/3", Need(0));
+		MakeAndTakeTheResult();
+		Assert.Equal("badRabit-pat", string.Join("|", d.animalList));
+		ClickListed(Pot + "itemListPanel/Viewport/Content", "badRabit-pat");
+		Game.Click(Pot + "button_make");
+		Assert.Equal("이미 함께하는 동료다.", InfoWindow());
+		Assert.Equal("rabitMeat2+5", string.Join("|", d.myItemList));
+	}
+
+	// the magic book open on its first slot, with an inner, a middle and an outer circle of each kind
+	static DataSet AtTheBook()
+	{
+		DataSet d = Home(x =>
+		{
+			for (int i = 120; i <= 124; i++) x.switchList[i] = true; // its tutorial is over
+			x.magicList.AddRange(new[] { "m#innc3f+0", "m#innc3i+0", "m#midc4k+0", "m#outc4k+0" });
+		});
+		Open("magicPanel");
+		return d;
+	}
+
+	// picks a circle from the book's list and presses set (or set off)
+	static void Choose(string circle, string button = "button_set")
+	{
+		ClickListed(Book + "itemListPanel/Viewport/Content", circle);
+		Game.Click(MagicInfo + button);
+		Game.Wait(1.2f);
+	}
+
+	[Fact]
+	public void TheMagicBookPutsCirclesInASlotAndComputesItsMagic()
+	{
+		DataSet d = AtTheBook();
+		Assert.Equal("빈 슬롯이다.", Game.Text(Book + "explainText"));
+		Choose("m#innc3f+0");
+		Assert.Equal("m#innc3f+0,,", d.magicSlot[0]);
+		Assert.Equal(1, d.magicProp[0]);
+		Assert.Equal(26f, d.magicPower[0]);
+		Assert.Equal(4, d.needMPforMagic[0]);
+		Assert.Equal(0, d.magicTargetRange[0]);
+
+		Game.Click(Book + "smallImage_1");
+		Choose("m#midc4k+0");
+		Game.Click(Book + "smallImage_2");
+		Choose("m#outc4k+0");
+		Assert.Equal("m#innc3f+0,m#midc4k+0,m#outc4k+0", d.magicSlot[0]);
+		Assert.Equal(34f, d.magicPower[0]);
+		Assert.Equal(3, d.needMPforMagic[0]);
+		Assert.StartsWith("[ 화염 마법진 ]", Game.Text(Book + "explainText"));
+	}
+
+	[Fact]
+	public void TheMagicBookRefusesACircleInUseAnOuterOneAloneAndTheInnerOneUnderOthers()
+	{
+		DataSet d = AtTheBook();
+		Choose("m#innc3f+0");
+		Game.Click(Book + "button_countUp");
+		Assert.Equal("둘째 슬롯 (위력 110%)", Game.Text(Book + "slotText"));
+		Choose("m#innc3f+0");
+		Assert.Equal("이미 첫째 슬롯에 넣은 마법진이다.", InfoWindow());
+		Close("infoWindow/infoWindow_sub/button_close");
+		Close(MagicInfo + "button_close");
+		Game.Click(Book + "smallImage_2");
+		Choose("m#outc4k+0");
+		Assert.Equal("안쪽 마법진을 먼저 넣어야 한다.", InfoWindow());
+		Close("infoWindow/infoWindow_sub/button_close");
+		Close(MagicInfo + "button_close");
+		Assert.Equal(",,", d.magicSlot[1]);
+
+		Game.Click(Book + "button_countDown");
+		Game.Click(Book + "smallImage_1");
+		Choose("m#midc4k+0");
+		Game.Click(Book + "smallImage_0");
+		Choose("m#innc3f+0", "button_setOff");
+		Assert.Equal("다른 마법진을 먼저 빼야 안쪽 마법진을 뺄 수 있다.", InfoWindow());
+		Close("infoWindow/infoWindow_sub/button_close");
+		Game.Click(Book + "smallImage_1");
+		Choose("m#midc4k+0", "button_setOff");
+		Assert.Equal("m#innc3f+0,,", d.magicSlot[0]);
+		Assert.Equal(26f, d.magicPower[0]);
+		Game.Click(Book + "button_reset");
+		Assert.Equal(",,", d.magicSlot[0]);
+	}
 }
