@@ -325,4 +325,74 @@ public class HomeTests
 		Game.Click(Book + "button_reset");
 		Assert.Equal(",,", d.magicSlot[0]);
 	}
+
+	[Fact]
+	public void TheBedRestoresHpAndMpOnYesAndLunaFallsAsleep()
+	{
+		DataSet d = Home(x => { x.hp = 10; x.mp = 5; });
+		Open("bedPanel");
+		Close("bedPanel/bedPanel_sub/button_no");
+		Assert.Null(GameObject.Find("bedPanel/bedPanel_sub"));
+		Assert.Equal(10f, d.hp);
+
+		Open("bedPanel");
+		Game.Click("bedPanel/bedPanel_sub/button_yes");
+		Assert.Equal(50f, d.hp);
+		Assert.Equal(20f, d.mp);
+		Assert.Equal("50/50", Game.Text("homeUI/BottomCenter/panel/hpText"));
+		Assert.True(d.switchList[(int)DataSet.SwitchList.home_sleep]);
+		Assert.True(d.afterSleepAtHome);
+		Game.Wait(1f);
+		GameObject sleeping = Game.Find("playerObj2");
+		Assert.Equal(At(7, 6), sleeping.transform.position.ToString());
+		Assert.Equal("sleepMotion_2", sleeping.GetComponent<Animator>().state);
+		Assert.Null(GameObject.Find("playerObj"));
+	}
+
+	[Fact]
+	public void TheDoorOpensTheWayOutOnYes()
+	{
+		DataSet d = Home();
+		Open("doorPanel");
+		Close("doorPanel/doorPanel_sub/button_no");
+		Assert.Null(GameObject.Find("doorPanel/doorPanel_sub"));
+		Assert.False(d.switchList[8]);
+
+		Open("doorPanel");
+		Assert.True(Game.Find("doorPanel/doorPanel_sub/button_yes").GetComponent<Button>().Click());
+		Assert.True(d.switchList[8]);
+		Assert.True(Game.Find("doorPoint").GetComponent<SphereCollider>().enabled);
+		Game.Wait(0.2f);
+		Assert.Equal("Village_babellia", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheWarpListSendsLunaToTheChosenPlace()
+	{
+		const string List = "panel_warpPanel/panel_warpPanel_sub/Scroll View/Viewport/Content/";
+		Home(x => x.warpList.AddRange(new[] { "LunaHouse_cave", "Castle_aramute_new" }));
+		Tap("centerPoint");
+		Assert.Equal("워프 마법진", Game.Text("roomObjectNamePanel/Panel/Text"));
+		Game.Wait(3f);
+		Assert.Equal(At(2, 3), Luna());
+		Assert.Equal("동굴 속 집", Game.Text(List + "button_warp_0/Text"));
+		Assert.Equal("아라무테 성", Game.Text(List + "button_warp_1/Text"));
+
+		Game.Click(List + "button_warp_1");
+		Assert.Equal("Castle_aramute_new", Application.loadedLevelName);
+		FieldScene.Build();
+		Point("warpPoint", -5, 8);
+		Game.Wait(0.5f);
+		Assert.Equal(At(-5, 8), Luna());
+	}
+
+	[Fact]
+	public void WithOnePlaceTheCentreOpensNoWarpList()
+	{
+		DataSet d = Home(x => x.warpList.Add("LunaHouse_cave"));
+		Open("centerPoint");
+		Assert.Equal(At(2, 3), Luna());
+		Assert.Null(GameObject.Find("panel_warpPanel"));
+		Assert.Empty(d.GetComponent<UIOperator>().panelList);
+	}
 }
