@@ -6,6 +6,7 @@ using Xunit;
 public class BattleTests
 {
 	const string Cmd = "battleButtonWindow/battleButtonWindow_sub/";
+	const string Magic = "panel_battleMagicWindow/panel_battleMagicWindow_sub/";
 
 	// a field scene with Luna at (2,0,3) and a wild-battle point 3 m away; `before` may change DataSet first
 	static DataSet Field(string enemyID, Action<DataSet> before = null)
@@ -46,7 +47,11 @@ public class BattleTests
 		{
 			if (!bs.battleStart) return false;
 			Game.Wait(0.1f);
-			if (bs.ui.nowPanel != null && bs.ui.nowPanel.name == "battleButtonWindow") return true;
+			if (bs.ui.nowPanel != null && bs.ui.nowPanel.name == "battleButtonWindow")
+			{
+				Game.Wait(0.05f);
+				return true;
+			}
 		}
 		throw new Exception("no command window");
 	}
@@ -77,5 +82,115 @@ public class BattleTests
 		Assert.False(d.GetComponent<EventOperator>().eventOperating);
 		Assert.StartsWith("0|Village_babellia|", PlayerPrefs.GetString("diary_1000"));
 		Assert.Contains("|portion_hp|", PlayerPrefs.GetString("diary_1000"));
+	}
+
+	[Fact]
+	public void AFireSpellBurnsTheEnemyAndTooLittleMpIsRefused()
+	{
+		DataSet d = Field("badRabit-pat", data =>
+		{
+			data.magicSlot[0] = "m#innc3f,,";
+			data.SetMagicSlotStats(0);
+			data.mp = 7;
+		});
+		Assert.Equal(33, d.magicPower[0]);
+		Assert.Equal(5, d.needMPforMagic[0]);
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_spell");
+		Game.Wait(0.3f);
+		Game.Click(Magic + "button_magicSlot_0");
+		Game.Wait(2.8f);
+		Assert.Equal(2, d.mp);
+		Assert.Equal(40 - (33 - 1), bs.hpList[0]);
+		Assert.Equal(1, bs.bufFireDamageList[0]);
+		Assert.Equal("fire", bs.nowMagicType);
+
+		WaitCommand(bs);
+		Assert.Equal(8 - 2, bs.hpList[0]);
+		Game.Click(Cmd + "button_spell");
+		Game.Wait(0.3f);
+		Game.Click(Magic + "button_magicSlot_0");
+		Game.Wait(0.5f);
+		Assert.Equal(2, d.mp);
+		Assert.Equal("MP가 부족합니다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
+		Assert.Equal("panel_battleMagicWindow", bs.ui.nowPanel.name);
+		Assert.Equal(6, bs.hpList[0]);
+	}
+
+	[Fact]
+	public void APotionInBattleHealsAndTheTurnPassesToTheEnemy()
+	{
+		DataSet d = Field("slime", data => { data.hp = 20; data.myItemList.Add("portion_hp+2"); });
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_item");
+		Game.Wait(0.3f);
+		Game.Click("itemBoxPanel/itemBoxPanel_sub/itemListPanel/Viewport/Content/button_listItem_count(Clone)");
+		Game.Wait(0.3f);
+		Game.Click("itemInfoPanel/itemInfoPanel_sub/button_use");
+		Assert.Equal(40, d.hp);
+		Assert.Equal(new[] { "portion_hp" }, d.myItemList);
+		Assert.Equal("40 / 50", Game.Text("playUI/BottomCenter/panel/hpText"));
+
+		Game.Wait(2f);
+		Assert.Equal(0, bs.nowTurnNum);
+		WaitCommand(bs);
+		Assert.Equal(40 - (5 - 3), d.hp);
+		Assert.Null(GameObject.Find("itemBoxPanel"));
+	}
+
+	[Fact]
+	public void EscapingEndsTheBattleWithoutCaptureOrReward()
+	{
+		DataSet d = Field("badRabit-pat", data => data.agt = 1000);
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_escape");
+		Game.Wait(2f);
+		Assert.False(bs.battleStart);
+		Assert.True(bs.escaped);
+		Assert.Empty(d.animalList);
+		Assert.Empty(d.myItemList);
+		Assert.Null(GameObject.Find("badRabit-pat"));
+		Assert.Null(GameObject.Find("makingResultPanel"));
+		Assert.False(d.GetComponent<EventOperator>().eventOperating);
+		Assert.True(GameObject.Find("battlePoint").GetComponent<SphereCollider>().enabled);
+	}
+
+	[Fact]
+	public void AtZeroHpTheBattleIsLostAndLunaIsSentHome()
+	{
+		DataSet d = Field("tiaris", data => data.hp = 1);
+		BattleSystem bs = Meet(d);
+		Assert.Equal(0, bs.nowTurnNum);
+
+		Game.Wait(3f);
+		Assert.Equal(0, d.hp);
+		Assert.True(bs.lose);
+		Assert.False(bs.battleStart);
+		Assert.Null(GameObject.Find(Cmd + "button_attack"));
+		Game.Wait(8f);
+		Assert.Equal("LunaHouse_cave", Application.loadedLevelName);
+		Assert.True(d.afterHomeMagic);
+		Assert.True(bs.lose);
+	}
+
+	[Fact]
+	public void APetTakesItsTurnByAgtAndACapturedPatJoins()
+	{
+		DataSet d = Field("badRabit-pat", data => { data.nowAnimalName = "ballbat-pat"; data.str = 20; });
+		BattleSystem bs = Meet(d);
+		Assert.Equal("ballbat-pat", bs.subPlayer.name);
+		Assert.Equal(new float[] { 4, 5, 6 }, bs.agtList);
+
+		WaitCommand(bs);
+		Assert.Equal(40 - (Mathf.Floor(20 * 0.5f + 5 * 0.5f) - 1), bs.hpList[0]);
+		while (WaitCommand(bs)) Game.Click(Cmd + "button_attack");
+		Game.Wait(1f);
+		Assert.Equal(new[] { "ballbat-pat", "badRabit-pat" }, d.animalList);
 	}
 }
