@@ -193,4 +193,85 @@ public class BattleTests
 		Game.Wait(1f);
 		Assert.Equal(new[] { "ballbat-pat", "badRabit-pat" }, d.animalList);
 	}
+
+	// ---- rules and branches ----
+
+	[Fact]
+	public void AnsweringNoStartsNoBattleAndThePointWaitsAgain()
+	{
+		DataSet d = Field("slime");
+		BattleSystem bs = Meet(d, false);
+		Assert.False(bs.battleStart);
+		Assert.Null(GameObject.Find("slime"));
+		Assert.Empty(d.myItemList);
+		Assert.False(d.GetComponent<EventOperator>().eventOperating);
+		Assert.True(GameObject.Find("battlePoint").GetComponent<SphereCollider>().enabled);
+	}
+
+	[Fact]
+	public void ADeadEnemyHasZeroHpAndTheBattleGoesOnUntilAllAreDown()
+	{
+		DataSet d = Field("slime,slime", data => data.str = 100);
+		BattleSystem bs = Meet(d);
+		Assert.Equal(2, bs.enemyObj.Count);
+		Assert.Equal(3, bs.BattleCount());
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_attack");
+		Assert.True(WaitCommand(bs));
+		Assert.Equal(new float[] { 0, 30 }, bs.hpList);
+		Assert.Equal(-1, bs.agtList[0]);
+		Assert.Equal(2, bs.BattleCount());
+		Assert.False(bs.enemyObj[0].activeSelf);
+
+		Game.Click(Cmd + "button_attack");
+		Assert.False(WaitCommand(bs));
+		Assert.Equal(new float[] { 0, 0 }, bs.hpList);
+		Assert.Null(GameObject.Find("slime"));
+	}
+
+	[Fact]
+	public void IceSlowsTheEnemyForMaxIceTimeOfItsTurns()
+	{
+		DataSet d = Field("tiaris", data =>
+		{
+			data.maxHp = 2000; data.hp = 2000;
+			data.magicSlot[0] = "m#innc3i,,";
+			data.SetMagicSlotStats(0);
+		});
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_spell");
+		Game.Wait(0.3f);
+		Game.Click(Magic + "button_magicSlot_0");
+		Game.Wait(2.8f);
+		Assert.Equal(-0.2f, bs.bufAgtList[0], 3);
+		Assert.Equal(8 * 0.8f, bs.agtList[0], 3);
+
+		WaitCommand(bs);
+		Assert.Equal(8 * 0.8f, bs.agtList[0], 3);
+		Game.Click(Cmd + "button_attack");
+		WaitCommand(bs);
+		Assert.Equal(0, bs.bufAgtList[0]);
+		Assert.Equal(8, bs.agtList[0]);
+	}
+
+	[Fact]
+	public void AGuestActingBeforeLunaHealsHerBeforeHerCommand()
+	{
+		DataSet d = Field("slime", data => data.hp = 10);
+		GameObject mishel = new GameObject("mishel");
+		mishel.transform.position = new Vector3(3, 0, 4);
+		mishel.AddComponent<Animator>();
+		mishel.AddComponent<NavMeshAgent>();
+		mishel.AddComponent<SubPlayer>().SetStart("mishel");
+		BattleSystem bs = Meet(d);
+		Assert.Same(mishel, bs.friendPlayer);
+
+		WaitCommand(bs);
+		Assert.Equal(50, d.hp);
+		Assert.Equal(1, bs.nowTurnNum);
+		Assert.False(bs.friendPlayerBeforeActed);
+	}
 }
