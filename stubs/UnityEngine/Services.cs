@@ -240,6 +240,7 @@ namespace UnityEngine
 		public string text { get; internal set; }
 		public TextAsset(string text) { this.text = text; }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+		public override string ToString() { return text; }
 	}
 	// art: blank placeholders named after their path
 	public class Texture : Object { public int width = 1, height = 1; }

@@ -38,10 +38,13 @@ namespace UnityEngine.UI
 	{
 		public bool interactable = true;
 	}
-	// onClick names the message its object receives when a person clicks it
+	// onClick names the message its object (or onClickTarget) receives when a person clicks it, with onClickArgument
+	// when one is set (a string, as a UnityEvent's persistent argument)
 	public class Button : Selectable
 	{
 		public string onClick = string.Empty;
+		public GameObject onClickTarget;
+		public string onClickArgument = string.Empty;
 		public bool Click()
 		{
 			if (!interactable || !enabled || !gameObject.activeInHierarchy || onClick.Length == 0) return false;
@@ -50,7 +53,9 @@ namespace UnityEngine.UI
 				CanvasGroup g = t.GetComponent<CanvasGroup>();
 				if (g != null && !g.interactable) return false;
 			}
-			gameObject.SendMessage(onClick);
+			GameObject target = onClickTarget ? onClickTarget : gameObject;
+			if (onClickArgument.Length > 0) target.SendMessage(onClick, onClickArgument);
+			else target.SendMessage(onClick);
 			return true;
 		}
 	}

@@ -92,7 +92,8 @@ public static class Program
 		Engine.Step(Frame);
 	}
 
-	// every visible text and every clickable button, parents first
+	// every visible text, every picture a script put up, every figure (a 3D object with an Animator, and the state it
+	// plays) and every clickable button, parents first
 	public static void Screen()
 	{
 		Console.WriteLine("[screen] " + Application.loadedLevelName);
@@ -110,6 +111,10 @@ public static class Program
 		if (cg != null && cg.alpha <= 0.01f && !cg.interactable) return;
 		Text text = g.GetComponent<Text>();
 		if (text != null && text.enabled && text.text.Trim().Length > 0 && text.color.a > 0.01f) Console.WriteLine("  text   " + path + ": " + text.text.Replace("\n", " / "));
+		Animator model = g.GetComponent<Animator>();
+		if (model != null && !(g.transform is RectTransform)) Console.WriteLine("  model  " + path + (model.state.Length > 0 ? ": " + model.state : string.Empty));
+		Image image = g.GetComponent<Image>();
+		if (image != null && image.enabled && image.sprite != null && image.color.a > 0.01f) Console.WriteLine("  image  " + path + ": " + image.sprite.name);
 		Button b = g.GetComponent<Button>();
 		if (b != null && b.enabled && b.interactable && b.onClick.Length > 0) Console.WriteLine("  button " + path);
 		foreach (Transform c in t) Print(c, path);
