@@ -225,15 +225,20 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void GooglePlaySignsInSavesTwoSlotsToTheCloudLoadsThemBackAndSignsOut()
+	public void GooglePlaySignsInReportsAchievementsSavesTwoSlotsToTheCloudLoadsThemBackAndSignsOut()
 	{
 		Social.SignOut();
+		Social.achievements.Clear();
 		string d0 = Diary("LunaHouse_cave", 0, 39), d1 = Diary("Forest", 3, 106);
 		Open("Title", "en", "StartPanel=1", "diary_0=" + d0, "diary_1=" + d1);
 		Game.Click("button_gpgs");
 		Assert.True(Social.localUser.authenticated);
 		Assert.Equal("Sign out", Game.Text("button_login/Text"));
 		Assert.Equal("Signed in.", Game.Text("panel_infoTextWindow_sub/Text"));
+		Game.Click("button_checkAchievement");
+		Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_01" }, Social.achievements.Keys.ToArray());
+		Game.Wait(8.5f);
+		Assert.Equal("Achievements checked.", Game.Text("infoWindow_sub/infoText"));
 
 		Game.Click("button_cloud");
 		Game.Click("cloudPanel_sub/button_save");
