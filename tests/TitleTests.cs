@@ -74,7 +74,7 @@ public class TitleTests
 
 		Assert.Equal("시작", Game.Text("button_start/Text"));
 		Assert.Equal("새로운", Game.Text("button_start/Text/Text"));
-		Assert.Equal("불러오기", Game.Text("button_load/Text"));
+		Assert.Equal("읽기", Game.Text("button_load/Text"));
 		Assert.Equal("이어하기", Game.Text("button_continue/Text"));
 		Assert.Null(GameObject.Find("button_continue/Text/Text"));
 		Assert.Equal("타이틀 - 재생 중", Game.Text("bgmText"));
