@@ -237,7 +237,7 @@ public class HomeTests
 		Game.Click(Pot + "button_magic1");
 		Game.Wait(0.2f);
 		ClickListed(Pot + "itemListPanel/Viewport/Content", "m#innc3f");
-		Assert.Equal("화염 마법진", Game.Text(Pot + "text_itemName"));
+		Assert.Equal("불꽃 마법진 3", Game.Text(Pot + "text_itemName"));
 		MakeAndTakeTheResult();
 		Assert.Equal("m#innc3f+0", string.Join("|", d.magicList));
 
@@ -279,8 +279,8 @@ public class HomeTests
 		Choose("m#innc3f+0");
 		Assert.Equal("m#innc3f+0,,", d.magicSlot[0]);
 		Assert.Equal(1, d.magicProp[0]);
-		Assert.Equal(26f, d.magicPower[0]);
-		Assert.Equal(4, d.needMPforMagic[0]);
+		Assert.Equal(33f, d.magicPower[0]);
+		Assert.Equal(5, d.needMPforMagic[0]);
 		Assert.Equal(0, d.magicTargetRange[0]);
 
 		Game.Click(Book + "smallImage_1");
@@ -288,9 +288,9 @@ public class HomeTests
 		Game.Click(Book + "smallImage_2");
 		Choose("m#outc4k+0");
 		Assert.Equal("m#innc3f+0,m#midc4k+0,m#outc4k+0", d.magicSlot[0]);
-		Assert.Equal(34f, d.magicPower[0]);
-		Assert.Equal(3, d.needMPforMagic[0]);
-		Assert.StartsWith("[ 화염 마법진 ]", Game.Text(Book + "explainText"));
+		Assert.Equal(43f, d.magicPower[0]);
+		Assert.Equal(4, d.needMPforMagic[0]);
+		Assert.StartsWith("[ 불꽃 마법진 3 ]", Game.Text(Book + "explainText"));
 	}
 
 	[Fact]
@@ -321,7 +321,7 @@ public class HomeTests
 		Game.Click(Book + "smallImage_1");
 		Choose("m#midc4k+0", "button_setOff");
 		Assert.Equal("m#innc3f+0,,", d.magicSlot[0]);
-		Assert.Equal(26f, d.magicPower[0]);
+		Assert.Equal(33f, d.magicPower[0]);
 		Game.Click(Book + "button_reset");
 		Assert.Equal(",,", d.magicSlot[0]);
 	}
