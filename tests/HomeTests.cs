@@ -13,12 +13,12 @@ public class HomeTests
 
 	// Luna's house entered as the game enters a level (CanvasStarter -> DataSet.SetSystemManager, then HomeEvent);
 	// `before` sets the player data the way the previous scene left it
-	static DataSet Home(Action<DataSet> before = null)
+	static DataSet Home(Action<DataSet> before = null, float settle = 1.5f)
 	{
 		Game.Reset();
 		Debug.Output = s => File.AppendAllText("/tmp/homelog.txt", s + "\n");
 		DataSet d = FieldScene.Enter("LunaHouse_cave", x => { House(); if (before != null) before(x); }).GetComponent<DataSet>();
-		Game.Wait(1.5f);
+		Game.Wait(settle);
 		return d;
 	}
 
@@ -394,5 +394,16 @@ public class HomeTests
 		Assert.Equal(At(2, 3), Luna());
 		Assert.Null(GameObject.Find("panel_warpPanel"));
 		Assert.Empty(d.GetComponent<UIOperator>().panelList);
+	}
+
+	[Fact]
+	public void AfterSleepingLunaWakesAtTheBedLater()
+	{
+		DataSet d = Home(x => { x.afterSleepAtHome = true; x.worldTime = 100; }, 0);
+		Assert.Equal(At(7, 6), Luna());
+		Assert.Equal("HP와 MP가 모두 회복되었다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
+		Assert.Equal(150f, d.worldTime);
+		Assert.False(d.afterSleepAtHome);
+		Assert.True(d.nowHome);
 	}
 }
