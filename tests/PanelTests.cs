@@ -237,6 +237,14 @@ public class PanelTests
 		Assert.NotNull(gremy.GetComponent<NavMeshAgent>());
 		Assert.True(d.ruminaid);
 		Assert.Equal("동물이 함께하게 되었다.", Line(d));
+		// two taps send Luna 8 away; at the second she is far enough for the pet to come after her
+		Vector3 summoned = gremy.transform.position;
+		Tap();
+		Game.Wait(2f);
+		Tap();
+		Game.Wait(3f);
+		Assert.True(Vector3.Distance(summoned, gremy.transform.position) > 4);
+		Assert.True(Vector3.Distance(luna.transform.position, gremy.transform.position) < 3.5f);
 
 		Menu("button_pat");
 		Press(List("patListPanel")["ruka-pat"]);
@@ -259,6 +267,14 @@ public class PanelTests
 		Assert.Equal(1f, d.agtEffectByAnimal);
 		Assert.Null(GameObject.Find("ruka-pat"));
 		Assert.Equal("표시를 누르면 다시 부를 수 있다.", Game.Text("blackInfoWindow_bottom/blackInfoWindow_bottom_sub/Text"));
+	}
+
+	// a tap on the ground a quarter screen beside Luna
+	static void Tap()
+	{
+		Input.SetMouse(new Vector3(960, 400, 0), false, true, true);
+		Engine.Step(0.05f);
+		Input.SetMouse(new Vector3(960, 400, 0), false, false, false);
 	}
 
 	[Fact]

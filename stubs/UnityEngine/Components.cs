@@ -181,13 +181,15 @@ namespace UnityEngine
 		public bool updateRotation = true;
 		public bool autoBraking = true;
 		public int avoidancePriority = 50;
-		public Vector3 destination;
+		Vector3 dest;
+		// setting it starts the walk, as SetDestination does
+		public Vector3 destination { get { return dest; } set { SetDestination(value); } }
 		public bool isStopped;
 		public Vector3 velocity;
 		bool hasPath;
 		public bool hasPath_ { get { return hasPath; } }
 
-		public bool SetDestination(Vector3 target) { destination = target; hasPath = true; isStopped = false; return true; }
+		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
 		public void Stop() { isStopped = true; velocity = Vector3.zero; }
 		public void Stop(bool b) { Stop(); }
 		public void Resume() { isStopped = false; }
