@@ -16,7 +16,6 @@ public class HomeTests
 	static DataSet Home(Action<DataSet> before = null, float settle = 1.5f)
 	{
 		Game.Reset();
-		Debug.Output = s => File.AppendAllText("/tmp/homelog.txt", s + "\n");
 		DataSet d = FieldScene.Enter("LunaHouse_cave", x => { House(); if (before != null) before(x); }).GetComponent<DataSet>();
 		Game.Wait(settle);
 		return d;
@@ -175,7 +174,7 @@ public class HomeTests
 	// the pot with three recipes: an item, a magic circle and a pet
 	static DataSet AtThePot(params string[] items)
 	{
-		DataSet d = Home(x => { x.makingList.AddRange(new[] { "boarMeat2", "m#innc3f", "badRabit-pat" }); x.myItemList.AddRange(items); });
+		DataSet d = Home(x => { x.makingList.AddRange(new[] { "boarMeat2", "m#innc4f", "badRabit-pat" }); x.myItemList.AddRange(items); });
 		Open("potPanel");
 		return d;
 	}
@@ -197,7 +196,7 @@ public class HomeTests
 		Assert.Equal("5/2", Need(0));
 		Assert.Equal("3/1", Need(1));
 		Game.Click(Pot + "button_countUp");
-		Assert.Equal("만들 개수: 2", Game.Text(Pot + "itemCount_main"));
+		Assert.Equal("개수 : 2", Game.Text(Pot + "itemCount_main"));
 		Assert.Equal("5/4", Need(0));
 
 		Game.Click(Pot + "button_make");
@@ -223,32 +222,31 @@ public class HomeTests
 
 		for (int i = 0; i < 8; i++) Game.Click(Pot + "button_countUp");
 		Assert.Equal("한 번에 9개까지 만들 수 있다.", InfoWindow());
-		Assert.Equal("만들 개수: 9", Game.Text(Pot + "itemCount_main"));
+		Assert.Equal("개수 : 9", Game.Text(Pot + "itemCount_main"));
 		Close("infoWindow/infoWindow_sub/button_close");
 		for (int i = 0; i < 10; i++) Game.Click(Pot + "button_countDown");
-		Assert.Equal("만들 개수: 1", Game.Text(Pot + "itemCount_main"));
+		Assert.Equal("개수 : 1", Game.Text(Pot + "itemCount_main"));
 	}
 
 	[Fact]
 	public void ThePotMakesAMagicCircleAndAPetOnlyOnce()
 	{
-		DataSet d = AtThePot("rabitMeat2+9");
-		d.switchList[31] = true; // the first circle's tutorial is over
+		DataSet d = AtThePot("rabitMeat2+9", "herb+3");
 		Game.Click(Pot + "button_magic1");
 		Game.Wait(0.2f);
-		ClickListed(Pot + "itemListPanel/Viewport/Content", "m#innc3f");
-		Assert.Equal("불꽃 마법진 3", Game.Text(Pot + "text_itemName"));
+		ClickListed(Pot + "itemListPanel/Viewport/Content", "m#innc4f");
+		Assert.Equal("불꽃 마법진 4", Game.Text(Pot + "text_itemName"));
 		MakeAndTakeTheResult();
-		Assert.Equal("m#innc3f+0", string.Join("|", d.magicList));
+		Assert.Equal("m#innc4f+0", string.Join("|", d.magicList));
 
 		ClickListed(Pot + "itemListPanel/Viewport/Content", "badRabit-pat");
-		Assert.Equal("8/3", Need(0));
+		Assert.Equal("9/3", Need(0));
 		MakeAndTakeTheResult();
 		Assert.Equal("badRabit-pat", string.Join("|", d.animalList));
 		ClickListed(Pot + "itemListPanel/Viewport/Content", "badRabit-pat");
 		Game.Click(Pot + "button_make");
 		Assert.Equal("이미 함께하는 동료다.", InfoWindow());
-		Assert.Equal("rabitMeat2+5", string.Join("|", d.myItemList));
+		Assert.Equal("rabitMeat2+6", string.Join("|", d.myItemList));
 	}
 
 	// the magic book open on its first slot, with an inner, a middle and an outer circle of each kind
