@@ -240,7 +240,7 @@ namespace UnityEngine
 		public string text { get; internal set; }
 		public TextAsset(string text) { this.text = text; }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-		// as in Unity, a text asset's string is its text
+		// as in Unity, a text asset reads as its text
 		public override string ToString() { return text; }
 	}
 	// art: blank placeholders named after their path
