@@ -25,4 +25,133 @@ public class FieldTests
 		Assert.StartsWith("0|Village_babellia|", PlayerPrefs.GetString("diary_1000"));
 		Assert.Contains("|1|2,0,3|", PlayerPrefs.GetString("diary_1000"));
 	}
+
+	// a touch at a screen point: down and up in one frame, as a tap; `hold` keeps the finger down
+	static void Touch(Vector3 at, bool hold = false)
+	{
+		Input.SetMouse(at, hold, !hold, !hold);
+		Engine.Step(0.05f);
+		if (!hold) Input.SetMouse(at, false, false, false);
+	}
+
+	static PlayControl Play() { return Game.Find("playUI").GetComponent<PlayControl>(); }
+
+	[Fact]
+	public void TappingTheGroundSendsLunaThereAndHoldingStepsHer()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		GameObject luna = Game.Find("playerObj");
+		NavMeshAgent agent = luna.GetComponent<NavMeshAgent>();
+
+		// the sea while riding, without coral: refused
+		Game.Find("ground").tag = "Sea";
+		d.ridingMode = true;
+		Touch(new Vector3(960, 400, 0));
+		Assert.Equal("산호가 없으면 바다에 들어갈 수 없다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text"));
+		Assert.Equal(new Vector3(2, 0, 3), luna.transform.position);
+
+		// the ground: a quarter screen right of Luna is 4 units right of her
+		Game.Find("ground").tag = "Untagged";
+		d.ridingMode = false;
+		Game.Wait(2.5f);
+		Touch(new Vector3(960, 400, 0));
+		Assert.Equal(new Vector3(6, 0, 3), agent.destination);
+		Assert.Equal("run_1", d.nowAnimationName);
+		Assert.NotNull(GameObject.Find("fieldTouchSign(Clone)"));
+		Game.Wait(1.5f);
+		Assert.Equal(new Vector3(6, 0, 3), luna.transform.position);
+		Assert.Equal("idle_standing", d.nowAnimationName);
+
+		// held a quarter screen left: 1.3 a step, step after step
+		Touch(new Vector3(320, 400, 0), true);
+		Game.Wait(0.1f);
+		Assert.Equal(new Vector3(4.7f, 0, 3), agent.destination);
+		Game.Wait(1f);
+		Assert.True(luna.transform.position.x < 4);
+		Input.SetMouse(Vector3.zero, false, false, false);
+	}
+
+	[Fact]
+	public void TheJoystickSteersLuna()
+	{
+		Game.Reset();
+		PlayerPrefs.SetInt("joystickMode", 1);
+		FieldScene.Enter();
+		GameObject luna = Game.Find("playerObj");
+		GameObject stick = Game.Find("playUI/BottomLeft/button_joystick");
+		Assert.Equal(1f, stick.GetComponent<CanvasGroup>().alpha);
+
+		// pressed on the joystick, the finger straight above its centre: she faces -23 degrees and walks on
+		Game.Find("EventSystem").GetComponent<UnityEngine.EventSystems.EventSystem>().currentSelectedGameObject = stick;
+		Touch(new Vector3(0, 100, 0), true);
+		Assert.Equal(337f, luna.transform.rotation.eulerAngles.y, 2);
+		Vector3 dest = luna.GetComponent<NavMeshAgent>().destination;
+		Assert.Equal(1f, Vector3.Distance(new Vector3(2, 0, 3), dest), 3);
+		Assert.True(dest.x < 2 && dest.z > 3);
+		Input.SetMouse(Vector3.zero, false, false, false);
+	}
+
+	[Fact]
+	public void TheCenterMenuOpensWithGoldAndClockAndCloses()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		EventOperator eo = d.GetComponent<EventOperator>();
+		d.gold = 120; d.worldTime = 90; d.hp = 30;
+		d.blockToHome = true;
+		Play().noPat = true;
+
+		Game.Click("playUI/BottomCenter/panel/button_centerUI");
+		Assert.Equal("120", Game.Text("playUI/Center/goldText"));
+		Assert.Equal("30 / 50", Game.Text("playUI/BottomCenter/panel/hpText"));
+		Assert.Equal(270f, Game.Find("playUI/Center/clockImage/clockArm").transform.rotation.eulerAngles.z, 2);
+		Assert.True(eo.eventOperating);
+		Assert.False(Game.Find("playUI/Center/button_home").GetComponent<Button>().Click());
+		Assert.False(Game.Find("playUI/Center/button_pat").GetComponent<Button>().Click());
+
+		Game.Click("playUI/Center/button_close");
+		Game.Wait(0.3f);
+		Assert.False(eo.eventOperating);
+		Assert.False(Game.Find("playUI/Center").GetComponent<CanvasGroup>().interactable);
+		Assert.True(Game.Find("playUI/BottomCenter/panel/button_centerUI").GetComponent<Button>().interactable);
+	}
+
+	[Fact]
+	public void TheMapLooksDownOnLunaAndCloses()
+	{
+		Game.Reset();
+		PlayerPrefs.SetInt("joystickMode", 1);
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		CanvasGroup stick = Game.Find("playUI/BottomLeft/button_joystick").GetComponent<CanvasGroup>();
+
+		Game.Click("playUI/BottomCenter/panel/button_map");
+		GameObject map = Game.Find("mapCamera(Clone)");
+		Assert.Equal(new Vector3(2, 100, 3), map.transform.position);
+		Assert.True(map.transform.Find("signObjCamera").GetComponent<Camera>().enabled);
+		Assert.Equal(180f, Game.Find("dirObj").transform.rotation.eulerAngles.y, 2);
+		Assert.Equal(0f, stick.alpha);
+
+		Game.Click("playUI/BottomCenter/button_closeMap");
+		Assert.False(map.GetComponent<Camera>().enabled);
+		Assert.False(Game.Find("dirObj/obj").GetComponent<MeshRenderer>().enabled);
+		Assert.False(d.GetComponent<EventOperator>().eventOperating);
+		Assert.Equal(1f, stick.alpha);
+	}
+
+	[Fact]
+	public void TheHomeMagicTakesLunaHome()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+
+		Game.Click("playUI/BottomCenter/panel/button_centerUI");
+		Game.Click("playUI/Center/button_home");
+		Assert.Equal("homeMagic", Game.Find("playerObj").GetComponent<Animator>().state);
+		Assert.NotNull(GameObject.Find("homeMagic(Clone)"));
+		Game.Wait(6.6f);
+		Assert.Equal("LunaHouse_cave", Application.loadedLevelName);
+		Assert.Equal("startPoint", d.iniStartPos);
+		Assert.True(d.afterHomeMagic);
+	}
 }

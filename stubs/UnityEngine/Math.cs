@@ -94,27 +94,29 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles
 		{
+			// worked in double from the components, so that a plain angle reads back whole (Euler(0,150,0) gives 150)
 			get
 			{
-				Vector3 f = this * Vector3.forward, u = this * Vector3.up;
-				float ex = (float)(Math.Asin(Mathf.Clamp(-f.y, -1, 1)) * Mathf.Rad2Deg);
-				float ey, ez;
-				if (Math.Abs(f.y) < 0.9999f)
+				double qx = x, qy = y, qz = z, qw = w;
+				double fx = 2 * (qx * qz + qw * qy), fy = 2 * (qy * qz - qw * qx), fz = 1 - 2 * (qx * qx + qy * qy);
+				double ry = 2 * (qx * qy + qw * qz), uy = 1 - 2 * (qx * qx + qz * qz);
+				double rx = 1 - 2 * (qy * qy + qz * qz), rz = 2 * (qx * qz - qw * qy);
+				double ex = Math.Asin(Math.Max(-1, Math.Min(1, -fy))) * 180 / Math.PI, ey, ez;
+				if (Math.Abs(fy) < 0.9999)
 				{
-					ey = (float)(Math.Atan2(f.x, f.z) * Mathf.Rad2Deg);
-					Vector3 r = this * Vector3.right;
-					ez = (float)(Math.Atan2(r.y, u.y) * Mathf.Rad2Deg);
+					ey = Math.Atan2(fx, fz) * 180 / Math.PI;
+					ez = Math.Atan2(ry, uy) * 180 / Math.PI;
 				}
 				else
 				{
-					Vector3 r = this * Vector3.right;
-					ey = (float)(Math.Atan2(-r.z, r.x) * Mathf.Rad2Deg);
+					ey = Math.Atan2(-rz, rx) * 180 / Math.PI;
 					ez = 0;
 				}
-				return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
+				return new Vector3(Turn(ex), Turn(ey), Turn(ez));
 			}
 			set { this = Euler(value); }
 		}
+		static float Turn(double a) { float t = Mathf.Repeat((float)a, 360); return t >= 360 ? 0 : t; }
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
