@@ -154,4 +154,40 @@ public class FieldTests
 		Assert.Equal("startPoint", d.iniStartPos);
 		Assert.True(d.afterHomeMagic);
 	}
+
+	[Fact]
+	public void TheTentRestsLunaSavesAndReloadsTheScene()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.worldTime = 100; d.hp = 10; d.mp = 2;
+
+		// as the item box does when the tent is used
+		d.tenting = true;
+		Game.Find("playUI").SendMessage("SetTent");
+		Engine.Step(0.05f);
+		Assert.NotNull(GameObject.Find("luna_tenting"));
+		Assert.Null(GameObject.Find("playerObj"));
+		Assert.Equal(150, d.worldTime);
+		Assert.Equal(53, d.maxHp); Assert.Equal(53, d.hp);
+		Assert.Equal(23, d.maxMp); Assert.Equal(23, d.mp);
+
+		Game.Wait(5.1f);
+		Assert.True(Game.Find("diaryPanel").GetComponent<DiaryPanel>().tenting);
+		Assert.Equal("일기 쓰기", Game.Text("diaryPanel/diaryPanel_sub/TitleText"));
+		Game.Click("diaryPanel/diaryPanel_sub/Scroll View/Viewport/Content/diaryButton_0");
+		Game.Click("questionPanel_YN_diary/questionPanel_YN_diary_sub/button_yes");
+		Assert.Equal("2,0,3", PlayerPrefs.GetString("diary_0").Split('|')[44]);
+		Assert.False(d.tenting);
+
+		// the diary's close after saving: the scene loads again, Luna back where the tent stood
+		Game.Wait(1.1f);
+		Assert.Null(GameObject.Find("playUI"));
+		Assert.Equal("Village_babellia", Application.loadedLevelName);
+
+		FieldScene.Build();
+		Game.Wait(0.5f);
+		Assert.Equal(new Vector3(2, 0, 3), Game.Find("playerObj").transform.position);
+		Assert.Equal("HP와 MP가 모두 회복되었다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
+	}
 }
