@@ -15,7 +15,7 @@ public class FieldTests
 		Assert.Equal(new Vector3(2, 0, 3), luna.transform.position);
 		Assert.Equal("original", d.weapon);
 		Assert.Same(d.stickObj, luna.transform.Find("stick").gameObject);
-		Assert.Equal("달의 숲", Game.Text("playUI/Center/titleText"));
+		Assert.Equal("달빛 아래의 소녀", Game.Text("playUI/Center/titleText"));
 		Assert.Equal("1장", Game.Text("playUI/Center/numText"));
 		Assert.Equal("지역: 바벨리아 마을", Game.Text("playUI/Center/mapNameText"));
 		Assert.Equal("50 / 50", Game.Text("playUI/BottomCenter/panel/hpText"));
