@@ -26,6 +26,25 @@ public class FieldTests
 		Assert.Contains("|1|2,0,3|", PlayerPrefs.GetString("diary_1000"));
 	}
 
+	[Fact]
+	public void EnteringAtNightAtAPointNamedByIniStartPos()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter("Village_babellia", ds =>
+		{
+			ds.worldTime = 280;
+			ds.iniStartPos = "gate";
+			new GameObject("gate").transform.position = new Vector3(5, 0, 5);
+		}).GetComponent<DataSet>();
+
+		Assert.Equal(new Vector3(5, 0, 5), Game.Find("playerObj").transform.position);
+		Assert.Equal(string.Empty, d.iniStartPos);
+		Assert.True(d.nightMode);
+		Assert.Equal(270, d.worldTime);
+		Assert.True(Game.Find("blueNight").GetComponent<Projector>().enabled);
+		Assert.Equal("밤이 되었다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
+	}
+
 	// a touch at a screen point: down and up in one frame, as a tap; `hold` keeps the finger down
 	static void Touch(Vector3 at, bool hold = false)
 	{
@@ -137,6 +156,11 @@ public class FieldTests
 		Assert.False(Game.Find("dirObj/obj").GetComponent<MeshRenderer>().enabled);
 		Assert.False(d.GetComponent<EventOperator>().eventOperating);
 		Assert.Equal(1f, stick.alpha);
+
+		// opened again: the same camera, on again
+		Game.Click("playUI/BottomCenter/panel/button_map");
+		Assert.True(map.GetComponent<Camera>().enabled);
+		Assert.True(Game.Find("dirObj/obj").GetComponent<MeshRenderer>().enabled);
 	}
 
 	[Fact]
