@@ -1,0 +1,121 @@
+// Event points: Luna walks into an EventLoader and its script runs, command by command, through EventOperator.DoEvent
+// (dialogue, choices and switches, objects, item points, the merchant, the level check).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class EventTests
+{
+	static int scripts;
+	static readonly List<string> errors = new List<string>();
+
+	// a field scene (FieldScene.Enter) whose scripts' exceptions are collected
+	static DataSet Field(Action<DataSet> before = null)
+	{
+		Game.Reset();
+		errors.Clear();
+		Debug.Output = s => { if (s.Contains("Exception")) errors.Add(s); };
+		return FieldScene.Enter("Village_babellia", before).GetComponent<DataSet>();
+	}
+
+	static EventOperator Operator() { return Game.Find("SystemManager").GetComponent<EventOperator>(); }
+
+	// an event script of the test's own, written as text the way EventLoader reads it (steps on '|', fields on ':',
+	// step 0 unused) into the test's data folder; Resources.Load finds it by its full path, the point's eventName
+	static string Script(string text)
+	{
+		Directory.CreateDirectory(Engine.DataFolder);
+		string path = Path.Combine(Engine.DataFolder, "event_test" + (++scripts));
+		File.WriteAllText(path + ".txt", text);
+		return path;
+	}
+
+	// an event point as a scene holds it: an object with EventLoader, its inspector fields set by `set`
+	static EventLoader Point(string eventName, Vector3 at, Action<EventLoader> set = null, string name = "eventPoint")
+	{
+		GameObject p = new GameObject(name);
+		p.transform.position = at;
+		EventLoader e = p.AddComponent<EventLoader>();
+		e.eventName = eventName;
+		e.meetingRange = 1;
+		if (set != null) set(e);
+		return e;
+	}
+
+	// Luna walks (her NavMeshAgent) toward a place for some seconds
+	static GameObject Walk(Vector3 to, float seconds)
+	{
+		GameObject luna = Game.Find("playerObj");
+		luna.GetComponent<NavMeshAgent>().SetDestination(to);
+		Game.Wait(seconds);
+		return luna;
+	}
+
+	// a tap on the screen (the mouse button released for one frame)
+	static void Tap()
+	{
+		Input.SetMouse(Vector3.zero, false, false, true);
+		Engine.Step(0.05f);
+		Input.SetMouse(Vector3.zero, false, false, false);
+		Game.Wait(0.5f);
+	}
+
+	// frames until the object shows (at most 3 s)
+	static GameObject WaitFor(string path)
+	{
+		for (int i = 0; i < 60 && GameObject.Find(path) == null; i++) Engine.Step(0.05f);
+		return Game.Find(path);
+	}
+
+	static string Where(GameObject g) { Vector3 p = g.transform.position; return p.x + "," + p.y + "," + p.z; }
+
+	const string Talk = "talkWindow/textArea/";
+
+	[Fact]
+	public void WalkingIntoAPointRunsItsDialogueAndEndsWithAnAutosave()
+	{
+		Field();
+		Point(Script("0|CharacterTalk:luna:normal:8001:0|CharacterTalk:merchant:none:8002:1|EndEvent:Reset"), new Vector3(2, 0, 8));
+		GameObject luna = Walk(new Vector3(2, 0, 14), 0);
+		WaitFor(Talk + "talkText");
+		Engine.Step(0.05f);
+		Assert.Equal("이 꽃", Game.Text(Talk + "talkText"));
+		Game.Wait(0.5f);
+		Assert.True(Operator().eventOperating);
+		Assert.InRange(luna.transform.position.z, 6.4f, 7f);
+		Assert.Equal(0, luna.GetComponent<NavMeshAgent>().remainingDistance);
+		Assert.Equal("루나", Game.Text(Talk + "nameText"));
+		Assert.Equal("이 꽃, 예쁘다.", Game.Text(Talk + "talkText"));
+		Tap();
+		Assert.Equal("상인", Game.Text(Talk + "nameText"));
+		Assert.Equal("어서 오세요, 손님.", Game.Text(Talk + "talkText"));
+		Tap();
+		Game.Wait(1.2f);
+		Assert.Null(GameObject.Find("talkWindow"));
+		Assert.False(Operator().eventOperating);
+		Assert.Contains("|" + Where(luna) + "|", PlayerPrefs.GetString("diary_1000"));
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void MiniTalkEmotionInfoIllustrationAndNarrationShowTheirWindows()
+	{
+		Field();
+		Point(Script("0|MiniTalk:playerObj::8004|EmotionBox:playerObj:Surprise|InfoMessage:232|Illustration:flowerField|Narration:::8003:1|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		Assert.Equal("안녕!", WaitFor("miniTalkBox/Image/Text").GetComponent<Text>().text);
+		Assert.Equal("Surprise", Game.Find("emotionSign/Image").GetComponent<EmotionSprite>().basicName);
+		Assert.Equal("HP와 MP가 모두 회복되었다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text"));
+		Assert.Equal("flowerField", Game.Find("illustrationPanel/Panel/Image").GetComponent<Image>().sprite.name);
+		Game.Wait(1.5f);
+		Assert.Equal("그날 밤, 달이 밝았다.", Game.Text("narrationPanel/Panel/Text"));
+		Assert.True(Operator().eventOperating);
+		Game.Wait(3f);
+		Assert.Null(GameObject.Find("narrationPanel"));
+		Assert.False(Operator().eventOperating);
+		Assert.Empty(errors);
+	}
+}
