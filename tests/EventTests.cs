@@ -63,10 +63,11 @@ public class EventTests
 		Game.Wait(0.5f);
 	}
 
-	// frames until the object shows (at most 3 s)
+	// frames until the object shows (at most 3 s), and one more for its scripts to start
 	static GameObject WaitFor(string path)
 	{
 		for (int i = 0; i < 60 && GameObject.Find(path) == null; i++) Engine.Step(0.05f);
+		Engine.Step(0.05f);
 		return Game.Find(path);
 	}
 
@@ -81,7 +82,6 @@ public class EventTests
 		Point(Script("0|CharacterTalk:luna:normal:8001:0|CharacterTalk:merchant:none:8002:1|EndEvent:Reset"), new Vector3(2, 0, 8));
 		GameObject luna = Walk(new Vector3(2, 0, 14), 0);
 		WaitFor(Talk + "talkText");
-		Engine.Step(0.05f);
 		Assert.Equal("이 꽃", Game.Text(Talk + "talkText"));
 		Game.Wait(0.5f);
 		Assert.True(Operator().eventOperating);
@@ -116,6 +116,72 @@ public class EventTests
 		Game.Wait(3f);
 		Assert.Null(GameObject.Find("narrationPanel"));
 		Assert.False(Operator().eventOperating);
+		Assert.Empty(errors);
+	}
+
+	const string Result = "makingResultPanel/makingResultPanel_sub/";
+
+	// the scene is loaded again (Luna's field, the point where it was)
+	static void Reenter(Action build)
+	{
+		Application.LoadLevel("Village_babellia");
+		Engine.Step(0.05f);
+		FieldScene.Build();
+		build();
+		Game.Wait(0.5f);
+	}
+
+	[Fact]
+	public void AnItemPointGivesItsItemAndComesBackAfterItsRegenTime()
+	{
+		DataSet d = Field();
+		Action point = () => Point("EventFiles/event_8", new Vector3(2, 0, 8), e => { e.itemID = "portion_hp+2"; e.regenTime = 10; });
+		point();
+		Game.Wait(0.1f);
+		Assert.NotNull(GameObject.Find("eventPoint/itemObj"));
+		Walk(new Vector3(2, 0, 14), 0);
+		Assert.Equal("체력 물약", WaitFor(Result + "nameText").GetComponent<Text>().text);
+		Assert.Equal("HP를 20 회복한다.", Game.Text(Result + "Scroll View/Viewport/Content/infoText"));
+		Assert.Null(GameObject.Find("eventPoint/itemObj"));
+		Assert.Equal(new[] { "portion_hp+2" }, d.myItemList);
+		int taken = d.historyTime;
+		Game.Click(Result + "button_close");
+		Assert.Equal("portion_hp", Game.Find("emotionSign/Image").GetComponent<Image>().sprite.name);
+		Assert.Equal(new[] { "EventFiles/event_8200+" + (taken + 10) }, d.regenList);
+		Assert.False(Operator().eventOperating);
+
+		Reenter(point);
+		Assert.Equal("60%", Game.Text("regenSign(Clone)/Image/Text"));
+		Assert.Null(GameObject.Find("eventPoint/itemObj"));
+
+		d.historyTime = taken + 9;
+		Reenter(point);
+		Assert.NotNull(GameObject.Find("eventPoint/itemObj"));
+		Assert.Empty(d.regenList);
+		Walk(new Vector3(2, 0, 14), 0);
+		WaitFor(Result + "button_close");
+		Assert.Equal(new[] { "portion_hp+4" }, d.myItemList);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void ItemPointsGiveGoldAMagicCircleOrAPet()
+	{
+		DataSet d = Field(x => x.gold = 5);
+		string[] items = { "gold+50", "m#innc2i", "badRabit-pat" };
+		string[] names = { "골드", "얼음 마법진", "심술 토끼" };
+		for (int i = 0; i < items.Length; i++)
+		{
+			Point("EventFiles/event_8", new Vector3(2, 0, 7 + 4 * i), e => e.itemID = items[i], "itemPoint" + i);
+			Walk(new Vector3(2, 0, 30), 0);
+			Assert.Equal(names[i], WaitFor(Result + "nameText").GetComponent<Text>().text);
+			Game.Click(Result + "button_close");
+			Game.Wait(1.2f);
+		}
+		Assert.Equal(55, d.gold);
+		Assert.Equal(new[] { "m#innc2i+0" }, d.magicList);
+		Assert.Equal(new[] { "badRabit-pat" }, d.animalList);
+		Assert.Empty(d.myItemList);
 		Assert.Empty(errors);
 	}
 }
