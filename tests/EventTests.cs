@@ -184,4 +184,76 @@ public class EventTests
 		Assert.Empty(d.myItemList);
 		Assert.Empty(errors);
 	}
+
+	const string Question = "questionPanel_long2/questionPanel_long2_sub/";
+	const string Buy = "buyQuestionPanel/buyQuestionPanel_sub/";
+	static string Info() { return Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text"); }
+
+	// the merchant's event: a question, then the buy panel (yes) or the sell panel (no)
+	static void VisitMerchant(string answer)
+	{
+		Walk(new Vector3(2, 0, 3), 2);
+		Walk(new Vector3(2, 0, 14), 0);
+		Assert.Equal("어서 오세요. 무엇을 하시겠어요?", WaitFor(Question + "infoText").GetComponent<Text>().text);
+		Assert.Equal("사기", Game.Text(Question + "button_yes/Text"));
+		Assert.Equal("팔기", Game.Text(Question + "button_no/Text"));
+		Game.Click(Question + answer);
+		Game.Wait(0.2f);
+	}
+
+	[Fact]
+	public void BuyingFromTheMerchantCostsGoldAndSellingGivesHalf()
+	{
+		DataSet d = Field(x => { x.gold = 50; x.myItemList.Add("letter"); });
+		Point(Script("0|QuestionWindow_long:185:181:1:184:3|MakePanel:merchantPanel|EndEvent:Reset|MakePanel:merchantSalePanel|EndEvent:Reset"),
+			new Vector3(2, 0, 8), null, "merchantPoint").gameObject.AddComponent<Merchant>().itemList.AddRange(new[] { "rabitMeat2", "portion_hp" });
+
+		VisitMerchant("button_yes");
+		Assert.False(Operator().eventOperating);
+		const string Rows = "merchantPanel/merchantPanel_sub/Scroll View/Viewport/Content/";
+		Assert.Equal("물건 사기", Game.Text("merchantPanel/merchantPanel_sub/TitleText"));
+		Assert.Equal("토끼 고기", Game.Text(Rows + "mButton_0/nameText"));
+		Assert.Equal("10", Game.Text(Rows + "mButton_1/costText"));
+		Game.Click(Rows + "mButton_1/button_buy");
+		Assert.Equal("체력 물약을(를) 살까요?", Game.Text(Buy + "infoText"));
+		Game.Click(Buy + "button_countUp");
+		Game.Click(Buy + "button_countUp");
+		Assert.Equal("3개 : 30 골드", Game.Text(Buy + "text_goldCount"));
+		Game.Click(Buy + "button_yes");
+		Assert.Equal("샀습니다.", Info());
+		Assert.Equal(20, d.gold);
+		Assert.Equal(new[] { "portion_hp+3", "letter" }, d.myItemList);
+		Assert.Equal("20", Game.Text("merchantPanel/merchantPanel_sub/goldText"));
+		Game.Wait(1.2f);
+
+		Game.Click(Rows + "mButton_1/button_buy");
+		Game.Click(Buy + "button_countUp");
+		Game.Click(Buy + "button_countUp");
+		Game.Click(Buy + "button_yes");
+		Assert.Equal("골드가 모자랍니다.", Info());
+		Assert.Equal(20, d.gold);
+		Game.Click(Buy + "button_no");
+		Game.Wait(1.2f);
+		Game.Click("merchantPanel/merchantPanel_sub/button_close");
+		Game.Wait(1.2f);
+
+		VisitMerchant("button_no");
+		const string Sale = "merchantSalePanel/merchantSalePanel_sub/Scroll View/Viewport/Content/";
+		Assert.Equal("물건 팔기", Game.Text("merchantSalePanel/merchantSalePanel_sub/TitleText"));
+		Assert.Equal("5", Game.Text(Sale + "mButton_0/costText"));
+		Game.Click(Sale + "mButton_1/button_buy");
+		Assert.Equal("팔 수 없는 물건입니다.", Info());
+		Game.Click(Sale + "mButton_0/button_buy");
+		Assert.Equal("체력 물약을(를) 팔까요?", Game.Text(Buy + "infoText"));
+		for (int i = 0; i < 3; i++) Game.Click(Buy + "button_countUp");
+		Assert.Equal("3개 : 15 골드", Game.Text(Buy + "text_goldCount"));
+		Game.Click(Buy + "button_yes");
+		Assert.Equal("팔았습니다.", Info());
+		Assert.Equal(35, d.gold);
+		Assert.Equal(new[] { "letter" }, d.myItemList);
+		Game.Wait(0.1f);
+		Assert.Equal("편지", Game.Text(Sale + "mButton_0/nameText"));
+		Assert.Null(GameObject.Find(Sale + "mButton_1"));
+		Assert.Empty(errors);
+	}
 }
