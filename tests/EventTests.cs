@@ -256,4 +256,33 @@ public class EventTests
 		Assert.Null(GameObject.Find(Sale + "mButton_1"));
 		Assert.Empty(errors);
 	}
+
+	[Fact]
+	public void TheLevelCheckClimbsToTheRankTheSwitchesAndFameGiveThenMovesTheEventOn()
+	{
+		DataSet d = Field(x => { x.switchList[136] = true; x.switchList[151] = true; x.bless = 13; });
+		// the empty step holds the event until the level check moves it on
+		Point(Script("0|MakePanel:levelCheckPanel||SwitchOn:250|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		Image gage = WaitFor("levelCheckPanel/levelCheckPanel_sub/gage").GetComponent<Image>();
+		Image level = Game.Find("levelCheckPanel/levelCheckPanel_sub/levelPoint/level").GetComponent<Image>();
+		Game.Wait(0.6f);
+		Assert.Equal(1 / 12f, gage.fillAmount);
+		Game.Wait(2.1f);
+		Assert.Equal(4 / 12f, gage.fillAmount);
+		Game.Wait(2.8f);
+		Assert.Equal(8 / 12f, gage.fillAmount);
+		Assert.False(level.enabled);
+		Game.Wait(1.8f);
+		Assert.Equal(8 / 12f, gage.fillAmount);
+		Assert.True(level.enabled);
+		Assert.Equal("levelClock_a", level.sprite.name);
+		Assert.True(Operator().eventOperating);
+		Assert.False(d.switchList[250]);
+		Game.Wait(4.6f);
+		Assert.True(d.switchList[250]);
+		Assert.False(Operator().eventOperating);
+		Assert.Null(GameObject.Find("levelCheckPanel"));
+		Assert.Empty(errors);
+	}
 }
