@@ -285,4 +285,43 @@ public class EventTests
 		Assert.Null(GameObject.Find("levelCheckPanel"));
 		Assert.Empty(errors);
 	}
+
+	// yes runs step 2 (then jumps over 4), no runs step 4; each check's "ok" step turns a switch on
+	const string Choices = "0|QuestionWindow:187:QuestionYes:eventOperator:1:QuestionNo:eventOperator:3|SwitchOn:251|SwitchJump:251:+2:next|SwitchOn:252"
+		+ "|ItemCheck:portion_hp:2:next:6|SwitchOn:253|CheckItem:portion_hp+1,letter+1:7:8|SwitchOn:254"
+		+ "|CheckHPMP:HP,percent,0.5,9,10|SwitchOn:255|CheckStat:str:10:11:12|SwitchOn:256"
+		+ "|SwitchOff:260|SwitchOn:261~263|SetTime:270|AddTip:info:414:1|SetIniStartPos:5,0,5:90|ChangeScene:Village_forest";
+
+	[Fact]
+	public void AnswersAndChecksChooseTheStepsAndTheEventSetsTimeTipStartAndScene()
+	{
+		DataSet d = Field(x => { x.myItemList.Add("portion_hp+3"); x.hp = 20; x.str = 12; x.switchList[260] = true; });
+		Point(Script(Choices), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		Assert.Equal("함께 갈까?", WaitFor("questionPanel_YN/questionPanel_YN_sub/infoText").GetComponent<Text>().text);
+		Game.Click("questionPanel_YN/questionPanel_YN_sub/button_yes");
+		Assert.Equal("Village_forest", Application.loadedLevelName);
+		FieldScene.Build();
+		Game.Wait(0.5f);
+		bool[] s = d.switchList;
+		Assert.Equal(new[] { true, false, true, false, false, true }, new[] { s[251], s[252], s[253], s[254], s[255], s[256] });
+		Assert.Equal(new[] { false, true, true, true, false }, new[] { s[260], s[261], s[262], s[263], s[264] });
+		GameObject luna = Game.Find("playerObj");
+		Assert.Equal(new Vector3(5, 0, 5), luna.transform.position);
+		Assert.Equal(90, luna.transform.rotation.eulerAngles.y, 3);
+		Assert.Equal(270, d.worldTime);
+		Assert.True(d.nightMode);
+		Assert.Empty(d.tipList);
+		Game.Wait(0.6f);
+		Assert.Equal(new[] { "info,414" }, d.tipList);
+		Assert.Equal("[ 안내 ]\n메뉴 버튼을 눌러 보자.", Game.Text("blackInfoWindow_rightDown/blackInfoWindow_rightDown_sub/Text"));
+		Assert.Equal("tipButton_new", Game.Find("button_tip").GetComponent<Animator>().state);
+
+		Point(Script(Choices), new Vector3(5, 0, 9));
+		Walk(new Vector3(5, 0, 14), 0);
+		WaitFor("questionPanel_YN/questionPanel_YN_sub/button_no");
+		Game.Click("questionPanel_YN/questionPanel_YN_sub/button_no");
+		Assert.True(d.switchList[252]);
+		Assert.Empty(errors);
+	}
 }
