@@ -324,4 +324,37 @@ public class EventTests
 		Assert.True(d.switchList[252]);
 		Assert.Empty(errors);
 	}
+
+	[Fact]
+	public void APointRunsOnlyAsItsSwitchesItemsTimeAndTreasureAllowAndEndsOrGoes()
+	{
+		DataSet d = Field(x => { x.switchList[271] = true; x.switchList[272] = true; x.tresureBoxList.Add("Village_babellia" + "treasureBox_1"); });
+		Action<EventLoader>[] kinds = {
+			e => e.startSwitch = 270,                 // off: never runs
+			e => e.startSwitch = 271,                 // on: runs
+			e => e.destroySingleSwitchIfOn = 272,     // on: gone
+			e => e.startItem = "letter",              // not held
+			e => e.nightEvent = true,                 // it is day
+			e => e.gameObject.AddComponent<Animation>(), // a treasure box opened before
+			e => { },                                 // a new treasure box
+			e => e.eventName = Script("0|SwitchOn:287|EndEvent:DestroyEnd"),
+		};
+		string[] names = { "p0", "p1", "p2", "p3", "p4", "treasureBox_1", "treasureBox_2", "p7" };
+		for (int i = 0; i < kinds.Length; i++)
+			Point(Script("0|SwitchOn:" + (280 + i) + "|EndEvent:End"), new Vector3(2, 0, 6 + 3 * i), kinds[i], names[i]);
+		Game.Wait(0.1f);
+		Assert.Null(GameObject.Find("p2"));
+		Assert.Null(GameObject.Find("p4"));
+		Assert.Equal("close", Game.Find("treasureBox_1").GetComponent<Animation>().clipName);
+
+		for (int i = 0; i < 2; i++)
+			for (int k = 0; k < 40; k++) Walk(new Vector3(2, 0, i == 0 ? 32 : 3), 0.25f);
+		Assert.Equal(3, Game.Find("playerObj").transform.position.z, 1);
+		bool[] s = d.switchList;
+		Assert.Equal(new[] { false, true, false, false, false, false, true, true }, new[] { s[280], s[281], s[282], s[283], s[284], s[285], s[286], s[287] });
+		Assert.False(Game.Find("p1").GetComponent<EventLoader>().enabled);
+		Assert.Null(GameObject.Find("p7"));
+		Assert.Contains("Village_babellia" + "treasureBox_2", d.tresureBoxList);
+		Assert.Empty(errors);
+	}
 }
