@@ -71,6 +71,16 @@ public class EventTests
 		return Game.Find(path);
 	}
 
+	// frames until the condition holds (at most `seconds`)
+	static void Until(Func<bool> condition, float seconds = 5)
+	{
+		for (float t = 0; !condition(); t += 0.05f)
+		{
+			Assert.True(t < seconds, "timed out");
+			Engine.Step(0.05f);
+		}
+	}
+
 	static string Where(GameObject g) { Vector3 p = g.transform.position; return p.x + "," + p.y + "," + p.z; }
 
 	const string Talk = "talkWindow/textArea/";
@@ -355,6 +365,52 @@ public class EventTests
 		Assert.False(Game.Find("p1").GetComponent<EventLoader>().enabled);
 		Assert.Null(GameObject.Find("p7"));
 		Assert.Contains("Village_babellia" + "treasureBox_2", d.tresureBoxList);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void EventCommandsMakeMoveTurnAnimateAndRemoveObjectsAndMoveTheCamera()
+	{
+		Field();
+		GameObject npc = new GameObject("npc");
+		npc.transform.position = new Vector3(6, 0, 8);
+		npc.AddComponent<Animator>();
+		new GameObject("goal").transform.position = new Vector3(2, 0, 10);
+		new GameObject("goal2").transform.position = new Vector3(6, 0, 12);
+		new GameObject("camPoint").transform.position = new Vector3(0, 8, 0);
+		Point(Script("0|MakeObject:Effect/homeMagicAfter:self:90:spark:::|TargetMovement:playerObj:0:goal:0:4::idle_standing|TargetMovement:npc:0:goal2:1:5"
+			+ "|Rotation:npc:180|LookAt:playerObj:npc|Animation:npc:0:wave:0:1|SendMessageToTarget:playerObj:HideStick:|CameraMovement:npc:5:0"
+			+ "|ShakeEffect:0.5:0.3|Wait:1|CameraView:npc:camPoint|AddComponentAndSendMessageToTarget:npc:SetSpeed:3,0.5:GoAhead|Destroy:spark|EndEvent:Reset"),
+			new Vector3(2, 0, 8));
+		EventOperator eo = Operator();
+		BattleSystem bs = eo.GetComponent<BattleSystem>();
+		GameObject luna = Walk(new Vector3(2, 0, 14), 0);
+		Until(() => GameObject.Find("spark") != null);
+		Assert.Equal(new Vector3(2, 0, 8), Game.Find("spark").transform.position);
+		Assert.Equal(90, Game.Find("spark").transform.rotation.eulerAngles.y, 3);
+
+		Until(() => Vector3.Distance(luna.transform.position, new Vector3(2, 0, 10)) < 0.01f);
+		Assert.Equal(new Vector3(6, 0, 8), npc.transform.position);
+		Until(() => npc.GetComponent<Animator>().state == "wave");
+		Assert.True(Vector3.Distance(npc.transform.position, new Vector3(6, 0, 12)) < 0.1f);
+		Assert.Equal(180, npc.transform.rotation.eulerAngles.y, 3);
+		Assert.Equal(63.43f, luna.transform.rotation.eulerAngles.y, 1);
+		Assert.False(luna.transform.Find("stick").GetComponent<MeshRenderer>().enabled);
+
+		Until(() => bs.eventShaking);
+		Camera cam = Game.Find("mainCamera").GetComponent<Camera>();
+		Assert.Equal(22, cam.fieldOfView);
+		Assert.True(Vector3.Distance(cam.transform.position, npc.transform.position + eo.rCameraPositionWithPlayerObj) <= 0.05f);
+		Until(() => !bs.eventShaking, 0.4f);
+		Assert.True(eo.eventOperating);
+
+		Until(() => npc.GetComponent<GoAhead>() != null);
+		Assert.True(Vector3.Distance(cam.transform.position, new Vector3(0, 8, 0)) <= 0.5f);
+		Assert.False(eo.eventOperating);
+		Assert.Null(GameObject.Find("spark"));
+		Game.Wait(0.3f);
+		Assert.True(npc.transform.position.z < 11.3f);
+		Until(() => !npc, 0.5f);
 		Assert.Empty(errors);
 	}
 }
