@@ -13,12 +13,12 @@ public class EventTests
 	static readonly List<string> errors = new List<string>();
 
 	// a field scene (FieldScene.Enter) whose scripts' exceptions are collected
-	static DataSet Field(Action<DataSet> before = null)
+	static DataSet Field(Action<DataSet> before = null, string language = "kr")
 	{
-		Game.Reset();
+		Game.Reset(language);
 		errors.Clear();
 		Debug.Output = s => { if (s.Contains("Exception")) errors.Add(s); };
-		return FieldScene.Enter("Village_babellia", before).GetComponent<DataSet>();
+		return FieldScene.Enter("Village_babellia", x => { x.language = language; if (before != null) before(x); }).GetComponent<DataSet>();
 	}
 
 	static EventOperator Operator() { return Game.Find("SystemManager").GetComponent<EventOperator>(); }
@@ -411,6 +411,31 @@ public class EventTests
 		Game.Wait(0.3f);
 		Assert.True(npc.transform.position.z < 11.3f);
 		Until(() => !npc, 0.5f);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void SkipJumpsOverTheFollowingLinesInEnglishToo()
+	{
+		DataSet d = Field(null, "en");
+		Point(Script("0|CharacterTalk:luna:normal:8001:0|CharacterTalk:merchant:none:8002:1|CharacterTalk:luna:normal:8004:0|SwitchOn:250|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		WaitFor(Talk + "talkText");
+		Game.Wait(0.5f);
+		Assert.Equal("Luna", Game.Text(Talk + "nameText"));
+		Assert.Equal("What a pretty flower.", Game.Text(Talk + "talkText"));
+		Game.Click("talkWindow/button_skip");
+		Game.Wait(0.3f);
+		Assert.True(d.switchList[250]);
+		Assert.False(Operator().eventOperating);
+		Assert.Equal("What a pretty flower.", Game.Text(Talk + "talkText"));
+		Game.Wait(1f);
+		Assert.Null(GameObject.Find("talkWindow"));
+
+		Point(Script("0|CharacterTalk:luna:normal:8004:0|EndEvent:Reset"), new Vector3(2, 0, 4), null, "lastLine");
+		Walk(new Vector3(2, 0, 3), 0);
+		WaitFor(Talk + "talkText");
+		Assert.False(Game.Find("talkWindow/button_skip").GetComponent<Button>().interactable);
 		Assert.Empty(errors);
 	}
 }
