@@ -400,7 +400,8 @@ public class EventTests
 		Until(() => bs.eventShaking);
 		Camera cam = Game.Find("mainCamera").GetComponent<Camera>();
 		Assert.Equal(22, cam.fieldOfView);
-		Assert.True(Vector3.Distance(cam.transform.position, npc.transform.position + eo.rCameraPositionWithPlayerObj) <= 0.05f);
+		// the camera came to the npc and shakes about it (by up to 0.5 each way)
+		Assert.True(Vector3.Distance(cam.transform.position, npc.transform.position + eo.rCameraPositionWithPlayerObj) <= 0.75f);
 		Until(() => !bs.eventShaking, 0.4f);
 		Assert.True(eo.eventOperating);
 
