@@ -17,7 +17,7 @@ public class EventTests
 	{
 		Game.Reset(language);
 		errors.Clear();
-		Debug.Output = s => { if (s.Contains("Exception")) errors.Add(s); };
+		Debug.Output = s => { Console.Error.WriteLine(s); if (s.Contains("Exception")) errors.Add(s); };
 		return FieldScene.Enter("Village_babellia", x => { x.language = language; if (before != null) before(x); }).GetComponent<DataSet>();
 	}
 
@@ -264,6 +264,15 @@ public class EventTests
 		Game.Wait(0.1f);
 		Assert.Equal("편지", Game.Text(Sale + "mButton_0/nameText"));
 		Assert.Null(GameObject.Find(Sale + "mButton_1"));
+		Game.Click("merchantSalePanel/merchantSalePanel_sub/button_close");
+		Game.Wait(1.2f);
+
+		// the question's close button ends the visit
+		VisitMerchant("button_close");
+		Assert.False(Operator().eventOperating);
+		Game.Wait(1.2f);
+		Assert.Null(GameObject.Find("questionPanel_long2"));
+		Assert.Null(GameObject.Find("merchantPanel"));
 		Assert.Empty(errors);
 	}
 
@@ -379,7 +388,7 @@ public class EventTests
 		new GameObject("goal2").transform.position = new Vector3(6, 0, 12);
 		new GameObject("camPoint").transform.position = new Vector3(0, 8, 0);
 		Point(Script("0|MakeObject:Effect/homeMagicAfter:self:90:spark:::|TargetMovement:playerObj:0:goal:0:4::idle_standing|TargetMovement:npc:0:goal2:1:5"
-			+ "|Rotation:npc:180|LookAt:playerObj:npc|Animation:npc:0:wave:0:1|SendMessageToTarget:playerObj:HideStick:|CameraMovement:npc:5:0"
+			+ "|Rotation:npc:180|LookAt:playerObj:npc|SignObj:npc|Animation:npc:0:wave:0:1|SendMessageToTarget:playerObj:HideStick:|CameraMovement:npc:5:0"
 			+ "|ShakeEffect:0.5:0.3|Wait:1|CameraView:npc:camPoint|AddComponentAndSendMessageToTarget:npc:SetSpeed:3,0.5:GoAhead|Destroy:spark|EndEvent:Reset"),
 			new Vector3(2, 0, 8));
 		EventOperator eo = Operator();
@@ -395,6 +404,7 @@ public class EventTests
 		Assert.True(Vector3.Distance(npc.transform.position, new Vector3(6, 0, 12)) < 0.1f);
 		Assert.Equal(180, npc.transform.rotation.eulerAngles.y, 3);
 		Assert.Equal(63.43f, luna.transform.rotation.eulerAngles.y, 1);
+		Assert.Same(npc, Game.Find("signObj/Panel").GetComponent<itemMiniPopSprite>().targetObj);
 		Assert.False(luna.transform.Find("stick").GetComponent<MeshRenderer>().enabled);
 
 		Until(() => bs.eventShaking);
