@@ -181,19 +181,22 @@ namespace UnityEngine
 		public bool updateRotation = true;
 		public bool autoBraking = true;
 		public int avoidancePriority = 50;
-		public Vector3 destination;
+		Vector3 dest;
+		// setting it sets the path, as SetDestination does
+		public Vector3 destination { get { return dest; } set { SetDestination(value); } }
 		public bool isStopped;
 		public Vector3 velocity;
 		bool hasPath;
 		public bool hasPath_ { get { return hasPath; } }
 
-		public bool SetDestination(Vector3 target) { destination = target; hasPath = true; isStopped = false; return true; }
+		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
 		public void Stop() { isStopped = true; velocity = Vector3.zero; }
 		public void Stop(bool b) { Stop(); }
 		public void Resume() { isStopped = false; }
 		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
 		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
-		public float remainingDistance { get { return hasPath ? Flat(destination - transform.position).magnitude : 0; } }
+		// 0 once arrived, as the scripts test it
+		public float remainingDistance { get { float d = hasPath ? Flat(dest - transform.position).magnitude : 0; return d < 1e-4f ? 0 : d; } }
 		public Vector3 desiredVelocity { get { return velocity; } }
 		public bool pathPending { get { return false; } }
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
@@ -202,7 +205,7 @@ namespace UnityEngine
 		{
 			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
 			Vector3 pos = transform.position;
-			Vector3 to = Flat(destination - pos);
+			Vector3 to = Flat(dest - pos);
 			float step = speed * dt;
 			if (to.magnitude <= Math.Max(stoppingDistance, 1e-4f)) { velocity = Vector3.zero; return; }
 			Vector3 move = to.magnitude <= step ? to : to.normalized * step;

@@ -1,0 +1,302 @@
+// Things in the field: animals, signs and talk, gates, water, switches, the pressure plates, runners and the turtle,
+// pets on the field. Each script sits on a scene object placed with its inspector fields, next to Luna.
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ThingsTests
+{
+	// a scene object at a place, as the scene holds it; with a trigger box when size is given
+	static GameObject Put(string name, Vector3 pos, float size = 0)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.position = pos;
+		if (size > 0)
+		{
+			BoxCollider b = g.AddComponent<BoxCollider>();
+			b.size = Vector3.one * size;
+			b.isTrigger = true;
+		}
+		return g;
+	}
+
+	static GameObject Luna() { return Game.Find("playerObj"); }
+	static void PutLuna(float x, float z) { Luna().GetComponent<NavMeshAgent>().Warp(new Vector3(x, 0, z)); }
+	static void WalkTo(float x, float z) { Luna().GetComponent<NavMeshAgent>().SetDestination(new Vector3(x, 0, z)); }
+	static string Talk() { return Game.Text("miniTalkBox/Image/Text"); }
+
+	[Fact]
+	public void AnimalFleesGoesHomeAndIsCaughtForItsItem()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		HuntEvent h = Put("huntPoint", new Vector3(8, 0, 3)).AddComponent<HuntEvent>();
+		h.animalNum = "0";
+		h.itemID = "rabitMeat2";
+		Game.Wait(1.5f);
+		GameObject animal = Game.Find("animal_8030");
+		Assert.Equal("Animal", animal.tag);
+
+		PutLuna(6, 3);
+		Game.Wait(0.2f);
+		Assert.Equal("run", animal.GetComponent<Animator>().state);
+		Game.Wait(1f);
+		Assert.Equal(new Vector3(10, 0, 3), animal.transform.position);
+		PutLuna(8.5f, 3);
+		Game.Wait(1.2f);
+		Assert.Equal(new Vector3(12, 0, 3), animal.transform.position);
+		PutLuna(2, 3);
+		Game.Wait(4f);
+		Assert.Equal(new Vector3(8, 0, 3), animal.transform.position);
+
+		PutLuna(7.5f, 3);
+		Game.Wait(2f);
+		Assert.Equal("lose", animal.GetComponent<Animator>().state);
+		Assert.Contains("rabitMeat2", d.myItemList);
+		Assert.NotNull(Game.Find("emotionSign/Image").GetComponent<itemMiniPopSprite>());
+		Assert.False(animal.GetComponent<Animal>().enabled);
+	}
+
+	[Fact]
+	public void SignStopsLunaNpcTalksOnceIn3sTouchTalkSaysItsLines()
+	{
+		Game.Reset();
+		FieldScene.Enter();
+		Put("sign", new Vector3(2, 0, 6), 1).AddComponent<SignBoard>().infoID = 62;
+		WalkTo(2, 12);
+		Game.Wait(2f);
+		Assert.Equal("산호가 없으면 바다에 들어갈 수 없다.", Game.Text("infoWindow/infoWindow_sub/infoText"));
+		Assert.True(Luna().transform.position.z < 6.5f);
+
+		GameObject npc = Put("npc", new Vector3(5, 0, 5));
+		npc.AddComponent<TalkWithNPC>().talkNum = "4660";
+		Game.Wait(0.1f);
+		PutLuna(5, 4);
+		Game.Wait(0.1f);
+		Assert.Equal("어서 오렴.", Talk());
+		Assert.Equal(180f, npc.transform.eulerAngles.y, 1);
+		Object.Destroy(GameObject.Find("miniTalkBox"));
+		PutLuna(2, 3);
+		Game.Wait(0.5f);
+		PutLuna(5, 4);
+		Game.Wait(0.5f);
+		Assert.Null(GameObject.Find("miniTalkBox"));
+		Game.Wait(2.5f);
+		Assert.Equal(0f, npc.transform.eulerAngles.y, 1);
+
+		TouchMiniTalk book = Put("book", new Vector3(3, 0, 3)).AddComponent<TouchMiniTalk>();
+		book.talkList = new[] { "4661", "4662" };
+		book.eventTalkNum = new[] { "4662" };
+		book.eventPref = new[] { "tuto1" };
+		Game.Wait(0.1f);
+		Assert.Equal("TouchEvent", book.tag);
+		book.SendMessage("DoMiniTalkEvent");
+		Engine.Step(0.05f);
+		Assert.Equal("낡은 책이다.", Talk());
+		Assert.Null(GameObject.Find("tuto1(Clone)"));
+		Game.Wait(2f);
+		book.SendMessage("DoMiniTalkEvent");
+		Engine.Step(0.05f);
+		Assert.Equal("무언가 적혀 있다.", Talk());
+		Assert.Equal(Luna().transform.position, Game.Find("tuto1(Clone)").transform.position);
+		Game.Wait(2f);
+		Object.Destroy(GameObject.Find("miniTalkBox"));
+		book.SendMessage("DoMiniTalkEvent");
+		Engine.Step(0.05f);
+		Assert.Null(GameObject.Find("miniTalkBox"));
+	}
+
+	[Fact]
+	public void GateLoadsItsMapAtItsWarpPointAndInstantWarpMovesLuna()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		Put("warpTarget", new Vector3(-10, 0, -10));
+		Put("warp", new Vector3(4, 0, 3), 1).AddComponent<InstantWarp>().target = GameObject.Find("warpTarget");
+		Game.Wait(0.1f);
+		PutLuna(4, 3);
+		Engine.Step(0.05f);
+		Assert.Equal(new Vector3(-10, 0, -10), Luna().transform.position);
+
+		MapGate gate = Put("gate", new Vector3(-10, 0, -7), 1).AddComponent<MapGate>();
+		gate.MapName = "Field_lalaque";
+		gate.warpPoint = "fromVillage";
+		Game.Wait(0.1f);
+		Assert.NotNull(gate.transform.Find("enterSign_Field_lalaque"));
+		float world = d.worldTime; int history = d.historyTime;
+		WalkTo(-10, -5);
+		Game.Wait(1.5f);
+		Assert.Equal("Field_lalaque", Application.loadedLevelName);
+		Assert.Equal(world + 15, d.worldTime);
+		Assert.Equal(history + 5, d.historyTime);
+		Assert.Equal("fromVillage", d.iniStartPos);
+	}
+
+	[Fact]
+	public void LunaSwimsInTheSeaSlowlyOrFastRidingAndWalksAgainOutside()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		GameObject sea = Put("seaArea", new Vector3(6, 1.5f, 3), 2);
+		sea.AddComponent<SeaArea>();
+		Game.Wait(0.1f);
+		NavMeshAgent agent = Luna().GetComponent<NavMeshAgent>();
+		PutLuna(6, 3);
+		Game.Wait(0.1f);
+		Assert.True(d.swimmingMode);
+		Assert.Equal(1f, agent.speed);
+		PutLuna(2, 3);
+		Game.Wait(0.1f);
+		Assert.False(d.swimmingMode);
+		Assert.Equal(d.walkSpeed, agent.speed);
+
+		d.ridingMode = true;
+		PutLuna(6, 3);
+		Game.Wait(0.1f);
+		Assert.True(d.swimmingMode);
+		Assert.Equal(4f, agent.speed);
+	}
+
+	[Fact]
+	public void SwitchesTurnOnAndOffAndDestroyEventsRemoveTheirObjects()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.switchList[22] = true;
+		ColliderSwitch cs = Put("switchArea", new Vector3(4, 0, 3), 1).AddComponent<ColliderSwitch>();
+		cs.OnSwitchsIfTouch = new[] { 20, 21 };
+		cs.OffSwitchsIfTouch = new[] { 21, 22 };
+		Game.Wait(0.1f);
+		WalkTo(6, 3);
+		Game.Wait(1f);
+		Assert.True(d.switchList[20]);
+		Assert.False(d.switchList[21]);
+		Assert.False(d.switchList[22]);
+
+		d.myItemList.Add("rabitMeat2");
+		d.animalList.Add("grayWolf");
+		d.switchList[224] = true;
+		DestroyEvent[] e = new DestroyEvent[8];
+		for (int i = 0; i < e.Length; i++) e[i] = Put("obj" + i, Vector3.zero).AddComponent<DestroyEvent>();
+		e[0].destroyItem = "rabitMeat2";
+		e[1].destroySingleSwitchIfOn = 20;
+		e[2].destroySingleSwitchIfOff = 21;
+		e[3].destroyPat = "grayWolf";
+		e[4].onlyNight = true;
+		e[5].destroyAfterEnding = true;
+		e[6].destroySwitchsIfAllOn = new[] { 20, 21 };
+		e[7].destroyPat = "whiteCat";
+		Game.Wait(0.2f);
+		for (int i = 0; i < 6; i++) Assert.Null(GameObject.Find("obj" + i));
+		Assert.NotNull(GameObject.Find("obj6"));
+		Assert.NotNull(GameObject.Find("obj7"));
+	}
+
+	// the two plates and the door, as the scene holds them
+	static void Plates()
+	{
+		Put("doorObj", new Vector3(0, 0, 10));
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject plate = Put("switchObj_" + i, new Vector3(6 + 4 * i, 0, 3), 1);
+			GameObject button = Put("button", plate.transform.position);
+			button.transform.SetParent(plate.transform);
+			plate.AddComponent<TrickButton>().button = button;
+		}
+	}
+
+	[Fact]
+	public void PressurePlatesLowerTheDoorByOneOrThreeAndRaiseItAgain()
+	{
+		Game.Reset();
+		FieldScene.Enter();
+		Plates();
+		GameObject pet = Put("grayWolf", new Vector3(10, 0, 8));
+		pet.layer = 9;
+		pet.AddComponent<CapsuleCollider>();
+		Game.Wait(0.1f);
+		PutLuna(6, 3);
+		Game.Wait(2f);
+		Assert.Equal(new Vector3(0, 0, 10), Game.Find("doorObj").transform.position);
+		Game.Wait(1.5f);
+		Assert.Equal(new Vector3(0, -1, 10), Game.Find("doorObj").transform.position);
+		Game.Wait(1f);
+		Assert.Equal("어디선가 돌문이 움직였다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
+
+		pet.transform.position = new Vector3(10, 0, 3);
+		Game.Wait(4f);
+		Assert.Equal(new Vector3(0, -3, 10), Game.Find("doorObj").transform.position);
+		pet.transform.position = new Vector3(10, 0, 8);
+		Game.Wait(0.5f);
+		Assert.Equal(new Vector3(0, -1, 10), Game.Find("doorObj").transform.position);
+	}
+
+	[Fact]
+	public void RunnerReachesItsGoalAndTheOldTurtleKnowsThePet()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.nowAnimalName = "grayWolf";
+		Put("turtlePoint", new Vector3(12, 0, 3));
+		Put("oldPoint", new Vector3(8, 0, 8));
+		GameObject turtle = Put("oldTurtle", new Vector3(14, 0, 3));
+		turtle.AddComponent<Animation>();
+		turtle.AddComponent<OldTurtle>();
+		GameObject wolf = Put("grayWolf", new Vector3(3, 0, 3));
+		wolf.AddComponent<NavMeshAgent>();
+		wolf.AddComponent<Animator>();
+		RunToGoal run = wolf.AddComponent<RunToGoal>();
+		run.goalName = "turtlePoint";
+		run.speed = 4;
+		run.startAnimation = "run";
+		run.endAnimation = "idle";
+		run.endSwitch = 209;
+		run.switchOnOff = true;
+		run.endEventTargetObjName = "oldTurtle";
+		run.endFunction = "CheckPat";
+		run.endFunctionValue = "grayWolf";
+		Game.Wait(0.1f);
+		wolf.SendMessage("StartRun");
+		Game.Wait(1f);
+		Assert.Equal("run", wolf.GetComponent<Animator>().state);
+		Game.Wait(1.5f);
+		Assert.Equal(new Vector3(12, 0, 3), wolf.transform.position);
+		Assert.Equal("idle", wolf.GetComponent<Animator>().state);
+		Assert.True(d.switchList[209]);
+		Assert.True(d.switchList[210]);
+		Assert.Equal(new Vector3(8, 0, 8), turtle.transform.position);
+
+		Game.Wait(3.2f);
+		Assert.Equal("오, 그 아이는...", Talk());
+		Game.Wait(3f);
+		Assert.True(Vector3.Distance(turtle.transform.position, Luna().transform.position) <= 3.5f);
+		Assert.Equal("attack", turtle.GetComponent<Animation>().clipName);
+	}
+
+	[Fact]
+	public void OwnedPetsStandOnTheFieldAndSummoningTakesOneAway()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.animalList.AddRange(new[] { "yellowCat", "whiteCat", "blackJoe", "grayWolf" });
+		d.nowAnimalName = "whiteCat";
+		GameObject center = Put("animalPointCenter", Vector3.zero);
+		SetAnimalOnField f = center.AddComponent<SetAnimalOnField>();
+		for (int i = 0; i < 3; i++) f.pointList.Add(Put("animalPoint_" + i, new Vector3(-5, 0, 2 * i)));
+		Game.Wait(0.3f);
+		Assert.NotNull(GameObject.Find("yellowCat"));
+		Assert.NotNull(GameObject.Find("grayWolf"));
+		Assert.Null(GameObject.Find("whiteCat"));
+		Assert.Null(GameObject.Find("blackJoe"));
+		Assert.NotEqual(Game.Find("yellowCat").transform.position, Game.Find("grayWolf").transform.position);
+
+		center.SendMessage("SummonPat", "yellowCat");
+		center.SendMessage("AddPat", "whiteCat");
+		Engine.Step(0.05f);
+		Assert.Null(GameObject.Find("yellowCat"));
+		Vector3 p = Game.Find("whiteCat").transform.position;
+		Assert.NotEqual(Game.Find("grayWolf").transform.position, p);
+		Assert.Equal(-5f, p.x);
+		Assert.NotNull(Game.Find("whiteCat").GetComponent<NavMeshAgent>());
+	}
+}
