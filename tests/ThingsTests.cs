@@ -299,4 +299,91 @@ public class ThingsTests
 		Assert.Equal(-5f, p.x);
 		Assert.NotNull(Game.Find("whiteCat").GetComponent<NavMeshAgent>());
 	}
+
+	// faults: an eaten animal gives nothing; a beginner's catch with the tutorial's items places the tutorial
+	[Fact]
+	public void BeastEatsAnAnimalForNothingAndABeginnersCatchPlacesTheTutorial()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.myItemList.Add("RuaLeaf+2");
+		foreach (Vector3 p in new[] { new Vector3(8, 0, 3), new Vector3(-6, 0, -6) })
+		{
+			HuntEvent h = Put("huntPoint", p).AddComponent<HuntEvent>();
+			h.animalNum = "0";
+			h.itemID = "rabitMeat";
+		}
+		GameObject wolf = Put("wolf", new Vector3(-6, 0, -1));
+		wolf.AddComponent<Animator>();
+		GameObject mouth = Put("mouth", wolf.transform.position, 1);
+		mouth.transform.SetParent(wolf.transform);
+		mouth.AddComponent<Beast>().master = wolf;
+		Game.Wait(1.5f);
+		GameObject eaten = Game.Find("animal_-60-60");
+		wolf.transform.position = new Vector3(-6, 0, -5.5f);
+		Game.Wait(1f);
+		Assert.Equal("attack", wolf.GetComponent<Animator>().state);
+		Assert.Equal("lose", eaten.GetComponent<Animator>().state);
+		Assert.Equal(0, d.CountItem("rabitMeat"));
+		Assert.Null(GameObject.Find("tuto1(Clone)"));
+
+		PutLuna(7.5f, 3);
+		Game.Wait(2f);
+		Assert.Equal(1, d.CountItem("rabitMeat"));
+		Assert.Equal(Luna().transform.position, Game.Find("tuto1(Clone)").transform.position);
+	}
+
+	// faults: the wrong pet leaves the turtle be; the pet sent away before it turns round makes it cross
+	[Fact]
+	public void OldTurtleIgnoresTheWrongPetAndIsCrossWhenThePetLeaves()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.nowAnimalName = "yellowCat";
+		Put("oldPoint", new Vector3(8, 0, 8));
+		GameObject turtle = Put("oldTurtle", new Vector3(14, 0, 3));
+		turtle.AddComponent<Animation>();
+		turtle.AddComponent<OldTurtle>();
+		Game.Wait(0.1f);
+		turtle.SendMessage("CheckPat", "grayWolf");
+		Game.Wait(3.5f);
+		Assert.False(d.switchList[210]);
+		Assert.Equal(new Vector3(14, 0, 3), turtle.transform.position);
+
+		d.nowAnimalName = "grayWolf";
+		turtle.SendMessage("CheckPat", "grayWolf");
+		d.nowAnimalName = "none";
+		Game.Wait(3.1f);
+		Assert.True(d.switchList[210]);
+		Assert.Equal("Irritation", Game.Find("emotionSign/Image").GetComponent<EmotionSprite>().basicName);
+		Assert.Equal("idle", turtle.GetComponent<Animation>().clipName);
+		Game.Wait(1f);
+		Assert.Equal(new Vector3(8, 0, 8), turtle.transform.position);
+	}
+
+	// faults: solved plates (switch 87) stay still; a gate and a sign let Luna be while an event runs
+	[Fact]
+	public void SolvedPlatesAndGatesAndSignsDuringAnEventDoNothing()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		d.switchList[87] = true;
+		Plates();
+		MapGate gate = Put("gate", new Vector3(2, 0, 6), 1).AddComponent<MapGate>();
+		gate.MapName = "Field_lalaque";
+		Put("sign", new Vector3(2, 0, 8), 1).AddComponent<SignBoard>().infoID = 62;
+		Game.Wait(0.1f);
+		PutLuna(6, 3);
+		Game.Wait(4.5f);
+		Assert.Equal(new Vector3(0, 0, 10), Game.Find("doorObj").transform.position);
+		Assert.False(Game.Find("switchObj_0").GetComponent<TrickButton>().enabled);
+
+		GameObject.Find("SystemManager").GetComponent<EventOperator>().eventOperating = true;
+		PutLuna(2, 6);
+		Game.Wait(0.2f);
+		PutLuna(2, 8);
+		Game.Wait(1f);
+		Assert.Equal("Village_babellia", Application.loadedLevelName);
+		Assert.Null(GameObject.Find("infoWindow"));
+	}
 }
