@@ -434,6 +434,7 @@ namespace UnityEngine
 				{
 					MethodInfo mi = FindMethod(m.GetType(), msg, 1);
 					if (mi != null) Run(m, mi, new object[] { other });
+					else if ((mi = FindMethod(m.GetType(), msg, 0)) != null) Run(m, mi, null); // declared without the collider
 				}
 		}
 	}
