@@ -1,7 +1,6 @@
 // Things in the field: animals, signs and talk, gates, water, switches, the pressure plates, runners and the turtle,
 // pets on the field. Each script sits on a scene object placed with its inspector fields, next to Luna.
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ThingsTests
@@ -130,6 +129,10 @@ public class ThingsTests
 		Assert.Equal(world + 15, d.worldTime);
 		Assert.Equal(history + 5, d.historyTime);
 		Assert.Equal("fromVillage", d.iniStartPos);
+		FieldScene.Build();
+		Put("fromVillage", new Vector3(30, 0, 30));
+		Game.Wait(0.5f);
+		Assert.Equal(new Vector3(30, 0, 30), Luna().transform.position);
 	}
 
 	[Fact]
