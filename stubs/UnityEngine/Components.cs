@@ -182,7 +182,7 @@ namespace UnityEngine
 		public bool autoBraking = true;
 		public int avoidancePriority = 50;
 		Vector3 dest;
-		// setting it sets the path, as SetDestination does
+		// setting it starts the walk, as SetDestination does
 		public Vector3 destination { get { return dest; } set { SetDestination(value); } }
 		public bool isStopped;
 		public Vector3 velocity;
