@@ -70,24 +70,24 @@ public class FieldTests
 		Assert.Equal("산호가 없으면 바다에 들어갈 수 없다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text"));
 		Assert.Equal(new Vector3(2, 0, 3), luna.transform.position);
 
-		// the ground: a quarter screen right of Luna is 4 units right of her
+		// the ground: a quarter screen right of Luna is 4 units from her (the camera looks along -z)
 		Game.Find("ground").tag = "Untagged";
 		d.ridingMode = false;
 		Game.Wait(2.5f);
 		Touch(new Vector3(960, 400, 0));
-		Assert.Equal(new Vector3(6, 0, 3), agent.destination);
+		Assert.Equal(new Vector3(-2, 0, 3), agent.destination);
 		Assert.Equal("run_1", d.nowAnimationName);
 		Assert.NotNull(GameObject.Find("fieldTouchSign(Clone)"));
 		Game.Wait(1.5f);
-		Assert.Equal(new Vector3(6, 0, 3), luna.transform.position);
+		Assert.Equal(new Vector3(-2, 0, 3), luna.transform.position);
 		Assert.Equal("idle_standing", d.nowAnimationName);
 
 		// held a quarter screen left: 1.3 a step, step after step
 		Touch(new Vector3(320, 400, 0), true);
 		Game.Wait(0.1f);
-		Assert.Equal(new Vector3(4.7f, 0, 3), agent.destination);
+		Assert.Equal(new Vector3(-0.7f, 0, 3), agent.destination);
 		Game.Wait(1f);
-		Assert.True(luna.transform.position.x < 4);
+		Assert.True(luna.transform.position.x > 0);
 		Input.SetMouse(Vector3.zero, false, false, false);
 	}
 
@@ -173,10 +173,33 @@ public class FieldTests
 		Game.Click("playUI/Center/button_home");
 		Assert.Equal("homeMagic", Game.Find("playerObj").GetComponent<Animator>().state);
 		Assert.NotNull(GameObject.Find("homeMagic(Clone)"));
-		Game.Wait(6.6f);
+		Game.Wait(3.1f);
+		Assert.Equal("집으로 돌아가자.", Game.Text("miniTalkBox/Image/Text"));
+		Game.Wait(3.5f);
 		Assert.Equal("LunaHouse_cave", Application.loadedLevelName);
 		Assert.Equal("startPoint", d.iniStartPos);
 		Assert.True(d.afterHomeMagic);
+	}
+
+	[Fact]
+	public void OptionsInTheFieldTurnTheJoystickOnAndGoBackToTheTitle()
+	{
+		Game.Reset();
+		FieldScene.Enter();
+		const string Sub = "optionPanel/optionPanel_sub/";
+		Game.Click("playUI/BottomCenter/panel/button_centerUI");
+		Game.Click("playUI/Center/button_option");
+		Game.Wait(0.1f);
+
+		Game.Click(Sub + "button_movingOption");
+		Assert.Equal(1, PlayerPrefs.GetInt("joystickMode"));
+		Assert.True(Play().joystickMode);
+
+		Game.Click(Sub + "button_toTitle");
+		Assert.Equal("타이틀로 돌아갈까요?", Game.Text("questionPanel_YN/questionPanel_YN_sub/infoText"));
+		Game.Click("questionPanel_YN/questionPanel_YN_sub/button_yes");
+		Game.Wait(2.1f);
+		Assert.Equal("Title", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -196,7 +219,9 @@ public class FieldTests
 		Assert.Equal(53, d.maxHp); Assert.Equal(53, d.hp);
 		Assert.Equal(23, d.maxMp); Assert.Equal(23, d.mp);
 
-		Game.Wait(5.1f);
+		Game.Wait(1.6f);
+		Assert.Equal("쿨쿨...", Game.Text("miniTalkBox/Image/Text"));
+		Game.Wait(3.5f);
 		Assert.True(Game.Find("diaryPanel").GetComponent<DiaryPanel>().tenting);
 		Assert.Equal("일기 쓰기", Game.Text("diaryPanel/diaryPanel_sub/TitleText"));
 		Game.Click("diaryPanel/diaryPanel_sub/Scroll View/Viewport/Content/diaryButton_0");
