@@ -26,7 +26,7 @@ public class HomeTests
 	// the bed and the door with scripts of the test's own
 	static void House()
 	{
-		Point("warpPoint", 2, 3);
+		Point("warpPoint", 0, 5);
 		Point("warpCircleEvent", 2, 3);
 		Room("centerPoint", 2, 3).GetComponent<BoxCollider>().size = new Vector3(3, 0.1f, 3);
 		Room("potPanel", -2, 7);
@@ -403,5 +403,24 @@ public class HomeTests
 		Assert.Equal(150f, d.worldTime);
 		Assert.False(d.afterSleepAtHome);
 		Assert.True(d.nowHome);
+	}
+
+	[Fact]
+	public void AfterTheHomeMagicLunaIsAtTheCentreAndAfterALostBattleSaysTheLoseLine()
+	{
+		DataSet d = Home(x => { x.afterHomeMagic = true; x.iniStartPos = "warpPoint"; x.GetComponent<BattleSystem>().lose = true; }, 0);
+		Assert.Equal(At(2, 3), Luna());
+		Assert.Equal("afterHomeMagic", Game.Find("playerObj").GetComponent<Animator>().state);
+		Assert.True(d.nowHome);
+		Assert.False(d.afterHomeMagic);
+		Assert.True(d.lose);
+		Game.Wait(0.6f);
+		Assert.Equal("집에 왔다.", Game.Text("miniTalkBox/Image/Text"));
+		Game.Wait(1.5f);
+		Assert.Equal("루나", Game.Text("talkWindow/textArea/nameText"));
+		Assert.Equal("으... 졌어.", Game.Text("talkWindow/textArea/talkText"));
+		Game.Wait(2f);
+		Assert.False(d.lose);
+		Assert.Equal("idle_standing", Game.Find("playerObj").GetComponent<Animator>().state);
 	}
 }
