@@ -55,18 +55,14 @@ namespace UnityEngine
 		internal override Vector3 Size() { return new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2); }
 		internal override Vector3 Center() { return center; }
 	}
-	public class MeshCollider : Collider { }
 
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
 		public Vector3 velocity;
-		public void AddForce(Vector3 f) { velocity += f; }
-		public void AddForce(Vector3 f, ForceMode mode) { velocity += f; }
 		internal override void EngineUpdate(float dt) { if (!isKinematic) transform.position += velocity * dt; }
 	}
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
 	public class Material : Object
 	{
@@ -79,12 +75,9 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material();
-		public Material sharedMaterial;
-		public Material[] materials = new Material[0];
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
 
 	public class Projector : Behaviour { public Material material; public float orthographicSize; }
 
@@ -92,10 +85,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60;
 		public float orthographicSize = 5;
-		public bool orthographic;
 		public Color backgroundColor;
-		public int cullingMask = -1;
-		public float depth;
 		public static Camera main
 		{
 			get
@@ -117,11 +107,6 @@ namespace UnityEngine
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			return new Vector3(Screen.width / 2f + l.x / orthographicSize * Screen.height / 2f, Screen.height / 2f + l.y / orthographicSize * Screen.height / 2f, l.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 p)
-		{
-			Ray r = ScreenPointToRay(p);
-			return r.origin + r.direction * p.z;
-		}
 	}
 
 	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; public float range = 10; }
@@ -131,15 +116,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public float pitch = 1;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying;
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float v) { }
 	}
@@ -148,19 +129,14 @@ namespace UnityEngine
 	{
 		public bool isPlaying = true;
 		public float startSize = 1;
-		public float startSpeed = 1;
-		public float startLifetime = 1;
 		public Color startColor = Color.white;
 		public float emissionRate = 10;
 		public bool loop = true;
-		public float duration = 1;
-		public bool playOnAwake = true;
 		public float startDelay;
 		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void Clear() { }
 		public struct EmissionModule
 		{
@@ -179,26 +155,20 @@ namespace UnityEngine
 		public float height = 2f;
 		public float baseOffset;
 		public bool updateRotation = true;
-		public bool autoBraking = true;
-		public int avoidancePriority = 50;
 		Vector3 dest;
 		// setting it starts the walk, as SetDestination does
 		public Vector3 destination { get { return dest; } set { SetDestination(value); } }
 		public bool isStopped;
 		public Vector3 velocity;
 		bool hasPath;
-		public bool hasPath_ { get { return hasPath; } }
 
 		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
 		public void Stop() { isStopped = true; velocity = Vector3.zero; }
 		public void Stop(bool b) { Stop(); }
-		public void Resume() { isStopped = false; }
-		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
 		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
 		// 0 once arrived, as the scripts test it
 		public float remainingDistance { get { float d = hasPath ? Flat(dest - transform.position).magnitude : 0; return d < 1e-4f ? 0 : d; } }
 		public Vector3 desiredVelocity { get { return velocity; } }
-		public bool pathPending { get { return false; } }
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 
 		internal override void EngineUpdate(float dt)
@@ -231,7 +201,6 @@ namespace UnityEngine
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 	public class ScriptableObject : Object { }
 
@@ -242,14 +211,9 @@ namespace UnityEngine
 		public string events = string.Empty;
 		public string behaviours = string.Empty;
 		public float speed = 1;
-		public bool applyRootMotion;
 		public string state = string.Empty;
 		public float stateTime;
 		internal bool eventSent;
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly List<StateMachineBehaviour> stateBehaviours = new List<StateMachineBehaviour>();
 
 		public void Play(string name) { Play(name, -1, 0); }
 		public void Play(string name, int layer) { Play(name, layer, 0); }
@@ -260,14 +224,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string name, float t) { Play(name); }
 		public bool IsInTransition(int layer) { return false; }
-		public void SetTrigger(string name) { bools[name] = true; }
-		public void ResetTrigger(string name) { bools[name] = false; }
-		public void SetBool(string name, bool v) { bools[name] = v; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-		public void SetFloat(string name, float v) { floats[name] = v; }
-		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0; }
-		public void SetInteger(string name, int v) { ints[name] = v; }
-		public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state, time = stateTime }; }
 
 		// state behaviours named as "state>Type"
@@ -303,19 +259,16 @@ namespace UnityEngine
 	}
 
 	public class AnimationState { public float speed = 1; public float time; public float length = 1; public float normalizedTime; }
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
 	public class Animation : Behaviour
 	{
 		public string clipName = string.Empty;
 		public bool isPlaying;
-		public WrapMode wrapMode;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public bool Play() { isPlaying = true; return true; }
 		public bool Play(string name) { clipName = name; isPlaying = true; return true; }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float t) { Play(name); }
 		public void Stop() { isPlaying = false; }
-		public bool IsPlaying(string name) { return isPlaying && clipName == name; }
 		public AnimationState this[string name]
 		{
 			get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState(); return s; }

@@ -112,7 +112,7 @@ namespace UnityEngine
 			MethodInfo mi = FindMethod(m.GetType(), name, 0);
 			if (mi == null) return;
 			object r = Run(m, mi, null);
-			if (r is IEnumerator e) StartCoroutine(m, e, name);
+			if (r is IEnumerator e) StartCoroutine(m, e);
 		}
 
 		static object Run(MonoBehaviour m, MethodInfo mi, object[] args)
@@ -152,7 +152,7 @@ namespace UnityEngine
 				}
 				if (chosen == null) continue;
 				object r = Run(m, chosen, args);
-				if (r is IEnumerator e) StartCoroutine(m, e, name);
+				if (r is IEnumerator e) StartCoroutine(m, e);
 			}
 		}
 
@@ -177,17 +177,13 @@ namespace UnityEngine
 		internal static bool IsInvoking(MonoBehaviour m, string name) { return invokes.Any(i => i.target == (object)m && (name == null || i.method == name)); }
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e)
 		{
-			Coroutine c = new Coroutine { owner = m, methodName = name };
+			Coroutine c = new Coroutine { owner = m };
 			c.stack.Push(e);
 			coroutines.Add(c);
 			Advance(c); // runs up to its first yield at once, as in Unity
 			return c;
-		}
-		internal static void StopCoroutines(MonoBehaviour m, string name)
-		{
-			foreach (Coroutine c in coroutines) if (c.owner == (object)m && (name == null || c.methodName == name)) c.done = true;
 		}
 
 		static bool Ready(Coroutine c)

@@ -139,15 +139,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true); }
 
 		public static GameObject Find(string name) { return Engine.Find(name); }
-		public static GameObject FindWithTag(string tag) { return Engine.Objects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Component : Object
 	{
@@ -174,7 +169,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class Coroutine
@@ -184,7 +178,6 @@ namespace UnityEngine
 		internal object waiting;
 		internal float waitUntil;
 		internal bool done;
-		internal string methodName;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -198,23 +191,15 @@ namespace UnityEngine
 		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
-			return m == null ? null : Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+			return m == null ? null : Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)]
-	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	public class HideInInspector : Attribute { }
-	public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
 }

@@ -11,27 +11,18 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName = string.Empty;
-		public static int loadedLevel { get { return 0; } }
-		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static string version = "1.0";
-		public static string persistentDataPath { get { return Engine.DataFolder; } }
 		// the game's Assets folder: src/Assets of the checkout
 		public static string dataPath { get { return Path.Combine(Engine.ProjectRoot, "src", "Assets"); } }
 		public static void LoadLevel(string name) { Engine.LoadLevel(name); }
-		public static void LoadLevel(int index) { }
 		public static bool quitRequested;
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
-	public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer }
 
 	namespace SceneManagement
 	{
-		public struct Scene { public string name; }
 		public static class SceneManager
 		{
 			public static void LoadScene(string name) { Engine.LoadLevel(name); }
-			public static Scene GetActiveScene() { return new Scene { name = Application.loadedLevelName }; }
 		}
 	}
 
@@ -71,12 +62,9 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int v) { Set(key, "i" + v); }
-		public static void SetFloat(string key, float v) { Set(key, "f" + v.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string v) { Set(key, "s" + v); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int d) { string v; return Values().TryGetValue(key, out v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : d; }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static float GetFloat(string key, float d) { string v; return Values().TryGetValue(key, out v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : d; }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string d) { string v; return Values().TryGetValue(key, out v) && v[0] == 's' ? v.Substring(1) : d; }
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
@@ -91,12 +79,10 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 800;
 		public static bool fullScreen = true;
-		public static int sleepTimeout;
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
-	public enum KeyCode { None, Escape, Return, Space, Backspace, Tab, Mouse0 }
+	public enum KeyCode { None, Escape }
 
 	// the state of the touch, the mouse and the keyboard for this frame, as the start or a test sets it
 	public static class Input
@@ -111,17 +97,12 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouseUp; }
 		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
-		public static bool GetKeyDown(KeyCode k) { return keysUp.Contains(k); }
-		public static bool GetKey(KeyCode k) { return keysUp.Contains(k); }
-		public static int touchCount { get { return mouse ? 1 : 0; } }
 	}
 
 	public static class Debug
 	{
 		public static Action<string> Output = s => Console.Error.WriteLine(s);
 		public static void Log(object m) { Output(m == null ? "Null" : m.ToString()); }
-		public static void LogWarning(object m) { Log(m); }
-		public static void LogError(object m) { Log(m); }
 		public static void LogException(Exception e) { Output(e.ToString()); }
 	}
 
@@ -129,7 +110,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float d) { return origin + direction * d; }
 	}
 	public struct RaycastHit
 	{
@@ -182,7 +162,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
-	public sealed class WaitForEndOfFrame { }
 
 	public class WWWForm
 	{
@@ -230,7 +209,6 @@ namespace UnityEngine
 		}
 		public T Call<T>(string method, params object[] args) { Call(method, args); return default(T); }
 		public T GetStatic<T>(string field) { return (T)(object)new AndroidJavaObject(field); }
-		public T Get<T>(string field) { return default(T); }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
@@ -239,14 +217,11 @@ namespace UnityEngine
 	{
 		public string text { get; internal set; }
 		public TextAsset(string text) { this.text = text; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		// as in Unity, a text asset reads as its text
 		public override string ToString() { return text; }
 	}
 	// art: blank placeholders named after their path
 	public class Texture : Object { public int width = 1, height = 1; }
-	public class Texture2D : Texture { }
 	public class Sprite : Texture { public Texture texture { get { return this; } } public Rect rect; }
 	public class Font : Object { }
-	public class RuntimeAnimatorController : Object { }
 }

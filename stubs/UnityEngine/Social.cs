@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine.SocialPlatforms
 {
 	public interface ILocalUser { bool authenticated { get; } string userName { get; } void Authenticate(Action<bool> callback); }
-	public interface ISocialPlatform { ILocalUser localUser { get; } }
 	namespace Impl
 	{
 		public class LocalUser : ILocalUser
@@ -26,7 +25,6 @@ namespace UnityEngine
 	{
 		static readonly SocialPlatforms.Impl.LocalUser user = new SocialPlatforms.Impl.LocalUser();
 		public static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
-		public static ISocialPlatform Active;
 		public static ILocalUser localUser { get { return user; } }
 		public static void ReportProgress(string id, double progress, Action<bool> callback)
 		{

@@ -33,7 +33,6 @@ namespace UnityEngine.UI
 		public Sprite sprite;
 		public float fillAmount = 1;
 	}
-	public class RawImage : Graphic { public Texture texture; }
 	public class Selectable : Behaviour
 	{
 		public bool interactable = true;
@@ -61,8 +60,6 @@ namespace UnityEngine.UI
 	}
 	public class Slider : Selectable
 	{
-		public float minValue;
-		public float maxValue = 1;
 		public float value;
 	}
 	public class InputField : Selectable
@@ -77,7 +74,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : Behaviour
 	{
 		public GameObject currentSelectedGameObject;
-		public static EventSystem current;
 	}
 }
 namespace UnityEngine.Audio { public class AudioMixer : Object { } }
