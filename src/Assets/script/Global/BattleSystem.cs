@@ -143,22 +143,18 @@ public class BattleSystem : MonoBehaviour {
 				playerObj.transform.position + front * 4f + side * (i * 2f - ids.Length + 1f), Quaternion.identity) as GameObject;
 				obj.name = ids[i];
 			}
-			obj.transform.LookAt(playerObj.transform.position);
-			obj.transform.rotation = Quaternion.Euler(0, obj.transform.rotation.eulerAngles.y, 0);
+			TurnTo(obj, playerObj.transform.position);
 			enemyObj.Add(obj);
 			battleCenter += obj.transform.position;
 
-			for(int j = 0; j < dataSet.enemyStats.Count; j++){
-				if(dataSet.enemyStats[j].enemyID == ids[i]){
-					enemyStat eStat = dataSet.enemyStats[j];
-					hpList.Add(float.Parse(eStat.hp));
-					maxHpList.Add(float.Parse(eStat.hp));
-					attList.Add(float.Parse(eStat.att));
-					oriAgtList.Add(float.Parse(eStat.agt));
-					aDefList.Add(float.Parse(eStat.aDef));
-					mDefList.Add(float.Parse(eStat.mDef));
-					break;
-				}
+			enemyStat eStat = GetEnemyStat(ids[i]);
+			if(eStat != null){
+				hpList.Add(float.Parse(eStat.hp));
+				maxHpList.Add(float.Parse(eStat.hp));
+				attList.Add(float.Parse(eStat.att));
+				oriAgtList.Add(float.Parse(eStat.agt));
+				aDefList.Add(float.Parse(eStat.aDef));
+				mDefList.Add(float.Parse(eStat.mDef));
 			}
 			bufAgtList.Add(0);
 			bufDefList.Add(0);
@@ -189,11 +185,9 @@ public class BattleSystem : MonoBehaviour {
 			sp.SetStart();
 			if(!sp.actBeforePlayerTurn && !sp.actAfterPlayerTurn && !sp.actAfterEnemyTurn){
 				float subAgt = dataSet.agt;
-				for(int j = 0; j < dataSet.enemyStats.Count; j++){
-					if(dataSet.enemyStats[j].enemyID == subPlayer.name){
-						subAgt = float.Parse(dataSet.enemyStats[j].agt);
-						break;
-					}
+				enemyStat pStat = GetEnemyStat(subPlayer.name);
+				if(pStat != null){
+					subAgt = float.Parse(pStat.agt);
 				}
 				agtList.Add(Mathf.Max(1, subAgt));
 				actedList.Add(false);
@@ -222,6 +216,21 @@ public class BattleSystem : MonoBehaviour {
 		CameraToNowTargetCharacter(null);
 
 		Invoke("NextTurn", 1f);
+	}
+
+	enemyStat GetEnemyStat(string id){
+		for(int i = 0; i < dataSet.enemyStats.Count; i++){
+			if(dataSet.enemyStats[i].enemyID == id){
+				return dataSet.enemyStats[i];
+			}
+		}
+		return null;
+	}
+
+	//水平に相手の方を向く
+	void TurnTo(GameObject obj, Vector3 target){
+		obj.transform.LookAt(target);
+		obj.transform.rotation = Quaternion.Euler(0, obj.transform.rotation.eulerAngles.y, 0);
 	}
 
 	//UIをキャラに付いて行かせる
@@ -769,8 +778,7 @@ public class BattleSystem : MonoBehaviour {
 			attackStep = 4;
 		}else if(attackStep == 4 && player.agent.remainingDistance < 0.1f){
 			attackStep = 0;
-			playerObj.transform.LookAt(attackDashTarget.transform.position);
-			playerObj.transform.rotation = Quaternion.Euler(0, playerObj.transform.rotation.eulerAngles.y, 0);
+			TurnTo(playerObj, attackDashTarget.transform.position);
 			player.Animate("idle", 0.1f);
 			player.agent.speed = dataSet.SetWalkSpeed();
 			cameraTraceToNowTarget = false;
@@ -789,8 +797,7 @@ public class BattleSystem : MonoBehaviour {
 		}else if(enemyAttackStep == 3 && enemyObj[nowTurnNum].GetComponent<NavMeshAgent>().remainingDistance < 0.1f){
 			GameObject enemy = enemyObj[nowTurnNum];
 			enemyAttackStep = 0;
-			enemy.transform.LookAt(playerObj.transform.position);
-			enemy.transform.rotation = Quaternion.Euler(0, enemy.transform.rotation.eulerAngles.y, 0);
+			TurnTo(enemy, playerObj.transform.position);
 			AnimateEnemy(enemy, "idle");
 			EndEnemyTurn();
 		}
