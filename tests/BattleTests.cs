@@ -30,6 +30,15 @@ public class BattleTests
 		return d;
 	}
 
+	// the enemy is gone, no reward was given, the event is over and the point can run again
+	static void NothingGivenAndThePointWaits(DataSet d, string enemy)
+	{
+		Assert.Null(GameObject.Find(enemy));
+		Assert.Empty(d.myItemList);
+		Assert.False(d.GetComponent<EventOperator>().eventOperating);
+		Assert.True(GameObject.Find("battlePoint").GetComponent<SphereCollider>().enabled);
+	}
+
 	// Luna walks into the point and answers the question
 	static BattleSystem Meet(DataSet d, bool yes = true)
 	{
@@ -154,11 +163,8 @@ public class BattleTests
 		Assert.False(bs.battleStart);
 		Assert.True(bs.escaped);
 		Assert.Empty(d.animalList);
-		Assert.Empty(d.myItemList);
-		Assert.Null(GameObject.Find("badRabit-pat"));
 		Assert.Null(GameObject.Find("makingResultPanel"));
-		Assert.False(d.GetComponent<EventOperator>().eventOperating);
-		Assert.True(GameObject.Find("battlePoint").GetComponent<SphereCollider>().enabled);
+		NothingGivenAndThePointWaits(d, "badRabit-pat");
 	}
 
 	[Fact]
@@ -202,10 +208,7 @@ public class BattleTests
 		DataSet d = Field("slime");
 		BattleSystem bs = Meet(d, false);
 		Assert.False(bs.battleStart);
-		Assert.Null(GameObject.Find("slime"));
-		Assert.Empty(d.myItemList);
-		Assert.False(d.GetComponent<EventOperator>().eventOperating);
-		Assert.True(GameObject.Find("battlePoint").GetComponent<SphereCollider>().enabled);
+		NothingGivenAndThePointWaits(d, "slime");
 	}
 
 	[Fact]
