@@ -8,8 +8,9 @@ public class BattleTests
 	const string Cmd = "battleButtonWindow/battleButtonWindow_sub/";
 	const string Magic = "panel_battleMagicWindow/panel_battleMagicWindow_sub/";
 
-	// a field scene with Luna at (2,0,3) and a wild-battle point 3 m away; `before` may change DataSet first
-	static DataSet Field(string enemyID, Action<DataSet> before = null)
+	// a field scene with Luna at (2,0,3) and a wild-battle point 3 m away (with its enemy standing on it when
+	// `onField`); `before` may change DataSet first
+	static DataSet Field(string enemyID, Action<DataSet> before = null, bool onField = false)
 	{
 		Game.Reset();
 		UnityEngine.Random.InitState(7);
@@ -26,6 +27,7 @@ public class BattleTests
 		el.enemyID = enemyID;
 		el.itemID = "portion_hp";
 		el.meetingRange = 1;
+		if (onField) el.enemyObjID = enemyID;
 		Game.Wait(0.2f);
 		return d;
 	}
@@ -94,6 +96,29 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AnEnemyStandingOnThePointIsTheOneFoughtWhenLunaComesInRange()
+	{
+		DataSet d = Field("slime", data => data.str = 12, true);
+		GameObject slime = Game.Find("slime");
+		Assert.Equal(new Vector3(2, 0, 6).ToString(), slime.transform.position.ToString());
+		Assert.True(Game.Find("eventRange(Clone)").GetComponent<MeshRenderer>().enabled);
+		BattleSystem bs = Meet(d);
+		Assert.True(bs.battleStart);
+		Assert.Same(slime, bs.enemyObj[0]);
+		Assert.Single(bs.enemyObj);
+		Assert.False(Game.Find("eventRange(Clone)").GetComponent<MeshRenderer>().enabled);
+
+		while (WaitCommand(bs)) Game.Click(Cmd + "button_attack");
+		Assert.Equal(0, bs.hpList[0]);
+		Game.Wait(1f);
+		Game.Click("makingResultPanel/makingResultPanel_sub/button_close");
+		Game.Wait(1f);
+		Assert.False(slime);
+		Assert.Contains("portion_hp", d.myItemList);
+		Assert.False(d.GetComponent<EventOperator>().eventOperating);
+	}
+
+	[Fact]
 	public void AFireSpellBurnsTheEnemyAndTooLittleMpIsRefused()
 	{
 		DataSet d = Field("badRabit-pat", data =>
@@ -110,6 +135,9 @@ public class BattleTests
 		Game.Click(Cmd + "button_spell");
 		Game.Wait(0.3f);
 		Game.Click(Magic + "button_magicSlot_0");
+		Transform plan = Game.Find("magicPlan").transform;
+		Assert.Equal("magicCircle_m#innc3f", plan.Find("plan_0").GetComponent<MeshRenderer>().material.mainTexture.name);
+		Assert.Equal("magicCircle_basic_1", plan.Find("plan_1").GetComponent<MeshRenderer>().material.mainTexture.name);
 		Game.Wait(2.8f);
 		Assert.Equal(2, d.mp);
 		Assert.Equal(40 - (33 - 1), bs.hpList[0]);

@@ -526,6 +526,13 @@ public class BattleSystem : MonoBehaviour {
 		dataSet.PlaySound("magicCircle_1");
 		GameObject magicPlan = Instantiate(Resources.Load("MagicPlan/magicPlan") as GameObject, target.transform.position, Quaternion.identity) as GameObject;
 		magicPlan.name = "magicPlan";
+		for(int i = 0; i < 3; i++){
+			string part = magicString.Split(',')[i].Split('+')[0];
+			if(part == string.Empty){
+				part = "basic_" + i;
+			}
+			magicPlan.transform.Find("plan_" + i).GetComponent<MeshRenderer>().material.mainTexture = Resources.Load("MagicPlan/magicCircle_" + part) as Texture;
+		}
 		Destroy(magicPlan, 2f);
 	}
 
