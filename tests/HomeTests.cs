@@ -1,6 +1,5 @@
 // Luna's home: coming home, tapping room objects, the pot, the magic book, the bed, the door and the warp list.
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,7 +22,7 @@ public class HomeTests
 
 	// the scene's objects that HomeEvent and the panels look up (startPoint, Canvas and the ground come from
 	// FieldScene): points on the floor, room objects tagged RoomObject with boxes, and the event points of the pot,
-	// the bed and the door with scripts of the test's own
+	// the bed and the door naming the home's event scripts
 	static void House()
 	{
 		Point("warpPoint", 0, 5);
@@ -42,9 +41,9 @@ public class HomeTests
 		Point("doorPoint_2", 5, 1);
 		Point("doorOutPoint", 7, -1);
 		Point("doorObj", 7, 0).AddComponent<Animation>();
-		EventPoint("potPoint", -2, 6, (int)DataSet.Switch.witch_move, "MakePanel:makingResultPanel|SendMessageToTarget:homeEvent:SetCamera:iniPos|EndEvent:Reset");
-		EventPoint("bedPoint", 7, 6, (int)DataSet.SwitchList.home_sleep, "SendMessageToTarget:homeEvent:MakeSleepObj: |EndEvent:End");
-		EventPoint("doorPoint", 6, 0, 8, "ChangeScene:Village_babellia");
+		EventPoint("potPoint", -2, 6, (int)DataSet.Switch.witch_move, "EventFiles/event_15");
+		EventPoint("bedPoint", 7, 6, (int)DataSet.SwitchList.home_sleep, "EventFiles/event_16");
+		EventPoint("doorPoint", 6, 0, 8, "EventFiles/event_17");
 		new GameObject("homeEvent").AddComponent<HomeEvent>();
 	}
 
@@ -63,15 +62,11 @@ public class HomeTests
 		return g;
 	}
 
-	// an event point that starts once its switch is on; its script (step 0 unused) is a file of the test's own
+	// an event point that starts its script once its switch is on
 	static void EventPoint(string name, float x, float z, int startSwitch, string script)
 	{
-		script = "0|" + script;
-		string file = Path.Combine(Engine.DataFolder, name + "_" + (uint)script.GetHashCode());
-		Directory.CreateDirectory(Engine.DataFolder);
-		File.WriteAllText(file + ".txt", script);
 		EventLoader e = Point(name, x, z).AddComponent<EventLoader>();
-		e.eventName = file;
+		e.eventName = script;
 		e.meetingRange = 1;
 		e.startSwitch = startSwitch;
 	}
@@ -184,7 +179,7 @@ public class HomeTests
 	static void MakeAndTakeTheResult()
 	{
 		Game.Click(Pot + "button_make");
-		Game.Wait(1f);
+		Game.Wait(2f);
 		Close("makingResultPanel/makingResultPanel_sub/button_close");
 	}
 
@@ -201,7 +196,7 @@ public class HomeTests
 
 		Game.Click(Pot + "button_make");
 		Assert.Equal("rabitMeat2|portion_hp", string.Join("|", d.myItemList));
-		Game.Wait(1f);
+		Game.Wait(2f);
 		Assert.Equal("멧돼지 고기", Game.Text("makingResultPanel/makingResultPanel_sub/nameText"));
 		Close("makingResultPanel/makingResultPanel_sub/button_close");
 		Assert.Equal("boarMeat2+2|rabitMeat2|portion_hp", string.Join("|", d.myItemList));
@@ -362,6 +357,48 @@ public class HomeTests
 		Assert.True(Game.Find("doorPoint").GetComponent<SphereCollider>().enabled);
 		Game.Wait(0.2f);
 		Assert.Equal("Village_babellia", Application.loadedLevelName);
+	}
+
+	// frames pass until `level` is loaded (the house's objects are gone), then its objects are placed again
+	static void Loaded(string level)
+	{
+		Engine.Step(0.05f);
+		for (float t = 0; GameObject.Find("homeEvent") && t < 10; t += 0.05f) Engine.Step(0.05f);
+		Assert.Null(GameObject.Find("homeEvent"));
+		Assert.Equal(level, Application.loadedLevelName);
+		FieldScene.Build();
+		if (level == "LunaHouse_cave") House();
+		Game.Wait(1.5f);
+	}
+
+	[Fact]
+	public void ARoundOfTheHouseLeavesItAsItWas()
+	{
+		DataSet d = AtThePot("rabitMeat2+5", "portion_hp+3");
+		MakeAndTakeTheResult();
+		Close(Pot + "button_close");
+		Open("bedPanel");
+		Game.Click("bedPanel/bedPanel_sub/button_yes");
+		Game.Wait(1f);
+		Assert.NotNull(GameObject.Find("playerObj2"));
+
+		Loaded("LunaHouse_cave");
+		Assert.Equal(At(7, 6), Luna());
+		Assert.False(d.switchList[(int)DataSet.SwitchList.home_sleep]);
+		Assert.False(d.afterSleepAtHome);
+		Open("doorPanel");
+		Game.Click("doorPanel/doorPanel_sub/button_yes");
+		Loaded("Village_babellia");
+		Assert.False(d.switchList[8]);
+
+		Application.LoadLevel("LunaHouse_cave");
+		Loaded("LunaHouse_cave");
+		Assert.Equal(At(5, 1), Luna());
+		Open("potPanel");
+		Assert.Equal("멧돼지 고기", Game.Text(Pot + "text_itemName"));
+		Close(Pot + "button_close");
+		Open("bedPanel");
+		Assert.True(Game.Find("bedPanel/bedPanel_sub/button_yes").activeInHierarchy);
 	}
 
 	[Fact]
