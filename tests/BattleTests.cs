@@ -200,6 +200,42 @@ public class BattleTests
 		Assert.Equal(new[] { "ballbat-pat", "badRabit-pat" }, d.animalList);
 	}
 
+	[Fact]
+	public void KateDrainsLunaByMagicHealsHerselfByAsMuchAndIsBeaten()
+	{
+		DataSet d = Field("kate", data => { data.maxHp = 2000; data.hp = 2000; data.def = 50; data.str = 500; });
+		BattleSystem bs = Meet(d);
+		Assert.Equal(0, bs.nowTurnNum);
+
+		WaitCommand(bs);
+		float drained = 2000 - d.hp;
+		Assert.InRange(drained, 120, 169);
+		Assert.Equal(400 + drained, bs.hpList[0]);
+		while (WaitCommand(bs)) Game.Click(Cmd + "button_attack");
+		Assert.Equal(0, bs.hpList[0]);
+		Assert.False(bs.lose);
+		Game.Wait(1f);
+		Game.Click("makingResultPanel/makingResultPanel_sub/button_close");
+		Game.Wait(1f);
+		Assert.Contains("portion_hp", d.myItemList);
+	}
+
+	[Fact]
+	public void TheBlackLionStrikesOnItsOwnTurnEachTime25Harder()
+	{
+		DataSet d = Field("crown", data => { data.nowAnimalName = "blackLion-pat"; data.maxHp = 2000; data.hp = 2000; data.str = 10; });
+		BattleSystem bs = Meet(d);
+		Assert.Equal("blackLion-pat", bs.subPlayer.name);
+		Assert.Equal(new float[] { 6, 5, 7 }, bs.agtList);
+		Assert.Equal("검은 사자 - 사자의 일격", Game.Text("patActPanel/patActPanel_sub/Text"));
+
+		WaitCommand(bs);
+		Assert.Equal(1200 - (200 - 20), bs.hpList[0]);
+		Game.Click(Cmd + "button_attack");
+		WaitCommand(bs);
+		Assert.Equal(1200 - 180 - 1 - (225 - 20), bs.hpList[0]);
+	}
+
 	// ---- rules and branches ----
 
 	[Fact]

@@ -214,9 +214,7 @@ public class ThingsTests
 		Game.Reset();
 		FieldScene.Enter();
 		Plates();
-		GameObject pet = Put("grayWolf", new Vector3(10, 0, 8));
-		pet.layer = 9;
-		pet.AddComponent<CapsuleCollider>();
+		GameObject pet = Object.Instantiate(Resources.Load("Enemy/grayWolf-pat") as GameObject, new Vector3(10, 0, 8), Quaternion.identity) as GameObject;
 		Game.Wait(0.1f);
 		PutLuna(6, 3);
 		Game.Wait(2f);
@@ -281,26 +279,26 @@ public class ThingsTests
 	{
 		Game.Reset();
 		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
-		d.animalList.AddRange(new[] { "yellowCat", "whiteCat", "blackJoe", "grayWolf" });
-		d.nowAnimalName = "whiteCat";
+		d.animalList.AddRange(new[] { "yellowCat-pat", "whiteCat-pat", "blackJoe", "grayWolf-pat" });
+		d.nowAnimalName = "whiteCat-pat";
 		GameObject center = Put("animalPointCenter", Vector3.zero);
 		SetAnimalOnField f = center.AddComponent<SetAnimalOnField>();
 		for (int i = 0; i < 3; i++) f.pointList.Add(Put("animalPoint_" + i, new Vector3(-5, 0, 2 * i)));
 		Game.Wait(0.3f);
-		Assert.NotNull(GameObject.Find("yellowCat"));
-		Assert.NotNull(GameObject.Find("grayWolf"));
-		Assert.Null(GameObject.Find("whiteCat"));
+		Assert.NotNull(GameObject.Find("yellowCat-pat"));
+		Assert.NotNull(GameObject.Find("grayWolf-pat"));
+		Assert.Null(GameObject.Find("whiteCat-pat"));
 		Assert.Null(GameObject.Find("blackJoe"));
-		Assert.NotEqual(Game.Find("yellowCat").transform.position, Game.Find("grayWolf").transform.position);
+		Assert.NotEqual(Game.Find("yellowCat-pat").transform.position, Game.Find("grayWolf-pat").transform.position);
 
-		center.SendMessage("SummonPat", "yellowCat");
-		center.SendMessage("AddPat", "whiteCat");
+		center.SendMessage("SummonPat", "yellowCat-pat");
+		center.SendMessage("AddPat", "whiteCat-pat");
 		Engine.Step(0.05f);
-		Assert.Null(GameObject.Find("yellowCat"));
-		Vector3 p = Game.Find("whiteCat").transform.position;
-		Assert.NotEqual(Game.Find("grayWolf").transform.position, p);
+		Assert.Null(GameObject.Find("yellowCat-pat"));
+		Vector3 p = Game.Find("whiteCat-pat").transform.position;
+		Assert.NotEqual(Game.Find("grayWolf-pat").transform.position, p);
 		Assert.Equal(-5f, p.x);
-		Assert.NotNull(Game.Find("whiteCat").GetComponent<NavMeshAgent>());
+		Assert.NotNull(Game.Find("whiteCat-pat").GetComponent<NavMeshAgent>());
 	}
 
 	// faults: an eaten animal gives nothing; a beginner's catch with the tutorial's items places the tutorial

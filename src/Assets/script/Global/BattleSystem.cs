@@ -139,9 +139,13 @@ public class BattleSystem : MonoBehaviour {
 		for(int i = 0; i < ids.Length; i++){
 			GameObject obj = fieldEnemy;
 			if(i > 0 || !fieldEnemy){
-				obj = Instantiate(Resources.Load("Enemy/" + ids[i]) as GameObject,
-				playerObj.transform.position + front * 4f + side * (i * 2f - ids.Length + 1f), Quaternion.identity) as GameObject;
-				obj.name = ids[i];
+				//物語がその場に置いた敵 (MakeLuna2, MakeObject) はそのまま戦う
+				obj = GameObject.Find(ids[i]);
+				if(!obj || enemyObj.Contains(obj) || obj == subPlayer || obj == friendPlayer){
+					obj = Instantiate(Resources.Load("Enemy/" + ids[i]) as GameObject,
+					playerObj.transform.position + front * 4f + side * (i * 2f - ids.Length + 1f), Quaternion.identity) as GameObject;
+					obj.name = ids[i];
+				}
 			}
 			TurnTo(obj, playerObj.transform.position);
 			enemyObj.Add(obj);
@@ -162,9 +166,6 @@ public class BattleSystem : MonoBehaviour {
 			agtList.Add(Mathf.Max(1, oriAgtList[i]));
 			actedList.Add(false);
 
-			if(!obj.GetComponent<Warrior>()){
-				obj.AddComponent<Warrior>();
-			}
 			obj.GetComponent<Warrior>().SetBattleInfo(gameObject, i);
 
 			ui.CreateInstantWindow("enemyHpBar");
