@@ -21,7 +21,7 @@ public class TitleTests
 		}
 		Application.LoadLevel(level);
 		Engine.Step(0.05f);
-		Game.Wait(0.3f);
+		Game.Wait(1.2f); // past the Korean title's black fade, which stops a touch while it is up
 	}
 
 	// a diary slot as DataSet.Save writes it: fame (bless) and the switches that are on
@@ -107,6 +107,7 @@ public class TitleTests
 	public void FirstLaunchInKoreanPlaysTheIntroAndTheMarketCheckRefuses()
 	{
 		Open("Title", "kr");
+		Assert.False(Game.Find("button_start").GetComponent<Button>().Click()); // the intro covers the title
 		ClickWhenReady("startPanel_sub/button_c1");
 		ClickWhenReady("startPanel_sub/button_c1");
 		ClickWhenReady("startPanel_sub/button_c1");

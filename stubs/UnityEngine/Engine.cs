@@ -277,6 +277,7 @@ namespace UnityEngine
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			Type t = from.GetType();
+			if (from is RectTransform) foreach (FieldInfo f in typeof(RectTransform).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) f.SetValue(to, f.GetValue(from));
 			if (from is Transform) return;
 			foreach (FieldInfo f in SerializedFields(t))
 				f.SetValue(to, CopyValue(f.GetValue(from), map));

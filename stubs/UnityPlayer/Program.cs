@@ -75,9 +75,16 @@ public static class Program
 	{
 		GameObject g = GameObject.Find(path);
 		Button b = g ? g.GetComponent<Button>() : null;
-		if (b == null || !b.Click()) { Console.WriteLine("[error] nothing to click at " + path); return; }
+		if (b == null || !b.Click())
+		{
+			GameObject cover = b != null ? b.CoveredBy() : null;
+			Console.WriteLine("[error] " + (cover ? path + " is covered by " + PathOf(cover.transform) : "nothing to click at " + path));
+			return;
+		}
 		Engine.Step(Frame);
 	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	// the text of an input field, as typing would leave it
 	public static void Type(string path, string text)
@@ -108,7 +115,7 @@ public static class Program
 		if (!g.activeSelf) return;
 		path = path.Length == 0 ? g.name : path + "/" + g.name;
 		CanvasGroup cg = g.GetComponent<CanvasGroup>();
-		if (cg != null && cg.alpha <= 0.01f && !cg.interactable) return;
+		if (cg != null && cg.alpha <= 0.01f) return;
 		Text text = g.GetComponent<Text>();
 		if (text != null && text.enabled && text.text.Trim().Length > 0 && text.color.a > 0.01f) Console.WriteLine("  text   " + path + ": " + text.text.Replace("\n", " / "));
 		Animator model = g.GetComponent<Animator>();
@@ -116,7 +123,7 @@ public static class Program
 		Image image = g.GetComponent<Image>();
 		if (image != null && image.enabled && image.sprite != null && image.color.a > 0.01f) Console.WriteLine("  image  " + path + ": " + image.sprite.name);
 		Button b = g.GetComponent<Button>();
-		if (b != null && b.enabled && b.interactable && b.onClick.Length > 0) Console.WriteLine("  button " + path);
+		if (b != null && b.enabled && b.interactable && b.onClick.Length > 0 && b.CoveredBy() == null) Console.WriteLine("  button " + path);
 		foreach (Transform c in t) Print(c, path);
 	}
 }
