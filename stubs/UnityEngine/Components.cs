@@ -16,7 +16,6 @@ namespace UnityEngine
 		{
 			return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		}
-		public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
 	}
 
 	public class Collider : Component
@@ -60,8 +59,6 @@ namespace UnityEngine
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
-		public Vector3 velocity;
-		internal override void EngineUpdate(float dt) { if (!isKinematic) transform.position += velocity * dt; }
 	}
 
 	public class Material : Object
@@ -79,22 +76,13 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public class Projector : Behaviour { public Material material; public float orthographicSize; }
+	public class Projector : Behaviour { }
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
 		public float orthographicSize = 5;
 		public Color backgroundColor;
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject g in Engine.SceneObjects())
-					if (g.tag == "MainCamera" && g.activeInHierarchy && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
-				return null;
-			}
-		}
 		// a ray from the camera through a screen point: straight along the camera's forward from the point's place on its plane
 		public Ray ScreenPointToRay(Vector3 p)
 		{
@@ -122,7 +110,6 @@ namespace UnityEngine
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
 	public class ParticleSystem : Component
@@ -134,15 +121,8 @@ namespace UnityEngine
 		public bool loop = true;
 		public float startDelay;
 		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
-		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Clear() { }
-		public struct EmissionModule
-		{
-			internal ParticleSystem system;
-			public bool enabled { get { return system.isPlaying; } set { system.isPlaying = value; } }
-		}
 	}
 
 	public class NavMeshAgent : Behaviour
@@ -163,8 +143,6 @@ namespace UnityEngine
 		bool hasPath;
 
 		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
-		public void Stop() { isStopped = true; velocity = Vector3.zero; }
-		public void Stop(bool b) { Stop(); }
 		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
 		// 0 once arrived, as the scripts test it
 		public float remainingDistance { get { float d = hasPath ? Flat(dest - transform.position).magnitude : 0; return d < 1e-4f ? 0 : d; } }
@@ -209,7 +187,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public string events = string.Empty;
-		public string behaviours = string.Empty;
 		public float speed = 1;
 		public string state = string.Empty;
 		public float stateTime;
@@ -220,34 +197,15 @@ namespace UnityEngine
 		public void Play(string name, int layer, float normalizedTime)
 		{
 			state = name; stateTime = normalizedTime; eventSent = false;
-			foreach (StateMachineBehaviour b in Behaviours()) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 		public void CrossFade(string name, float t) { Play(name); }
 		public bool IsInTransition(int layer) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state, time = stateTime }; }
 
-		// state behaviours named as "state>Type"
-		List<StateMachineBehaviour> Behaviours()
-		{
-			List<StateMachineBehaviour> list = new List<StateMachineBehaviour>();
-			foreach (string pair in behaviours.Split(';'))
-			{
-				string[] p = pair.Split('>');
-				if (p.Length != 2 || p[0] != state) continue;
-				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type t = a.GetType(p[1]);
-					if (t != null) { list.Add((StateMachineBehaviour)Activator.CreateInstance(t)); break; }
-				}
-			}
-			return list;
-		}
-
 		internal override void EngineUpdate(float dt)
 		{
 			if (state.Length == 0) return;
 			stateTime += dt * speed;
-			foreach (StateMachineBehaviour b in Behaviours()) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
 			if (eventSent || stateTime < 1f) return;
 			eventSent = true;
 			foreach (string pair in events.Split(';'))
@@ -264,11 +222,8 @@ namespace UnityEngine
 		public string clipName = string.Empty;
 		public bool isPlaying;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public bool Play() { isPlaying = true; return true; }
 		public bool Play(string name) { clipName = name; isPlaying = true; return true; }
-		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float t) { Play(name); }
-		public void Stop() { isPlaying = false; }
 		public AnimationState this[string name]
 		{
 			get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState(); return s; }

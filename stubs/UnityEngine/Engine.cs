@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's runtime: the scene's objects, the frame loop, messages, Invoke, coroutines,
-// Instantiate and Destroy. Engine.Step is the one public call outside Unity's API: it advances frames.
+// Instantiate and Destroy. Outside Unity's API, the start and the tests call Step (advances frames), Reset and
+// SceneObjects, and set SceneBuilder, LevelLoaded and DataFolder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,7 +44,7 @@ namespace UnityEngine
 		// runs on the next frame, as a message from the device does
 		internal static void Post(Action a) { posted.Add(a); }
 
-		class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
+		class Invocation { public MonoBehaviour target; public string method; public float time; }
 
 		internal static void Register(GameObject go) { go.inScene = true; objects.Add(go); }
 		internal static IEnumerable<GameObject> Objects() { return objects.Where(g => !g.destroyed).ToList(); }
@@ -55,7 +56,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects) g.destroyed = true;
 			objects.Clear(); invokes.Clear(); posted.Clear(); PlayerPrefs.Reload(); coroutines.Clear(); toDestroy.Clear(); touching.Clear();
 			pendingLevel = null;
-			Time.time = 0; Time.timeScale = 1; Time.frameCount = 0;
+			Time.time = 0; Time.timeScale = 1;
 			Application.loadedLevelName = string.Empty;
 			Input.Reset();
 		}
@@ -169,12 +170,11 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour m, string name, float t, float repeat)
+		internal static void AddInvoke(MonoBehaviour m, string name, float t)
 		{
-			invokes.Add(new Invocation { target = m, method = name, time = Time.time + Math.Max(0, t), repeat = repeat });
+			invokes.Add(new Invocation { target = m, method = name, time = Time.time + Math.Max(0, t) });
 		}
-		internal static void CancelInvoke(MonoBehaviour m, string name) { invokes.RemoveAll(i => i.target == (object)m && (name == null || i.method == name)); }
-		internal static bool IsInvoking(MonoBehaviour m, string name) { return invokes.Any(i => i.target == (object)m && (name == null || i.method == name)); }
+		internal static void CancelInvoke(MonoBehaviour m) { invokes.RemoveAll(i => i.target == (object)m); }
 
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e)
@@ -190,7 +190,6 @@ namespace UnityEngine
 		{
 			object w = c.waiting;
 			if (w == null) return true;
-			if (w is WaitForSeconds) return Time.time >= c.waitUntil;
 			if (w is Coroutine other) return other.done;
 			if (w is WWW www) return www.isDone;
 			return true;
@@ -214,13 +213,12 @@ namespace UnityEngine
 				object y = top.Current;
 				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
 				c.waiting = y;
-				if (y is WaitForSeconds ws) c.waitUntil = Time.time + ws.seconds;
 				return;
 			}
 		}
 
 		// ---- Instantiate ----
-		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent)
+		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
@@ -228,7 +226,6 @@ namespace UnityEngine
 			GameObject copy = CloneTree(src, map);
 			copy.name = src.name + "(Clone)";
 			copy.transform.localPosition = src.transform.localPosition;
-			if (parent != null) copy.transform.SetParent(parent, false);
 			if (pos.HasValue) copy.transform.position = pos.Value;
 			if (rot.HasValue) copy.transform.rotation = rot.Value;
 			foreach (KeyValuePair<Object, Object> kv in map)
@@ -344,8 +341,8 @@ namespace UnityEngine
 		public static void Step(float seconds)
 		{
 			float dt = Math.Max(0, seconds) * Time.timeScale;
-			Time.deltaTime = dt; Time.unscaledDeltaTime = seconds;
-			Time.time += dt; Time.realtimeSinceStartup += seconds; Time.frameCount++;
+			Time.deltaTime = dt;
+			Time.time += dt;
 
 			foreach (Action a in posted.ToList()) { posted.Remove(a); a(); }
 
@@ -362,7 +359,7 @@ namespace UnityEngine
 			{
 				if (i.time > Time.time || !invokes.Contains(i)) continue;
 				if (!i.target) { invokes.Remove(i); continue; }
-				if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				if (!i.target.gameObject.activeInHierarchy) continue;
 				MethodInfo mi = FindMethod(i.target.GetType(), i.method, 0);
 				if (mi != null) Run(i.target, mi, null);
@@ -431,7 +428,6 @@ namespace UnityEngine
 				{
 					MethodInfo mi = FindMethod(m.GetType(), msg, 1);
 					if (mi != null) Run(m, mi, new object[] { other });
-					else if ((mi = FindMethod(m.GetType(), msg, 0)) != null) Run(m, mi, null); // declared without the collider
 				}
 		}
 	}

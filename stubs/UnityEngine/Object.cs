@@ -33,11 +33,10 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, null, null, parent); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation, null); }
+		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
@@ -110,31 +109,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>()
-		{
-			T found = GetComponent<T>();
-			if (found != null && !found.Equals(null)) return found;
-			foreach (Transform child in transform.children)
-			{
-				T f = child.gameObject.GetComponentInChildren<T>();
-				if (f != null && !f.Equals(null)) return f;
-			}
-			return default(T);
-		}
-		public T[] GetComponentsInChildren<T>()
-		{
-			List<T> list = new List<T>(GetComponents<T>());
-			foreach (Transform child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>());
-			return list.ToArray();
-		}
-
 		public bool CompareTag(string t) { return tag == t; }
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false); }
@@ -154,13 +129,8 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public bool CompareTag(string t) { return go.tag == t; }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
 		// called by the frame loop for the engine's own components
 		internal virtual void EngineUpdate(float dt) { }
@@ -176,7 +146,6 @@ namespace UnityEngine
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal MonoBehaviour owner;
 		internal object waiting;
-		internal float waitUntil;
 		internal bool done;
 	}
 
@@ -184,12 +153,8 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
+		public void CancelInvoke() { Engine.CancelInvoke(this); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName)

@@ -114,7 +114,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
@@ -139,7 +138,7 @@ namespace UnityEngine
 					if (Slab(origin, d, c.Bounds(), out t) && t <= maxDistance && t < best)
 					{
 						best = t;
-						hit = new RaycastHit { point = origin + d * t, distance = t, collider = c };
+						hit = new RaycastHit { point = origin + d * t, collider = c };
 					}
 				}
 			}
@@ -161,8 +160,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
-
 	public class WWWForm
 	{
 		internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
@@ -172,16 +169,12 @@ namespace UnityEngine
 
 	// The game's save server stand-in: action=save keeps "datas" in a file under the player's data folder, action=load
 	// answers with what was kept. The request's address is not contacted.
-	public class WWW : IDisposable
+	public class WWW
 	{
-		public string url;
 		public string text = string.Empty;
-		public string error;
 		public bool isDone = true;
-		public WWW(string url) { this.url = url; }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			string file = Path.Combine(Engine.DataFolder, "saveserver.txt");
 			string action;
 			form.fields.TryGetValue("action", out action);
@@ -193,12 +186,11 @@ namespace UnityEngine
 			}
 			else if (action == "load") text = File.Exists(file) ? File.ReadAllText(file) : string.Empty;
 		}
-		public void Dispose() { }
 	}
 
 	// The Android activity stand-in. GetMarcket/GetOtherMarcket: the market check always refuses (MarcketResult "no"
 	// reaches SystemManager on the next frame, as UnitySendMessage would). Any other call answers nothing.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		internal string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -209,7 +201,6 @@ namespace UnityEngine
 		}
 		public T Call<T>(string method, params object[] args) { Call(method, args); return default(T); }
 		public T GetStatic<T>(string field) { return (T)(object)new AndroidJavaObject(field); }
-		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
@@ -222,6 +213,6 @@ namespace UnityEngine
 	}
 	// art: blank placeholders named after their path
 	public class Texture : Object { public int width = 1, height = 1; }
-	public class Sprite : Texture { public Texture texture { get { return this; } } public Rect rect; }
+	public class Sprite : Texture { }
 	public class Font : Object { }
 }

@@ -5,14 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ILocalUser { bool authenticated { get; } string userName { get; } void Authenticate(Action<bool> callback); }
+	public interface ILocalUser { bool authenticated { get; } void Authenticate(Action<bool> callback); }
 	namespace Impl
 	{
 		public class LocalUser : ILocalUser
 		{
 			internal bool signedIn;
 			public bool authenticated { get { return signedIn; } }
-			public string userName { get { return signedIn ? "Player" : string.Empty; } }
 			public void Authenticate(Action<bool> callback) { signedIn = true; if (callback != null) callback(true); }
 		}
 	}

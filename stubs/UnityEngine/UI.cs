@@ -94,7 +94,7 @@ namespace UnityEngine.UI
 				if (g != null && !g.blocksRaycasts) return false;
 				if (canvas) continue;
 				if (p.GetComponent<Canvas>() != null) canvas = true;
-				else if (!(p is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == Vector2.one)) stretched = false;
+				else if (!(p is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1, 1))) stretched = false;
 			}
 			return canvas && stretched;
 		}
@@ -106,7 +106,6 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		public Text textComponent;
-		public string text { get { return textComponent == null ? string.Empty : textComponent.text; } set { if (textComponent != null) textComponent.text = value; } }
 	}
 }
 
