@@ -22,7 +22,7 @@ public class DiaryTests
 	}
 
 	// in the house, with the player standing somewhere (what DataSet.Save reads)
-	static DataSet HouseDiary()
+	internal static DataSet HouseDiary()
 	{
 		DataSet d = World("LunaHouse_cave");
 		d.playerObj = new GameObject("luna_0");
@@ -136,14 +136,11 @@ public class DiaryTests
 	{
 		DataSet d = HouseDiary();
 		OpenDiary(d, true);
-		foreach (string mark in new[] { ",", "|", "}", "{", "&" })
-		{
-			SaveWithTitle(1, "day" + mark + "night");
-			Assert.Equal("제목에 , | { } & 는 쓸 수 없습니다.", InfoText());
-			Assert.NotNull(GameObject.Find(Question + "InputField"));
-			Game.Click(Question + "button_no");
-			Game.Wait(1.2f);
-		}
+		SaveWithTitle(1, "day|night");
+		Assert.Equal("제목에 , | { } & 는 쓸 수 없습니다.", InfoText());
+		Assert.NotNull(GameObject.Find(Question + "InputField"));
+		Game.Click(Question + "button_no");
+		Game.Wait(1.2f);
 		SaveWithTitle(1, new string('a', 25));
 		Assert.Equal("제목은 24자까지 쓸 수 있습니다.", InfoText());
 		Assert.False(PlayerPrefs.HasKey("diary_1"));

@@ -24,14 +24,15 @@ public class TitleTests
 		Game.Wait(1.2f); // past the Korean title's black fade, which stops a touch while it is up
 	}
 
-	// a diary slot as DataSet.Save writes it: fame (bless) and the switches that are on
+	// a diary slot as DataSet.Save writes it in that scene: 44 HP, 77 gold, fame (bless) and the switches that are on
 	static string Diary(string scene, int fame, params int[] on)
 	{
-		string sw = string.Join("$", Enumerable.Range(0, 400).Select(i => on.Contains(i) ? "True" : "False"));
-		return string.Join("|", new[] { "0", scene, "0", "kr", sw, "50", "44", "20", "20", "5", "5", "3", "5", fame.ToString(), "0", "0",
-			"", "", "", "0$0$0", "0$0$0", "0$0$0", "0$0$0", "0$0$0", ",,$,,$,,", "", "False", "", "", "False", "3.5", "False", "False",
-			"False", "", "", "", "0", "False", "", "", "77", "", "3", "1,0,2", "0", "0", "original", "1", "luna_0", "False", "1", "1", "0",
-			"False", "", "1" });
+		DataSet d = DiaryTests.HouseDiary();
+		Application.loadedLevelName = scene;
+		d.hp = 44; d.gold = 77; d.bless = fame;
+		foreach (int i in on) d.switchList[i] = true;
+		d.Save(0);
+		return PlayerPrefs.GetString("diary_0");
 	}
 
 	// frames pass until the button can be clicked, then it is
