@@ -148,14 +148,12 @@ public class BattleSystem : MonoBehaviour {
 			battleCenter += obj.transform.position;
 
 			enemyStat eStat = GetEnemyStat(ids[i]);
-			if(eStat != null){
-				hpList.Add(float.Parse(eStat.hp));
-				maxHpList.Add(float.Parse(eStat.hp));
-				attList.Add(float.Parse(eStat.att));
-				oriAgtList.Add(float.Parse(eStat.agt));
-				aDefList.Add(float.Parse(eStat.aDef));
-				mDefList.Add(float.Parse(eStat.mDef));
-			}
+			hpList.Add(float.Parse(eStat.hp));
+			maxHpList.Add(float.Parse(eStat.hp));
+			attList.Add(float.Parse(eStat.att));
+			oriAgtList.Add(float.Parse(eStat.agt));
+			aDefList.Add(float.Parse(eStat.aDef));
+			mDefList.Add(float.Parse(eStat.mDef));
 			bufAgtList.Add(0);
 			bufDefList.Add(0);
 			bufFireDamageList.Add(0);
