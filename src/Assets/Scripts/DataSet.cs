@@ -931,7 +931,7 @@ public class DataSet : MonoBehaviour {
 		return getString;
 	}
 	public string GetMagicExplain(int num){
-		string getString = magicNameStats[num].explain.Replace("#power",itemInfo[num].power);
+		string getString = magicNameStats[num].explain.Replace("#power",magicStats[num].power);
 		return getString;
 	}
 

@@ -36,7 +36,7 @@ public sealed class TalkIO{
 		string languageOption="";
 		TextAsset textAsset;
 		
-		if (!filePath.Contains("talkListXML_")) {
+		if (filePath.Contains("_kr")) {
 			textAsset = Resources.Load ("XML/talkListXML", typeof(TextAsset)) as TextAsset;
 		}else{
 			languageOption=PlayerPrefs.GetString("languageOption");
