@@ -128,6 +128,19 @@ public class BattleTests
 		Assert.Equal(6, bs.hpList[0]);
 	}
 
+	// each added hit is one more blow (x0.8, x2, x1.5, x1.8, x3 of STR, less the enemy's defence 5); the 2nd and 5th shout
+	[Fact]
+	public void LunasAttackWithFourAddedHitsLandsFiveHits()
+	{
+		DataSet d = Field("tiaris", data => { data.str = 10; data.agt = 50; data.addedAttackTime = 4; });
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_attack");
+		Game.Wait(5f);
+		Assert.Equal(120 - (3 + 15 + 10 + 13 + 25), bs.hpList[0]);
+	}
+
 	[Fact]
 	public void APotionInBattleHealsAndTheTurnPassesToTheEnemy()
 	{

@@ -26,6 +26,19 @@ public class FieldTests
 		Assert.Contains("|1|2,0,3|", PlayerPrefs.GetString("diary_1000"));
 	}
 
+	// the HUD's chapter is info text 164 + storyLine, "number#title"
+	[Fact]
+	public void EnteringAtStoryLineThreeShowsChapterFourAndSaves()
+	{
+		Game.Reset();
+		FieldScene.Enter("Castle_arua_new", ds => ds.storyLine = 3);
+
+		Assert.Equal("4장", Game.Text("playUI/Center/numText"));
+		Assert.Equal("네 개의 성", Game.Text("playUI/Center/titleText"));
+		Assert.Equal("지역: 아루아 성", Game.Text("playUI/Center/mapNameText"));
+		Assert.StartsWith("3|Castle_arua_new|", PlayerPrefs.GetString("diary_1000"));
+	}
+
 	[Fact]
 	public void EnteringAtNightAtAPointNamedByIniStartPos()
 	{
