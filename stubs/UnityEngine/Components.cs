@@ -135,12 +135,12 @@ namespace UnityEngine
 		public float height = 2f;
 		public float baseOffset;
 		public bool updateRotation = true;
-		Vector3 dest;
+		[NonSerialized] Vector3 dest;
 		// setting it starts the walk, as SetDestination does
 		public Vector3 destination { get { return dest; } set { SetDestination(value); } }
 		public bool isStopped;
 		public Vector3 velocity;
-		bool hasPath;
+		[NonSerialized] bool hasPath;
 
 		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
 		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
