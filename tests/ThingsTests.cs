@@ -212,9 +212,10 @@ public class ThingsTests
 	public void PressurePlatesLowerTheDoorByOneOrThreeAndRaiseItAgain()
 	{
 		Game.Reset();
-		FieldScene.Enter();
+		FieldScene.Enter("Village_babellia", d => d.nowAnimalName = "grayWolf-pat");
 		Plates();
-		GameObject pet = Object.Instantiate(Resources.Load("Enemy/grayWolf-pat") as GameObject, new Vector3(10, 0, 8), Quaternion.identity) as GameObject;
+		GameObject pet = Game.Find("grayWolf-pat");
+		pet.transform.position = new Vector3(10, 0, 8);
 		Game.Wait(0.1f);
 		PutLuna(6, 3);
 		Game.Wait(2f);
