@@ -141,19 +141,24 @@ namespace UnityEngine
 		public bool isStopped;
 		public Vector3 velocity;
 		[NonSerialized] bool hasPath;
+		[NonSerialized] Vector3 pathDest;
+		// a new destination's path is found one frame after it is asked for; until then the old path stands
+		[NonSerialized] int pendingUpdates;
+		public bool pathPending { get { return pendingUpdates > 0; } }
 
-		public bool SetDestination(Vector3 target) { dest = target; hasPath = true; isStopped = false; return true; }
-		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; return true; }
+		public bool SetDestination(Vector3 target) { dest = target; pendingUpdates = 2; isStopped = false; return true; }
+		public bool Warp(Vector3 p) { transform.position = p; hasPath = false; pendingUpdates = 0; return true; }
 		// 0 once arrived, as the scripts test it
-		public float remainingDistance { get { float d = hasPath ? Flat(dest - transform.position).magnitude : 0; return d < 1e-4f ? 0 : d; } }
+		public float remainingDistance { get { float d = hasPath ? Flat(pathDest - transform.position).magnitude : 0; return d < 1e-4f ? 0 : d; } }
 		public Vector3 desiredVelocity { get { return velocity; } }
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 
 		internal override void EngineUpdate(float dt)
 		{
+			if (pendingUpdates > 0 && --pendingUpdates == 0) { hasPath = true; pathDest = dest; }
 			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
 			Vector3 pos = transform.position;
-			Vector3 to = Flat(dest - pos);
+			Vector3 to = Flat(pathDest - pos);
 			float step = speed * dt;
 			if (to.magnitude <= Math.Max(stoppingDistance, 1e-4f)) { velocity = Vector3.zero; return; }
 			Vector3 move = to.magnitude <= step ? to : to.normalized * step;

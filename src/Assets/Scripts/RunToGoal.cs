@@ -61,7 +61,7 @@ public class RunToGoal : MonoBehaviour {
 	}
 
 	void Update () {
-		if(running && agent.remainingDistance <= stopDist){
+		if(running && !agent.pathPending && agent.remainingDistance <= stopDist){
 			Animate (endAnimation);
 			if(patObj){
 				AnimateTarget (patObj, endPatAnimation);

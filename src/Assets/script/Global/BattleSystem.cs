@@ -782,7 +782,7 @@ public class BattleSystem : MonoBehaviour {
 			player.Animate("run_1", 0.1f);
 			player.agent.SetDestination(iniPos);
 			attackStep = 4;
-		}else if(attackStep == 4 && player.agent.remainingDistance < 0.1f){
+		}else if(attackStep == 4 && !player.agent.pathPending && player.agent.remainingDistance < 0.1f){
 			attackStep = 0;
 			TurnTo(playerObj, attackDashTarget.transform.position);
 			player.Animate("idle", 0.1f);
@@ -800,7 +800,7 @@ public class BattleSystem : MonoBehaviour {
 				Invoke("EnemyAttackHit", 0.5f);
 				enemyAttackStep = 2;
 			}
-		}else if(enemyAttackStep == 3 && enemyObj[nowTurnNum].GetComponent<NavMeshAgent>().remainingDistance < 0.1f){
+		}else if(enemyAttackStep == 3 && !enemyObj[nowTurnNum].GetComponent<NavMeshAgent>().pathPending && enemyObj[nowTurnNum].GetComponent<NavMeshAgent>().remainingDistance < 0.1f){
 			GameObject enemy = enemyObj[nowTurnNum];
 			enemyAttackStep = 0;
 			TurnTo(enemy, playerObj.transform.position);
