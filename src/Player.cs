@@ -67,12 +67,14 @@ public class Player : MonoBehaviour {
 		finalAttackBlast = false;
 		iceAttack = false;
 		iceAttackBlast = false;
+		moonAttackBlast = false;
 		dataSet.weapon = s;
 		attackSound = "punch_1";
 		attackEffect = "attackNormalEffect";
 
 		dataSet.bladeHPMinus = 0f;
 		dataSet.growingSword = false;
+		dataSet.fastMoonCharge = false;
 		switch (s){
 			case"durokGlove":
 			dataSet.weaponStrEffect = 2f;
@@ -430,7 +432,7 @@ public class Player : MonoBehaviour {
 	}
 	public void SetAnimal() {
 		SetStart();
-		if(dataSet.nowAnimalName != "none" || dataSet.nowAnimalName.Length > 1){
+		if(dataSet.nowAnimalName != "none" && dataSet.nowAnimalName.Length > 1){
 			//Make Pat Status
 			int samePatSign = 0;
 			//Save Animal When New One

@@ -425,6 +425,18 @@ public class EventTests
 		Assert.Empty(errors);
 	}
 
+	// the partner of no battle is no pet: nothing is summoned and the script goes on
+	[Fact]
+	public void SetAnimalWithNoPartnerSummonsNothingAndGoesOn()
+	{
+		DataSet d = Field();
+		Point(Script("0|SetAnimal:self|SwitchOn:250|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 1.5f);
+		Assert.True(d.switchList[250]);
+		Assert.False(Operator().eventOperating);
+		Assert.Empty(errors);
+	}
+
 	[Fact]
 	public void SkipJumpsOverTheFollowingLinesInEnglishToo()
 	{

@@ -149,6 +149,28 @@ public class FieldTests
 		Assert.True(Game.Find("playUI/BottomCenter/panel/button_centerUI").GetComponent<Button>().interactable);
 	}
 
+	// a weapon taken after the fourth moon wand keeps neither its moon blast nor its fast moon charge
+	[Fact]
+	public void AWeaponAfterTheFourthMoonWandDropsItsMoonPowers()
+	{
+		Game.Reset();
+		DataSet d = FieldScene.Enter("Village_babellia", x => { x.weapon = "moonWand4"; x.myItemList.Add("moonWand2"); }).GetComponent<DataSet>();
+		Player luna = Game.Find("playerObj").GetComponent<Player>();
+		Assert.True(luna.moonAttackBlast);
+		Assert.True(d.fastMoonCharge);
+
+		Game.Click("playUI/BottomCenter/panel/button_centerUI");
+		Game.Click("playUI/Center/button_item");
+		Game.Wait(0.1f);
+		foreach (Transform t in Game.Find("itemBoxPanel/itemBoxPanel_sub/itemListPanel/Viewport/Content").transform)
+			if (t.GetComponent<ButtonBasic>() && t.GetComponent<ButtonBasic>().stringMessage == "moonWand2") Assert.True(t.GetComponent<Button>().Click());
+		Game.Wait(0.1f);
+		Game.Click("itemInfoPanel/itemInfoPanel_sub/button_use");
+		Assert.Equal("moonWand2", d.weapon);
+		Assert.False(luna.moonAttackBlast);
+		Assert.False(d.fastMoonCharge);
+	}
+
 	[Fact]
 	public void TheMapLooksDownOnLunaAndCloses()
 	{
