@@ -148,6 +148,16 @@ public class ThingsTests
 		Game.Wait(0.1f);
 		Assert.True(d.swimmingMode);
 		Assert.Equal(1f, agent.speed);
+		// a sea animal swimming out of the sea leaves Luna swimming
+		GameObject fish = Put("fish", new Vector3(6.5f, 1.5f, 3), 0.5f);
+		fish.tag = "SeaAnimal";
+		fish.AddComponent<NavMeshAgent>();
+		Game.Wait(0.1f);
+		fish.transform.position = new Vector3(6.5f, 1.5f, 10);
+		Game.Wait(0.1f);
+		Assert.Equal(0.5f, fish.GetComponent<NavMeshAgent>().speed);
+		Assert.True(d.swimmingMode);
+		Assert.Equal(1f, agent.speed);
 		PutLuna(2, 3);
 		Game.Wait(0.1f);
 		Assert.False(d.swimmingMode);

@@ -81,6 +81,10 @@ public class SeaArea : MonoBehaviour
 
         }
 
+        if (hit.gameObject.name != "playerObj")
+        {
+            return;
+        }
         player.agent.speed = dataSet.SetWalkSpeed();
         dataSet.swimmingMode = false;
         player.Animate("run_1", 0.3f);
