@@ -319,6 +319,23 @@ public class HomeTests
 		Assert.Equal(",,", d.magicSlot[0]);
 	}
 
+	// the camera looks into the pot and is sent back: it comes back and the room objects answer again
+	[Fact]
+	public void TheCameraComesBackFromThePotAndTheRoomAnswersAgain()
+	{
+		Home();
+		GameObject home = Game.Find("homeEvent"), cam = Game.Find("mainCamera");
+		Vector3 start = cam.transform.position;
+		home.SendMessage("SetCamera", "potEyePoint");
+		Game.Wait(2f);
+		Assert.True(Vector3.Distance(cam.transform.position, new Vector3(-2, 3, 4)) <= 0.1f);
+		home.SendMessage("SetCamera", "iniPos");
+		Game.Wait(2f);
+		Assert.Equal(start, cam.transform.position);
+		Tap("bedPanel");
+		Assert.Equal("침대", Game.Text("roomObjectNamePanel/Panel/Text"));
+	}
+
 	[Fact]
 	public void TheBedRestoresHpAndMpOnYesAndLunaFallsAsleep()
 	{

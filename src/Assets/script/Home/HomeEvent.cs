@@ -424,7 +424,6 @@ public class HomeEvent : MonoBehaviour {
 		case "doorPanel":
 			break;
 		}
-		lookingAtPlayer = true;
 	}
 	void CameraToIniPos () {
 		cameraToIniStats = true;
