@@ -13,7 +13,7 @@ public class ParticleSwitch : MonoBehaviour {
 	}
 
 	private void EmitParticle () {
-		ps.enableEmission = true;
+		ps.Emit (1);
 	}
 	
 	private void ParticleOn () {

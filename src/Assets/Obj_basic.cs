@@ -50,6 +50,7 @@ public class Obj_basic : MonoBehaviour
 	public void StopReplaySound()
 	{
 		replaying = false;
+		CancelInvoke();
 	}
 	void ReplaySound2()
 	{

@@ -123,6 +123,8 @@ namespace UnityEngine
 		public bool enableEmission { get { return isPlaying; } set { isPlaying = value; } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
+		// particles are not drawn: emitting a count of them once leaves the system as it is
+		public void Emit(int count) { }
 	}
 
 	public class NavMeshAgent : Behaviour

@@ -99,7 +99,7 @@ public class EventLoader : MonoBehaviour {
 			if(destroying==false){
 				if(basicObject!=null && basicObject.Length>0){
 					GameObject obj2=Instantiate((Resources.Load(basicObject) as GameObject),transform.position,Quaternion.Euler(0,iniAngle,0)) as GameObject;
-					if(basicObjectName!=null){
+					if(basicObjectName!=null && basicObjectName.Length>0){
 						obj2.name=basicObjectName;
 					}
 				}

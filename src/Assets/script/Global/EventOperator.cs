@@ -91,6 +91,7 @@ public class EventOperator : MonoBehaviour
 	bool wideSlow;
 	
 	float oriNavStopDistance;
+	List<float> oriNavStopDistanceList = new List<float>();
 	
 	//キャラ削除時に使用
 	//キャラを消したら、カメラを安定させるために使用
@@ -392,6 +393,8 @@ public class EventOperator : MonoBehaviour
 					moveStarting = false;
 					multiMoving = false;
 					
+					for(int i = 0;i < animList.Count;i++)
+						animList[i].GetComponent<NavMeshAgent>().stoppingDistance = oriNavStopDistanceList[i];
 					animList.Clear();
 					destinationList.Clear();
 
@@ -476,6 +479,7 @@ public class EventOperator : MonoBehaviour
 	//複数判定初期化
 		animList.Clear();
 		destinationList.Clear();
+		oriNavStopDistanceList.Clear();
 		string[] termCount = new string[0];
 		
 		multiMoving = false;
@@ -581,7 +585,7 @@ public class EventOperator : MonoBehaviour
 					animList[i].GetComponent<NavMeshAgent>().enabled = true;//アクティベート
 					animList[i].GetComponent<NavMeshAgent>().destination = destinationList[i];//パス
 					//停止ストッピングディスタンス
-					oriNavStopDistance = animList[i].GetComponent<NavMeshAgent>().stoppingDistance;
+					oriNavStopDistanceList.Add(animList[i].GetComponent<NavMeshAgent>().stoppingDistance);
 					animList[i].GetComponent<NavMeshAgent>().stoppingDistance = 0f;
 					//スピードセット
 					animList[i].GetComponent<NavMeshAgent>().speed = movingSpeed;
@@ -1177,6 +1181,7 @@ public class EventOperator : MonoBehaviour
     		if(dataSet.swimmingMode && !dataSet.ridingMode)
     			dataSet.switchList[22] = true;
 		}
+		zoom = cameraObj.GetComponent<Camera>().fieldOfView < targetSight;
 		
 		if(eventData[3] == "0")//[3]
 			setCameraPostionAfterMoving = false;

@@ -149,7 +149,7 @@ public class HomeControl : MonoBehaviour {
 		}
 	}
 	void WarpTalk() {
-		if (playerObj.transform.rotation.eulerAngles.y == 150f) {
+		if (Mathf.Round (playerObj.transform.rotation.eulerAngles.y) == 150f) {
 			ui.MiniTalkWindow (playerObj, "288");
 			(GameObject.Find ("miniTalkBox/Image").GetComponent<itemMiniPopSprite>()).enabled = false;
 		}

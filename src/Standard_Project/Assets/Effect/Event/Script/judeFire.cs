@@ -38,6 +38,7 @@ public class judeFire : MonoBehaviour
     void EndJudeFireBall()
     {
         light = transform.Find("Point light").GetComponent<Light>();
+        lightDown = true;
         transform.Find("m2").GetComponent<ParticleSystem>().emissionRate = 0;
         transform.Find("m3").GetComponent<ParticleSystem>().emissionRate = 0;
 
