@@ -1,5 +1,6 @@
 // Luna's home: coming home, tapping room objects, the pot, the magic book, the bed, the door and the warp list.
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -284,6 +285,30 @@ public class HomeTests
 		Assert.Equal(43f, d.magicPower[0]);
 		Assert.Equal(4, d.needMPforMagic[0]);
 		Assert.StartsWith("[ 불꽃 마법진 3 ]", Game.Text(Book + "explainText"));
+
+		// the outer circle set off while the book shows the second slot: the first slot's magic is computed again
+		Game.Click(Book + "button_countUp");
+		Choose("m#outc4k+0", "button_setOff");
+		Assert.Equal("m#innc3f+0,m#midc4k+0,", d.magicSlot[0]);
+		Assert.Equal(6, d.needMPforMagic[0]);
+	}
+
+	[Fact]
+	public void TheMagicBookExplainsACircleOnADeviceWritingDecimalCommas()
+	{
+		// a device's culture as de-DE writes numbers (the tests run without culture data)
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		try
+		{
+			CultureInfo.CurrentCulture = comma;
+			AtTheBook();
+			Game.Click(Book + "smallImage_1");
+			ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
+			Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -317,6 +342,9 @@ public class HomeTests
 		Assert.Equal(33f, d.magicPower[0]);
 		Game.Click(Book + "button_reset");
 		Assert.Equal(",,", d.magicSlot[0]);
+		Assert.Equal(0f, d.magicPower[0]);
+		Assert.Equal(0, d.needMPforMagic[0]);
+		Assert.Equal(5, d.magicProp[0]);
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 public class MagicPanel : MonoBehaviour {
     private DataSet dataSet;
@@ -201,6 +202,8 @@ public class MagicPanel : MonoBehaviour {
     void Reset()
     {
         dataSet.magicSlot[nowSlotNum] = ",,";
+        dataSet.magicProp[nowSlotNum] = 5;
+        SetMagicSlotStats(nowSlotNum);
         ShowInfo(nowSlotNum);
         SetButton(magicType);
     }
@@ -323,6 +326,9 @@ public class MagicPanel : MonoBehaviour {
         if (magicListCount > 5) {
             contentsPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(750 + 130 * (magicListCount - 5), 150);
         }
+        else {
+            contentsPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(750, 150);
+        }
 
         makingListButton.Clear();
 
@@ -421,40 +427,40 @@ public class MagicPanel : MonoBehaviour {
         {
             case "fire":
                 extendedExplain += ui.GetInfoText(7);
-                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1])*100+ "%";
+                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1], CultureInfo.InvariantCulture)*100+ "%";
                 break;
             case "ice":
                 extendedExplain += ui.GetInfoText(8);
-                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1]) * 100 + "%";
+                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1], CultureInfo.InvariantCulture) * 100 + "%";
                 break;
             case "thunder":
                 extendedExplain += ui.GetInfoText(9);
-                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1]) * 100 + "%";
+                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1], CultureInfo.InvariantCulture) * 100 + "%";
                 break;
             case "recoverHP":
                 extendedExplain += ui.GetInfoText(129);
-                mainText = ui.GetInfoText(130) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1]) * 100 + "%";
+                mainText = ui.GetInfoText(130) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1], CultureInfo.InvariantCulture) * 100 + "%";
                 break;
             case "none":
                 extendedExplain += ui.GetInfoText(132);
-                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1]) * 100 + "%";
+                mainText = ui.GetInfoText(131) + mainTexts[0] + "\n" + ui.GetInfoText(143) + float.Parse(mainTexts[1], CultureInfo.InvariantCulture) * 100 + "%";
                 break;
             case "powerUp":
                 extendedExplain += ui.GetInfoText(133);
-                mainText = ui.GetInfoText(134) + ((float.Parse(dataSet.magicStats[num].power) - 1) * 100) + "%";
+                mainText = ui.GetInfoText(134) + ((float.Parse(dataSet.magicStats[num].power, CultureInfo.InvariantCulture) - 1) * 100) + "%";
                 break;
             case "saveMP":
                 extendedExplain += ui.GetInfoText(135);
-                mainText = ui.GetInfoText(134) + ((1-float.Parse(dataSet.magicStats[num].power)) * 100) + "%";
+                mainText = ui.GetInfoText(134) + ((1-float.Parse(dataSet.magicStats[num].power, CultureInfo.InvariantCulture)) * 100) + "%";
                 break;
         }
 
         if (id.Contains("mid"))
         {
-            extendedExplain += ui.GetInfoText(421).Replace("#power",((float.Parse(dataSet.magicStats[num].power) - 1) * 100).ToString());
+            extendedExplain += ui.GetInfoText(421).Replace("#power",((float.Parse(dataSet.magicStats[num].power, CultureInfo.InvariantCulture) - 1) * 100).ToString());
         }
         else if (id.Contains("out")) {
-            extendedExplain += ui.GetInfoText(422).Replace("#power", ((1 - float.Parse(dataSet.magicStats[num].power)) * 100).ToString());
+            extendedExplain += ui.GetInfoText(422).Replace("#power", ((1 - float.Parse(dataSet.magicStats[num].power, CultureInfo.InvariantCulture)) * 100).ToString());
         }
 
         magicInfoText.text = "<" + dataSet.magicNameStats[num].name+">\n\n"+ dataSet.magicNameStats[num].explain + "\n\n"+ extendedExplain + "\n" + mainText;
@@ -600,7 +606,7 @@ public class MagicPanel : MonoBehaviour {
                 dataSet.magicProp[targetSlotNum] = 5;
             }
 
-            SetMagicSlotStats(nowSlotNum);
+            SetMagicSlotStats(targetSlotNum);
             ShowInfo(nowSlotNum);
             SetButton(magicType);
         }
