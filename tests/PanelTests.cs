@@ -190,6 +190,11 @@ public class PanelTests
 		Game.Wait(0.2f);
 		Assert.Equal(0, PlayerPrefs.GetInt("tip_quest"));
 		Assert.Equal(new[] { "[대화]\n집으로 버튼을 눌러 보자." }, Tips());
+		// two toggles pressed one right after the other: the list is made once
+		Game.Click(p + "button_info");
+		Game.Click(p + "button_talk");
+		Game.Wait(0.2f);
+		Assert.Equal(new[] { "[안내]\n메뉴 버튼을 눌러 보자." }, Tips());
 		Close("tipPanel");
 	}
 

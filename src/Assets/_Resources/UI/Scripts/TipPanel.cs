@@ -86,11 +86,13 @@ public class TipPanel : MonoBehaviour {
 		if(PlayerPrefs.GetInt("tip_QuestSuccess") == 0){
 			button_QuestSuccess.color = new Color(1,1,1, 1.0f);
 			PlayerPrefs.SetInt("tip_QuestSuccess", 1);
+			button_quest.color = new Color(1,1,1, 1.0f);
 			PlayerPrefs.SetInt("tip_quest", 1);
 		}
 		else{
 			button_QuestSuccess.color = new Color(1,1,1, 0.3f);
 			PlayerPrefs.SetInt("tip_QuestSuccess", 0);
+			button_quest.color = new Color(1,1,1, 0.3f);
 			PlayerPrefs.SetInt("tip_quest", 0);
 		}
 		for(int i=0; i<makingListButton.Count; i++){ Destroy(makingListButton[i]); }
@@ -169,6 +171,7 @@ public class TipPanel : MonoBehaviour {
 		//위치 간격정보
 		float lineDis = 250;
 
+		for(int i=0; i<makingListButton.Count; i++){ Destroy(makingListButton[i]); }
 		makingListButton.Clear();
 		for(int i=0; i<lineLength; i++){
 
