@@ -2,6 +2,7 @@
 // (dialogue, choices and switches, objects, item points, the merchant, the level check).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -127,6 +128,29 @@ public class EventTests
 		Assert.Null(GameObject.Find("narrationPanel"));
 		Assert.False(Operator().eventOperating);
 		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void AScreenFadeTakesItsDottedTimeOnADeviceWritingDecimalCommas()
+	{
+		// a device's culture as de-DE writes numbers (the tests run without culture data)
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		try
+		{
+			CultureInfo.CurrentCulture = comma;
+			Field();
+			Until(() => GameObject.Find("blackFadePanel") == null);
+			Point(Script("0|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
+			Walk(new Vector3(2, 0, 14), 0);
+			GameObject fade = WaitFor("blackFadePanel/blackFadePanel_sub");
+			Assert.Equal("blackScreenFadeIn", fade.GetComponent<Animator>().state);
+			Assert.Equal(2f, fade.GetComponent<Animator>().speed);
+			Assert.Equal(new Color(0, 0, 0.5f, 1), fade.GetComponent<Image>().color);
+			Assert.Empty(errors);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	const string Result = "makingResultPanel/makingResultPanel_sub/";

@@ -2,6 +2,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Text;
 using System;
+using System.Globalization;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -673,7 +674,7 @@ public class UIOperator : MonoBehaviour
 
     public void ClearPanelList()
     {
-        for (int i = 0; i < panelList.Count; i++)
+        for (int i = panelList.Count - 1; i >= 0; i--)
         {
             if (panelList[i] == null)
             {
@@ -808,14 +809,14 @@ public class UIOperator : MonoBehaviour
 
         if (p1 != -1)
         {
-            mPower1 = "+" + dataSet.magicNameStats[p1].name + "(" + ((float.Parse(dataSet.magicStats[p1].power) - 1) * 100) + "%)\n";
+            mPower1 = "+" + dataSet.magicNameStats[p1].name + "(" + ((float.Parse(dataSet.magicStats[p1].power, CultureInfo.InvariantCulture) - 1) * 100) + "%)\n";
         }
 
         string mPower2 = string.Empty;
 
         if (p2 != -1)
         {
-            mPower2 = "+" + dataSet.magicNameStats[p2].name + "(" + ((1 - float.Parse(dataSet.magicStats[p2].power)) * 100) + "%)\n";
+            mPower2 = "+" + dataSet.magicNameStats[p2].name + "(" + ((1 - float.Parse(dataSet.magicStats[p2].power, CultureInfo.InvariantCulture)) * 100) + "%)\n";
         }
 
         //속성
@@ -908,7 +909,7 @@ public class UIOperator : MonoBehaviour
         GameObject np = Instantiate(nPanelSample, canvasPosition, Quaternion.identity) as GameObject;
         np.name = "narrationPanel";
 
-        np.GetComponent<NarrationPanel>().times = float.Parse(times);
+        np.GetComponent<NarrationPanel>().times = float.Parse(times, CultureInfo.InvariantCulture);
         np.GetComponent<NarrationPanel>().contentText = GetTalk(talkID);
         np.GetComponent<NarrationPanel>().eo = GetComponent<EventOperator>();
 
@@ -1825,6 +1826,8 @@ public class UIOperator : MonoBehaviour
         {
             GameObject bfp = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvasPosition, Quaternion.identity) as GameObject;
             bfp.name = "blackBox";
+            bfp.transform.SetParent(canvasTransform);
+            bfp.transform.localScale *= multiRatio;
         }
         else
         {
@@ -1840,12 +1843,12 @@ public class UIOperator : MonoBehaviour
                 //시간에 맞추어 애니메이션 처리를 진행할 것
 
                 //--이미 알파값이 1인경우 색상을 바꾸는 용도로 중복 생성
-                bfp.transform.Find(bfp.name + "_sub").GetComponent<Image>().color = new Color(float.Parse(colorSplit[0]), float.Parse(colorSplit[1]), float.Parse(colorSplit[2]), float.Parse(colorSplit[3]));
+                bfp.transform.Find(bfp.name + "_sub").GetComponent<Image>().color = new Color(float.Parse(colorSplit[0], CultureInfo.InvariantCulture), float.Parse(colorSplit[1], CultureInfo.InvariantCulture), float.Parse(colorSplit[2], CultureInfo.InvariantCulture), float.Parse(colorSplit[3], CultureInfo.InvariantCulture));
 
                 bfp.transform.Find(bfp.name + "_sub").GetComponent<CanvasGroup>().alpha = 0;
 
                 bfp.transform.Find(bfp.name + "_sub").GetComponent<Animator>().Play("blackScreenFadeIn");
-                bfp.transform.Find(bfp.name + "_sub").GetComponent<Animator>().speed = 1 / float.Parse(times);
+                bfp.transform.Find(bfp.name + "_sub").GetComponent<Animator>().speed = 1 / float.Parse(times, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -1854,9 +1857,9 @@ public class UIOperator : MonoBehaviour
                 {
                     GameObject tempPan = GameObject.Find("blackFadePanel").gameObject;
 
-                    tempPan.transform.Find(tempPan.name + "_sub").GetComponent<Image>().color = new Color(float.Parse(colorSplit[0]), float.Parse(colorSplit[1]), float.Parse(colorSplit[2]), 1);
+                    tempPan.transform.Find(tempPan.name + "_sub").GetComponent<Image>().color = new Color(float.Parse(colorSplit[0], CultureInfo.InvariantCulture), float.Parse(colorSplit[1], CultureInfo.InvariantCulture), float.Parse(colorSplit[2], CultureInfo.InvariantCulture), 1);
                     tempPan.transform.Find(tempPan.name + "_sub").GetComponent<Animator>().Play("blackScreenFadeOut");
-                    tempPan.transform.Find(tempPan.name + "_sub").GetComponent<Animator>().speed = 1 / float.Parse(times);
+                    tempPan.transform.Find(tempPan.name + "_sub").GetComponent<Animator>().speed = 1 / float.Parse(times, CultureInfo.InvariantCulture);
                     tempPan.name = "fadeOutPanel";
                 }
             }
