@@ -828,6 +828,7 @@ public class PlayControl : MonoBehaviour {
 		} else {
 			if (recenter) {
 				ShowCenter();
+				recenter = false;
 			}
 			mapOn = false;
 			mapCloseButton.GetComponent<Button>().interactable = false;
