@@ -2,7 +2,6 @@
 // (dialogue, choices and switches, objects, item points, the merchant, the level check).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -133,13 +132,8 @@ public class EventTests
 	[Fact]
 	public void AScreenFadeTakesItsDottedTimeOnADeviceWritingDecimalCommas()
 	{
-		// a device's culture as de-DE writes numbers (the tests run without culture data)
-		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-		comma.NumberFormat.NumberDecimalSeparator = ",";
-		comma.NumberFormat.NumberGroupSeparator = ".";
-		try
+		Game.OnDecimalCommas(() =>
 		{
-			CultureInfo.CurrentCulture = comma;
 			Field();
 			Until(() => GameObject.Find("blackFadePanel") == null);
 			Point(Script("0|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
@@ -149,8 +143,7 @@ public class EventTests
 			Assert.Equal(2f, fade.GetComponent<Animator>().speed);
 			Assert.Equal(new Color(0, 0, 0.5f, 1), fade.GetComponent<Image>().color);
 			Assert.Empty(errors);
-		}
-		finally { CultureInfo.CurrentCulture = culture; }
+		});
 	}
 
 	const string Result = "makingResultPanel/makingResultPanel_sub/";

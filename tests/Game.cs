@@ -1,5 +1,6 @@
 // Test helpers: a fresh engine and player data for each test, frames, clicks.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,4 +36,16 @@ public static class Game
 	}
 
 	public static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+
+	// runs `run` on a device whose culture writes numbers as de-DE does (a decimal comma, dotted thousands); the tests
+	// run without culture data, so it is the invariant culture with those separators; the culture is restored after
+	public static void OnDecimalCommas(Action run)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try { run(); }
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
 }

@@ -1,6 +1,5 @@
 // Luna's home: coming home, tapping room objects, the pot, the magic book, the bed, the door and the warp list.
 using System;
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -296,19 +295,13 @@ public class HomeTests
 	[Fact]
 	public void TheMagicBookExplainsACircleOnADeviceWritingDecimalCommas()
 	{
-		// a device's culture as de-DE writes numbers (the tests run without culture data)
-		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-		comma.NumberFormat.NumberDecimalSeparator = ",";
-		comma.NumberFormat.NumberGroupSeparator = ".";
-		try
+		Game.OnDecimalCommas(() =>
 		{
-			CultureInfo.CurrentCulture = comma;
 			AtTheBook();
 			Game.Click(Book + "smallImage_1");
 			ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
 			Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
-		}
-		finally { CultureInfo.CurrentCulture = culture; }
+		});
 	}
 
 	[Fact]
