@@ -284,6 +284,24 @@ public class HomeTests
 		Assert.Equal(43f, d.magicPower[0]);
 		Assert.Equal(4, d.needMPforMagic[0]);
 		Assert.StartsWith("[ 불꽃 마법진 3 ]", Game.Text(Book + "explainText"));
+
+		// the outer circle set off while the book shows the second slot: the first slot's magic is computed again
+		Game.Click(Book + "button_countUp");
+		Choose("m#outc4k+0", "button_setOff");
+		Assert.Equal("m#innc3f+0,m#midc4k+0,", d.magicSlot[0]);
+		Assert.Equal(6, d.needMPforMagic[0]);
+	}
+
+	[Fact]
+	public void TheMagicBookExplainsACircleOnADeviceWritingDecimalCommas()
+	{
+		Game.OnDecimalCommas(() =>
+		{
+			AtTheBook();
+			Game.Click(Book + "smallImage_1");
+			ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
+			Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
+		});
 	}
 
 	[Fact]
@@ -317,6 +335,9 @@ public class HomeTests
 		Assert.Equal(33f, d.magicPower[0]);
 		Game.Click(Book + "button_reset");
 		Assert.Equal(",,", d.magicSlot[0]);
+		Assert.Equal(0f, d.magicPower[0]);
+		Assert.Equal(0, d.needMPforMagic[0]);
+		Assert.Equal(5, d.magicProp[0]);
 	}
 
 	// the camera looks into the pot and is sent back: it comes back and the room objects answer again
