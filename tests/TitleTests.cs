@@ -229,7 +229,7 @@ public class TitleTests
 	[Fact]
 	public void GooglePlaySignsInReportsAchievementsSavesTwoSlotsToTheCloudLoadsThemBackAndSignsOut()
 	{
-		Social.SignOut();
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 		Social.achievements.Clear();
 		string d0 = Diary("LunaHouse_cave", 0, 39), d1 = Diary("Forest", 3, 106);
 		Open("Title", "en", "StartPanel=1", "diary_0=" + d0, "diary_1=" + d1);

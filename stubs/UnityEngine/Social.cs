@@ -1,5 +1,6 @@
 // Stand-in for Unity's Social API and Google Play's sign-in behind it: a local player that signs in at once;
-// achievements reported are kept in memory.
+// achievements reported are kept in memory. Also the Google Play Games platform (GooglePlayGames.PlayGamesPlatform),
+// whose SignOut signs that local player out.
 using System;
 using System.Collections.Generic;
 
@@ -32,7 +33,14 @@ namespace UnityEngine
 			if (callback != null) callback(ok);
 		}
 		public static void ShowAchievementsUI() { }
-		// signing out (Google Play's own call, not in Unity's Social API)
-		public static void SignOut() { user.signedIn = false; }
+	}
+}
+
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform
+	{
+		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+		public void SignOut() { ((UnityEngine.SocialPlatforms.Impl.LocalUser)UnityEngine.Social.localUser).signedIn = false; }
 	}
 }

@@ -20,7 +20,7 @@ public class GPGSManager : MonoBehaviour {
 	}
 
 	public void LogoutGPGS(){
-		Social.SignOut();
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 	}
 
 	public void ShowAchievement(){
