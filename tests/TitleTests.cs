@@ -227,12 +227,12 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void GooglePlaySignsInReportsAchievementsSavesTwoSlotsToTheCloudLoadsThemBackAndSignsOut()
+	public void GooglePlaySignsInReportsAchievementsSavesSlotsToTheCloudLoadsEachBackIntoItsSlotAndSignsOut()
 	{
 		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 		Social.achievements.Clear();
-		string d0 = Diary("LunaHouse_cave", 0, 39), d1 = Diary("Forest", 3, 106);
-		Open("Title", "en", "StartPanel=1", "diary_0=" + d0, "diary_1=" + d1);
+		string d0 = Diary("LunaHouse_cave", 0, 39), d1 = Diary("Forest", 3, 106), d3 = Diary("Forest", 5);
+		Open("Title", "en", "StartPanel=1", "diary_0=" + d0, "diary_1=" + d1, "diary_3=" + d3);
 		Game.Click("button_gpgs");
 		Assert.True(Social.localUser.authenticated);
 		Assert.Equal("Sign out", Game.Text("button_login/Text"));
@@ -248,6 +248,7 @@ public class TitleTests
 		Assert.Null(GameObject.Find("loadingPanel(Clone)"));
 		PlayerPrefs.DeleteKey("diary_0");
 		PlayerPrefs.DeleteKey("diary_1");
+		PlayerPrefs.DeleteKey("diary_3");
 
 		Game.Click("button_cloud");
 		Game.Click("cloudPanel_sub/button_load");
@@ -255,6 +256,8 @@ public class TitleTests
 		Game.Wait(0.5f);
 		Assert.Equal(d0, PlayerPrefs.GetString("diary_0"));
 		Assert.Equal(d1, PlayerPrefs.GetString("diary_1"));
+		Assert.False(PlayerPrefs.HasKey("diary_2")); // the empty slot between stays empty
+		Assert.Equal(d3, PlayerPrefs.GetString("diary_3"));
 
 		Game.Click("button_login");
 		Game.Wait(1);

@@ -168,10 +168,11 @@ namespace UnityEngine
 	}
 
 	// The game's save server stand-in: action=save keeps "datas" in a file under the player's data folder, action=load
-	// answers with what was kept. The request's address is not contacted.
+	// answers with what was kept. The request's address is not contacted; error (a failed request's message) stays null.
 	public class WWW
 	{
 		public string text = string.Empty;
+		public string error;
 		public bool isDone = true;
 		public WWW(string url, WWWForm form)
 		{

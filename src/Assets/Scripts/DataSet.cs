@@ -145,6 +145,7 @@ public class DataSet : MonoBehaviour {
 		form.AddField("savePASS","YOUR_SAVE_PASSWORD");
 		WWW www = new WWW("http://saves.example/saveFiles.php",form);
 		yield return www;
+		if(!string.IsNullOrEmpty(www.error)) yield break;
 		string[] them = www.text.Trim().Split('}');
 		for(int i=0;i<them.Length;i++){
 			if(them[i].Length > 20){
@@ -160,8 +161,9 @@ public class DataSet : MonoBehaviour {
 		form.AddField("savePASS","YOUR_SAVE_PASSWORD");
 		string upString = PlayerPrefs.GetString("diary_0");
 		for(int i=1;i<30;i++){
+			upString = upString+"}";
 			if(PlayerPrefs.GetString("diary_"+i).Length > 20){
-				upString = upString+"}"+PlayerPrefs.GetString("diary_"+i);
+				upString = upString+PlayerPrefs.GetString("diary_"+i);
 			}
 		}
 		form.AddField("datas",upString);
