@@ -110,6 +110,20 @@ public class EventTests
 		Assert.Empty(errors);
 	}
 
+	// an event that fades the field's music out and starts its own before the fade has ended: the new music plays on
+	[Fact]
+	public void EventMusicStartedDuringAFadeOutKeepsPlaying()
+	{
+		DataSet d = Field();
+		Point(Script("0|BGM:StopBGM:2|Wait:1|BGM:BGM_battleBoss:0|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		Game.Wait(4);
+		Assert.Equal("BGM_battleBoss", d.nowBGMname);
+		Assert.True(d.audioSource.isPlaying);
+		Assert.Equal(1, d.audioSource.volume);
+		Assert.Empty(errors);
+	}
+
 	[Fact]
 	public void MiniTalkEmotionInfoIllustrationAndNarrationShowTheirWindows()
 	{

@@ -1191,6 +1191,7 @@ public class DataSet : MonoBehaviour {
 		if(targetName != "StopBGM"){
 			if(bgmOption && nowBGMname != targetName){
 				nowBGMname = targetName;
+				SetVolumeNormal();
 				bgm = Resources.Load("Sounds/" + targetName.Replace(".mp3",string.Empty).Replace(".ogg",string.Empty)) as AudioClip;
 				audioSource.clip = bgm;
 				audioSource.loop = true;
