@@ -1,4 +1,5 @@
 // The diary: save in a slot, load a slot, clear a slot (DiaryPanel with DataSet.Save / SetLoadedFile).
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +112,43 @@ public class DiaryTests
 		Assert.True(d.switchList[39]);
 		Assert.Equal("3,0,-2", d.savedPosition);
 		Assert.Null(GameObject.Find("diaryPanel"));
+	}
+
+	// a culture that writes numbers as de-DE does (the tests run without the system's culture data), until disposed
+	internal sealed class DecimalComma : System.IDisposable
+	{
+		readonly CultureInfo before = CultureInfo.CurrentCulture;
+		internal DecimalComma()
+		{
+			CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			comma.NumberFormat.NumberGroupSeparator = ".";
+			CultureInfo.CurrentCulture = comma;
+		}
+		public void Dispose() { CultureInfo.CurrentCulture = before; }
+	}
+
+	// on a device whose numbers use a decimal comma, the diary keeps Luna's place and a load puts her back there
+	[Fact]
+	public void ALoadedFieldDiaryPutsLunaWhereSheWasUnderADecimalCommaCulture()
+	{
+		using DecimalComma comma = new DecimalComma();
+		DataSet d = HouseDiary();
+		Application.loadedLevelName = "Village_babellia";
+		d.playerObj.transform.position = new Vector3(3.5f, 0, -2.25f);
+		d.Save(2);
+		string saved = PlayerPrefs.GetString("diary_2");
+
+		d = World("Title");
+		PlayerPrefs.SetString("diary_2", saved);
+		OpenDiary(d, false);
+		Game.Click(Slots + "2");
+		Game.Click("questionPanel_YN/questionPanel_YN_sub/button_yes");
+		Game.Wait(2.5f);
+		Assert.Equal("Village_babellia", Application.loadedLevelName);
+		FieldScene.Build();
+		Game.Wait(0.5f);
+		Assert.Equal(new Vector3(3.5f, 0, -2.25f), Game.Find("playerObj").transform.position);
 	}
 
 	[Fact]

@@ -218,8 +218,10 @@ public class FieldTests
 	[Fact]
 	public void TheTentRestsLunaSavesAndReloadsTheScene()
 	{
+		using DiaryTests.DecimalComma comma = new DiaryTests.DecimalComma(); // Luna's place is kept as a diary keeps it
 		Game.Reset();
 		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
+		Game.Find("playerObj").transform.position = new Vector3(2.5f, 0, 3);
 		d.worldTime = 100; d.hp = 10; d.mp = 2;
 
 		// as the item box does when the tent is used
@@ -239,7 +241,7 @@ public class FieldTests
 		Assert.Equal("일기 쓰기", Game.Text("diaryPanel/diaryPanel_sub/TitleText"));
 		Game.Click("diaryPanel/diaryPanel_sub/Scroll View/Viewport/Content/diaryButton_0");
 		Game.Click("questionPanel_YN_diary/questionPanel_YN_diary_sub/button_yes");
-		Assert.Equal("2,0,3", PlayerPrefs.GetString("diary_0").Split('|')[44]);
+		Assert.Equal("2.5,0,3", PlayerPrefs.GetString("diary_0").Split('|')[44]);
 		Assert.False(d.tenting);
 
 		// the diary's close after saving: the scene loads again, Luna back where the tent stood
@@ -249,7 +251,7 @@ public class FieldTests
 
 		FieldScene.Build();
 		Game.Wait(0.5f);
-		Assert.Equal(new Vector3(2, 0, 3), Game.Find("playerObj").transform.position);
+		Assert.Equal(new Vector3(2.5f, 0, 3), Game.Find("playerObj").transform.position);
 		Assert.Equal("HP와 MP가 모두 회복되었다.", Game.Text("panel_infoTextWindow/panel_infoTextWindow_sub/Text").Trim());
 	}
 }

@@ -262,8 +262,8 @@ public class ItemBoxPanel : MonoBehaviour
 							dataSet.playerObjName = nowTargetID;
 							GameObject.Find ("SystemManager").GetComponent<EventOperator> ().ScreenColorEffect ("0,0,0,1", "2");
 							takeImmediately = true;
-							dataSet.iniStartPos = dataSet.playerObj.transform.position.x + "," + dataSet.playerObj.transform.position.y + ","
-							+ dataSet.playerObj.transform.position.z;
+							dataSet.iniStartPos = dataSet.playerObj.transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + dataSet.playerObj.transform.position.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + ","
+							+ dataSet.playerObj.transform.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 							dataSet.iniStartAngle = dataSet.playerObj.transform.rotation.eulerAngles.y.ToString ();
 							Invoke ("ResetScene", 2);
 							useItem = true;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -502,7 +503,7 @@ public class DataSet : MonoBehaviour {
 			if(playerObj == null){
 				playerObj = GameObject.Find("luna_tenting").gameObject;
 			}
-			string playerPosition = playerObj.transform.position.x+","+playerObj.transform.position.y+","+playerObj.transform.position.z;
+			string playerPosition = playerObj.transform.position.x.ToString(CultureInfo.InvariantCulture)+","+playerObj.transform.position.y.ToString(CultureInfo.InvariantCulture)+","+playerObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
 			string nowHomeString = Application.loadedLevelName;
 			if(instDiaryTitle != null && instDiaryTitle.Length > 0){
 				nowHomeString = nowHomeString+","+instDiaryTitle;
@@ -765,7 +766,7 @@ public class DataSet : MonoBehaviour {
 						setPos = GameObject.Find("startPoint").transform.position;
 					}else{
 						string[] posXYZ = iniStartPos.Split(',');
-						setPos = new Vector3(float.Parse(posXYZ[0]),float.Parse(posXYZ[1]),float.Parse(posXYZ[2]));
+						setPos = new Vector3(float.Parse(posXYZ[0],CultureInfo.InvariantCulture),float.Parse(posXYZ[1],CultureInfo.InvariantCulture),float.Parse(posXYZ[2],CultureInfo.InvariantCulture));
 						iniStartPos = string.Empty;
 					}
 				}else{

@@ -328,7 +328,7 @@ public class PlayControl : MonoBehaviour {
 		CloseCenter();
 		
 		dataSet.iniStartAngle = playerTrans.rotation.eulerAngles.y.ToString();
-		dataSet.iniStartPos = playerTrans.position.x + "," + playerTrans.position.y + "," + playerTrans.position.z;
+		dataSet.iniStartPos = playerTrans.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + playerTrans.position.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + playerTrans.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		
 		sObj = Instantiate(Resources.Load ("Character/luna_tenting1")as GameObject,playerTrans.position, Quaternion.Euler(0,134.0f,0)) as GameObject;
 		sObj.name = "luna_tenting";
