@@ -122,6 +122,7 @@ public class DataSet : MonoBehaviour {
 	public bool noAfterWarpTalk;
 	GameObject tipButton;
 	public string instString;
+	string instBGMString;
 	string tipString = string.Empty;
 	bool constantFootSound;
 	public string nowBGMname;
@@ -499,7 +500,7 @@ public class DataSet : MonoBehaviour {
 			saveBool = false;
 		}
 
-		if(playerObj && saveBool || tenting){
+		if((playerObj || tenting) && saveBool){
 			if(playerObj == null){
 				playerObj = GameObject.Find("luna_tenting").gameObject;
 			}
@@ -625,7 +626,7 @@ public class DataSet : MonoBehaviour {
 		string objString = obj.GetComponent<EventLoader>().eventName+Mathf.Floor(obj.transform.position.x*100);
 		int breakNum = 0;
 		for(int i=0;i<regenList.Count;i++){
-			if(regenList[i].Contains(objString)){
+			if(regenList[i].StartsWith(objString+"+")){
 				breakNum = i;
 				num = int.Parse(regenList[i].Split('+')[1]);
 				break;
@@ -1028,7 +1029,7 @@ public class DataSet : MonoBehaviour {
 					}
 				}
 			}
-			magicList.Add (id+"+"+(miniMax+i));
+			magicList.Add (id+"+"+miniMax);
 		}
 	}
 
@@ -1180,12 +1181,12 @@ public class DataSet : MonoBehaviour {
 	}
 
 	public void PlayBGMDelay(string targetName,float times){
-		instString = targetName;
+		instBGMString = targetName;
 		Invoke("PlayAfterBGM",times);
 	}
 
 	void PlayAfterBGM(){
-		PlayBGM(instString,1.0f);
+		PlayBGM(instBGMString,1.0f);
 	}
 
 	public void PlayBGM(string targetName,float fadeTime){
