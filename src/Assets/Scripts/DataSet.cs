@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -121,6 +122,7 @@ public class DataSet : MonoBehaviour {
 	public bool noAfterWarpTalk;
 	GameObject tipButton;
 	public string instString;
+	string instBGMString;
 	string tipString = string.Empty;
 	bool constantFootSound;
 	public string nowBGMname;
@@ -145,6 +147,7 @@ public class DataSet : MonoBehaviour {
 		form.AddField("savePASS","YOUR_SAVE_PASSWORD");
 		WWW www = new WWW("http://saves.example/saveFiles.php",form);
 		yield return www;
+		if(!string.IsNullOrEmpty(www.error)) yield break;
 		string[] them = www.text.Trim().Split('}');
 		for(int i=0;i<them.Length;i++){
 			if(them[i].Length > 20){
@@ -160,8 +163,9 @@ public class DataSet : MonoBehaviour {
 		form.AddField("savePASS","YOUR_SAVE_PASSWORD");
 		string upString = PlayerPrefs.GetString("diary_0");
 		for(int i=1;i<30;i++){
+			upString = upString+"}";
 			if(PlayerPrefs.GetString("diary_"+i).Length > 20){
-				upString = upString+"}"+PlayerPrefs.GetString("diary_"+i);
+				upString = upString+PlayerPrefs.GetString("diary_"+i);
 			}
 		}
 		form.AddField("datas",upString);
@@ -496,11 +500,11 @@ public class DataSet : MonoBehaviour {
 			saveBool = false;
 		}
 
-		if(playerObj && saveBool || tenting){
+		if((playerObj || tenting) && saveBool){
 			if(playerObj == null){
 				playerObj = GameObject.Find("luna_tenting").gameObject;
 			}
-			string playerPosition = playerObj.transform.position.x+","+playerObj.transform.position.y+","+playerObj.transform.position.z;
+			string playerPosition = playerObj.transform.position.x.ToString(CultureInfo.InvariantCulture)+","+playerObj.transform.position.y.ToString(CultureInfo.InvariantCulture)+","+playerObj.transform.position.z.ToString(CultureInfo.InvariantCulture);
 			string nowHomeString = Application.loadedLevelName;
 			if(instDiaryTitle != null && instDiaryTitle.Length > 0){
 				nowHomeString = nowHomeString+","+instDiaryTitle;
@@ -622,7 +626,7 @@ public class DataSet : MonoBehaviour {
 		string objString = obj.GetComponent<EventLoader>().eventName+Mathf.Floor(obj.transform.position.x*100);
 		int breakNum = 0;
 		for(int i=0;i<regenList.Count;i++){
-			if(regenList[i].Contains(objString)){
+			if(regenList[i].StartsWith(objString+"+")){
 				breakNum = i;
 				num = int.Parse(regenList[i].Split('+')[1]);
 				break;
@@ -763,7 +767,7 @@ public class DataSet : MonoBehaviour {
 						setPos = GameObject.Find("startPoint").transform.position;
 					}else{
 						string[] posXYZ = iniStartPos.Split(',');
-						setPos = new Vector3(float.Parse(posXYZ[0]),float.Parse(posXYZ[1]),float.Parse(posXYZ[2]));
+						setPos = new Vector3(float.Parse(posXYZ[0],CultureInfo.InvariantCulture),float.Parse(posXYZ[1],CultureInfo.InvariantCulture),float.Parse(posXYZ[2],CultureInfo.InvariantCulture));
 						iniStartPos = string.Empty;
 					}
 				}else{
@@ -1025,7 +1029,7 @@ public class DataSet : MonoBehaviour {
 					}
 				}
 			}
-			magicList.Add (id+"+"+(miniMax+i));
+			magicList.Add (id+"+"+miniMax);
 		}
 	}
 
@@ -1177,18 +1181,19 @@ public class DataSet : MonoBehaviour {
 	}
 
 	public void PlayBGMDelay(string targetName,float times){
-		instString = targetName;
+		instBGMString = targetName;
 		Invoke("PlayAfterBGM",times);
 	}
 
 	void PlayAfterBGM(){
-		PlayBGM(instString,1.0f);
+		PlayBGM(instBGMString,1.0f);
 	}
 
 	public void PlayBGM(string targetName,float fadeTime){
 		if(targetName != "StopBGM"){
 			if(bgmOption && nowBGMname != targetName){
 				nowBGMname = targetName;
+				SetVolumeNormal();
 				bgm = Resources.Load("Sounds/" + targetName.Replace(".mp3",string.Empty).Replace(".ogg",string.Empty)) as AudioClip;
 				audioSource.clip = bgm;
 				audioSource.loop = true;
