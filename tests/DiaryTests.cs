@@ -1,5 +1,4 @@
 // The diary: save in a slot, load a slot, clear a slot (DiaryPanel with DataSet.Save / SetLoadedFile).
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -114,25 +113,11 @@ public class DiaryTests
 		Assert.Null(GameObject.Find("diaryPanel"));
 	}
 
-	// a culture that writes numbers as de-DE does (the tests run without the system's culture data), until disposed
-	internal sealed class DecimalComma : System.IDisposable
-	{
-		readonly CultureInfo before = CultureInfo.CurrentCulture;
-		internal DecimalComma()
-		{
-			CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-			comma.NumberFormat.NumberDecimalSeparator = ",";
-			comma.NumberFormat.NumberGroupSeparator = ".";
-			CultureInfo.CurrentCulture = comma;
-		}
-		public void Dispose() { CultureInfo.CurrentCulture = before; }
-	}
-
 	// on a device whose numbers use a decimal comma, the diary keeps Luna's place and a load puts her back there
 	[Fact]
 	public void ALoadedFieldDiaryPutsLunaWhereSheWasUnderADecimalCommaCulture()
 	{
-		using DecimalComma comma = new DecimalComma();
+		using DecimalCommas comma = new DecimalCommas();
 		DataSet d = HouseDiary();
 		Application.loadedLevelName = "Village_babellia";
 		d.playerObj.transform.position = new Vector3(3.5f, 0, -2.25f);

@@ -146,18 +146,16 @@ public class EventTests
 	[Fact]
 	public void AScreenFadeTakesItsDottedTimeOnADeviceWritingDecimalCommas()
 	{
-		Game.OnDecimalCommas(() =>
-		{
-			Field();
-			Until(() => GameObject.Find("blackFadePanel") == null);
-			Point(Script("0|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
-			Walk(new Vector3(2, 0, 14), 0);
-			GameObject fade = WaitFor("blackFadePanel/blackFadePanel_sub");
-			Assert.Equal("blackScreenFadeIn", fade.GetComponent<Animator>().state);
-			Assert.Equal(2f, fade.GetComponent<Animator>().speed);
-			Assert.Equal(new Color(0, 0, 0.5f, 1), fade.GetComponent<Image>().color);
-			Assert.Empty(errors);
-		});
+		using DecimalCommas comma = new DecimalCommas();
+		Field();
+		Until(() => GameObject.Find("blackFadePanel") == null);
+		Point(Script("0|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Walk(new Vector3(2, 0, 14), 0);
+		GameObject fade = WaitFor("blackFadePanel/blackFadePanel_sub");
+		Assert.Equal("blackScreenFadeIn", fade.GetComponent<Animator>().state);
+		Assert.Equal(2f, fade.GetComponent<Animator>().speed);
+		Assert.Equal(new Color(0, 0, 0.5f, 1), fade.GetComponent<Image>().color);
+		Assert.Empty(errors);
 	}
 
 	const string Result = "makingResultPanel/makingResultPanel_sub/";

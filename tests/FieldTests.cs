@@ -240,7 +240,7 @@ public class FieldTests
 	[Fact]
 	public void TheTentRestsLunaSavesAndReloadsTheScene()
 	{
-		using DiaryTests.DecimalComma comma = new DiaryTests.DecimalComma(); // Luna's place is kept as a diary keeps it
+		using DecimalCommas comma = new DecimalCommas(); // Luna's place is kept as a diary keeps it
 		Game.Reset();
 		DataSet d = FieldScene.Enter().GetComponent<DataSet>();
 		Game.Find("playerObj").transform.position = new Vector3(2.5f, 0, 3);

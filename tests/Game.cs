@@ -36,16 +36,19 @@ public static class Game
 	}
 
 	public static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+}
 
-	// runs `run` on a device whose culture writes numbers as de-DE does (a decimal comma, dotted thousands); the tests
-	// run without culture data, so it is the invariant culture with those separators; the culture is restored after
-	public static void OnDecimalCommas(Action run)
+// a device whose culture writes numbers as de-DE does (a decimal comma, dotted thousands) until disposed; the tests run
+// without culture data, so it is the invariant culture with those separators
+public sealed class DecimalCommas : IDisposable
+{
+	readonly CultureInfo before = CultureInfo.CurrentCulture;
+	public DecimalCommas()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
 		comma.NumberFormat.NumberDecimalSeparator = ",";
 		comma.NumberFormat.NumberGroupSeparator = ".";
 		CultureInfo.CurrentCulture = comma;
-		try { run(); }
-		finally { CultureInfo.CurrentCulture = culture; }
 	}
+	public void Dispose() { CultureInfo.CurrentCulture = before; }
 }

@@ -295,13 +295,11 @@ public class HomeTests
 	[Fact]
 	public void TheMagicBookExplainsACircleOnADeviceWritingDecimalCommas()
 	{
-		Game.OnDecimalCommas(() =>
-		{
-			AtTheBook();
-			Game.Click(Book + "smallImage_1");
-			ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
-			Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
-		});
+		using DecimalCommas comma = new DecimalCommas();
+		AtTheBook();
+		Game.Click(Book + "smallImage_1");
+		ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
+		Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
 	}
 
 	[Fact]
