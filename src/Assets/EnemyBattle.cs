@@ -81,7 +81,7 @@ public class EnemyBattle : MonoBehaviour
 		}
 		if(toIniPos)
 		{
-			if(agent.remainingDistance == 0)
+			if(!agent.pathPending && agent.remainingDistance < 0.1f)
 			{
 				transform.LookAt(dataSet.playerObj.transform.position);
 				// 각도 조정
@@ -520,10 +520,10 @@ public class EnemyBattle : MonoBehaviour
 					}
 				}
 			}
-			if(tmpDmg == 0 || tmpDmg < dataSet.str * 1.5f) // 서포트 마법만 들고 있는 나이트메어상대로도 물공 태클을 치지는 않게함.
+			if(tmpDmg == 0 || tmpDmg < dataSet.str * 1.5f) // 서포트 마법만 들고 있는 나이트메어상대로는 쓸 마법이 없으니 연타가 적어도 물공 태클을 침.
 			{
 				// 물리태클필요
-				if(dataSet.addedAttackTime > 3) // 연타횟수가 4보다 작으면 전히를 쓰지 않음.
+				if(dataSet.addedAttackTime > 3 || tmpDmg == 0) // 연타횟수가 4보다 작으면 전히를 쓰지 않음. 쓸 마법이 없으면 씀.
 				{
 					tmpDmg = Mathf.Floor(dataSet.str * dataSet.weaponStrEffect 
 						+ dataSet.sp * dataSet.weaponStrBySPEffect);
