@@ -352,6 +352,7 @@ public class SubPlayer : MonoBehaviour
 				transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().enabled = false;
 				Instantiate(Resources.Load("Effect/summonEffect") as GameObject, transform.position, Quaternion.identity);
 				power = 200f + UnityEngine.Random.Range(dataSet.sp * 3.5f, dataSet.sp * 5f);
+				SetDashTargetObj();
 				Invoke("SummonNuke", 0.7f);
 			}
 			break;
@@ -880,8 +881,9 @@ public class SubPlayer : MonoBehaviour
 			{
 				if (!selfDashAttack)
 				{
-					if (player.agent.remainingDistance == 0f)
+					if (player.agent.remainingDistance < 0.1f)
 					{
+						player.agent.speed = iniSpeed;
 						player.Animate("idle", 0.1f);
 						playerObj.transform.LookAt(dashTargetObj.transform.position);
 						playerObj.transform.rotation = Quaternion.Euler(0f, playerObj.transform.rotation.eulerAngles.y, 0f);
@@ -995,7 +997,7 @@ public class SubPlayer : MonoBehaviour
 			Instantiate(Resources.Load("Effect/attackNormalEffect") as GameObject, dashTargetObj.transform.position, Quaternion.identity);
 		}
 		bs.ShakeScreen(0.12f, 1f);
-		if (!selfDashAttack)
+		if (attackWithPlayerMode)
 		{
 			Invoke("ToIniPos", 0.8f);
 		}
