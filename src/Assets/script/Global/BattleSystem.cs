@@ -263,6 +263,7 @@ public class BattleSystem : MonoBehaviour {
 		nowTurnNum = next;
 		wideCameraMode = false;
 		noWideCameraMode = false;
+		cameraObj.GetComponent<Camera>().fieldOfView = basicSight;
 
 		if(next < playerNum){
 			EnemyTurn();
@@ -309,14 +310,20 @@ public class BattleSystem : MonoBehaviour {
 			return;
 		}
 		//ルナの後に行動するゲスト・パット
-		if(nowTurnNum == playerNum && !afterFriendPlayerTurn && !afterSubPlayerTurn){
-			if(friendPlayer && friendPlayer.GetComponent<SubPlayer>().actAfterPlayerTurn){
+		if(nowTurnNum == playerNum && !afterSubPlayerTurn){
+			if(friendPlayer && !afterFriendPlayerTurn && friendPlayer.GetComponent<SubPlayer>().actAfterPlayerTurn){
 				afterFriendPlayerTurn = true;
 				friendPlayer.GetComponent<SubPlayer>().Act();
 				return;
 			}
 			if(subPlayer && subPlayer.GetComponent<SubPlayer>().actAfterPlayerTurn){
 				afterSubPlayerTurn = true;
+				//ゲストの後: ゲストのSubPlayer.EndTurnが印を消すので、パット自身の順番として行動する
+				if(afterFriendPlayerTurn){
+					nowTurnNum = playerNum + 1;
+					turnActing = true;
+					subTurn = true;
+				}
 				subPlayer.GetComponent<SubPlayer>().Act();
 				return;
 			}
