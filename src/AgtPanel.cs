@@ -52,7 +52,7 @@ public class AgtPanel : MonoBehaviour
     private void StopAgting()
     {
         agting = false;
-
+        minSetting = false;
 
     }
     //agt系数最大的图标会闪烁变大
@@ -109,7 +109,7 @@ public class AgtPanel : MonoBehaviour
                             }
                             oriAGT = oldMinLength;
                         }
-                        float actScale = lineLength * (bs.agtList[i] - oriAGT) / (bs.agtList[maxAGT] - oriAGT);
+                        float actScale = bs.agtList[maxAGT] == oriAGT ? lineLength : lineLength * (bs.agtList[i] - oriAGT) / (bs.agtList[maxAGT] - oriAGT);
 
                         RectTransform nowRecT = imageList[i].GetComponent<RectTransform>();
                         //当该图标RectTransform.x与应该的位置坐标有误差时，进行移动。
