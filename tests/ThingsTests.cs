@@ -19,6 +19,22 @@ public class ThingsTests
 		return g;
 	}
 
+	// a wolf playing its clips by T (Animator or Animation), with a Beast mouth, comes upon the animal of a hunt point
+	// at (-6,0,-6); returns the animal
+	static GameObject WolfMeetsTheAnimal<T>() where T : Component
+	{
+		GameObject wolf = Put("wolf", new Vector3(-6, 0, -1));
+		wolf.AddComponent<T>();
+		GameObject mouth = Put("mouth", wolf.transform.position, 1);
+		mouth.transform.SetParent(wolf.transform);
+		mouth.AddComponent<Beast>().master = wolf;
+		Game.Wait(1.5f);
+		GameObject animal = Game.Find("animal_-60-60");
+		wolf.transform.position = new Vector3(-6, 0, -5.5f);
+		Game.Wait(1f);
+		return animal;
+	}
+
 	static GameObject Luna() { return Game.Find("playerObj"); }
 	static void PutLuna(float x, float z) { Luna().GetComponent<NavMeshAgent>().Warp(new Vector3(x, 0, z)); }
 	static void WalkTo(float x, float z) { Luna().GetComponent<NavMeshAgent>().SetDestination(new Vector3(x, 0, z)); }
@@ -315,16 +331,8 @@ public class ThingsTests
 			h.animalNum = "0";
 			h.itemID = "rabitMeat";
 		}
-		GameObject wolf = Put("wolf", new Vector3(-6, 0, -1));
-		wolf.AddComponent<Animator>();
-		GameObject mouth = Put("mouth", wolf.transform.position, 1);
-		mouth.transform.SetParent(wolf.transform);
-		mouth.AddComponent<Beast>().master = wolf;
-		Game.Wait(1.5f);
-		GameObject eaten = Game.Find("animal_-60-60");
-		wolf.transform.position = new Vector3(-6, 0, -5.5f);
-		Game.Wait(1f);
-		Assert.Equal("attack", wolf.GetComponent<Animator>().state);
+		GameObject eaten = WolfMeetsTheAnimal<Animator>();
+		Assert.Equal("attack", Game.Find("wolf").GetComponent<Animator>().state);
 		Assert.Equal("lose", eaten.GetComponent<Animator>().state);
 		Assert.Equal(0, d.CountItem("rabitMeat"));
 		Assert.Null(GameObject.Find("tuto1(Clone)"));
@@ -333,6 +341,20 @@ public class ThingsTests
 		Game.Wait(2f);
 		Assert.Equal(1, d.CountItem("rabitMeat"));
 		Assert.Equal(Luna().transform.position, Game.Find("tuto1(Clone)").transform.position);
+	}
+
+	// a beast whose master plays its clips by Animation bites with it
+	[Fact]
+	public void BeastBitesWithItsMastersAnimation()
+	{
+		Game.Reset();
+		FieldScene.Enter();
+		HuntEvent h = Put("huntPoint", new Vector3(-6, 0, -6)).AddComponent<HuntEvent>();
+		h.animalNum = "0";
+		h.itemID = "rabitMeat";
+		GameObject eaten = WolfMeetsTheAnimal<Animation>();
+		Assert.Equal("attack", Game.Find("wolf").GetComponent<Animation>().clipName);
+		Assert.Equal("lose", eaten.GetComponent<Animator>().state);
 	}
 
 	// faults: the wrong pet leaves the turtle be; the pet sent away before it turns round makes it cross

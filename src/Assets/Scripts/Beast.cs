@@ -43,7 +43,7 @@ public class Beast : MonoBehaviour {
 
 	//アニメ
 	void Animate(){
-		if(GetComponent <Animation>()){
+		if(master.GetComponent <Animation>()){
 			master.GetComponent <Animation>().Play("attack");
 		}else{
 			master.GetComponent <Animator>().Play("attack");
