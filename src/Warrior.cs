@@ -110,7 +110,7 @@ public class Warrior : MonoBehaviour {
 	}
 	
 	void CheckingRemainingDistanceToAnimateIdle(){
-		if (agent.remainingDistance == 0){
+		if (agent.remainingDistance < 0.1f){
 			if(GetComponent<Animator>()) GetComponent<Animator>().CrossFade("idle", 0.2f);
 			else GetComponent<Animation>().CrossFade("idle", 0.2f);
 			stopChecking = false;

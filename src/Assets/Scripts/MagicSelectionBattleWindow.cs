@@ -102,6 +102,9 @@ public class MagicSelectionBattleWindow : MonoBehaviour
 		{
 				dataSet.mp -= dataSet.needMPforMagic [slotNum];
 				dataSet.hp += dataSet.magicPower [slotNum];
+				if (dataSet.hp > dataSet.maxHp) {
+						dataSet.hp = dataSet.maxHp;
+				}
 				battleSystem.ShowGreenText (dataSet.playerObj, "HP+" + dataSet.magicPower [slotNum]);
 			
 				string magicNum = dataSet.magicSlot [slotNum].Split (',') [0].Split ('+') [0];
