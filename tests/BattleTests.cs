@@ -241,6 +241,19 @@ public class BattleTests
 		Assert.Equal(new[] { "ballbat-pat", "badRabit-pat" }, d.animalList);
 	}
 
+	// grayWolf-pat runs Luna at the enemy (STR x1.75, less its defence 1) and she is back at her own speed
+	[Fact]
+	public void APatThatDashesWithLunaGivesHerBackHerSpeed()
+	{
+		DataSet d = Field("badRabit-pat", data => { data.nowAnimalName = "grayWolf-pat"; data.str = 20; });
+		float speed = d.playerObj.GetComponent<NavMeshAgent>().speed;
+		BattleSystem bs = Meet(d);
+
+		WaitCommand(bs);
+		Assert.Equal(40 - (35 - 1), bs.hpList[0]);
+		Assert.Equal(speed, d.playerObj.GetComponent<NavMeshAgent>().speed);
+	}
+
 	[Fact]
 	public void KateDrainsLunaByMagicHealsHerselfByAsMuchAndIsBeaten()
 	{
@@ -277,6 +290,46 @@ public class BattleTests
 		Assert.Equal(1200 - 180 - 1 - (225 - 20), bs.hpList[0]);
 	}
 
+	// crown walks up to Luna, strikes and walks back: it stands idle only once back at its place, still in its turn
+	[Fact]
+	public void CrownWalksBackToItsPlaceBeforeItsTurnEnds()
+	{
+		DataSet d = Field("crown", data => { data.maxHp = 2000; data.hp = 2000; });
+		BattleSystem bs = Meet(d);
+		WaitCommand(bs);
+		GameObject crown = bs.enemyObj[0];
+		Vector3 start = crown.transform.position;
+		Animator anim = crown.GetComponent<Animator>();
+
+		Game.Click(Cmd + "button_attack");
+		for (int i = 0; i < 200 && anim.state != "attack"; i++) Engine.Step(0.05f);
+		for (int i = 0; i < 200 && anim.state != "idle"; i++) Engine.Step(0.05f);
+		Assert.Equal(start.ToString(), crown.transform.position.ToString());
+		Assert.Equal(0, bs.nowTurnNum);
+		Assert.True(bs.cameraTraceForNowEnemy);
+		Assert.True(WaitCommand(bs));
+	}
+
+	// Luna's double (EventOperator.MakeLuna2) has no magic of Luna's to turn on her: she runs at her, strikes
+	// (STR x weapon, less Luna's DEF) and walks back to her place
+	[Fact]
+	public void LunasDoubleWithNoMagicToCastStrikesAndWalksBack()
+	{
+		DataSet d = Field("luna2", data => { data.maxHp = 2000; data.hp = 2000; data.str = 40; });
+		new GameObject("mPoint0").transform.position = new Vector3(2, 0, 10);
+		GameObject.Find("battlePoint").GetComponent<EventLoader>().eventList =
+			"0|SendMessageToTarget:SystemManager:MakeLuna2:|AddComponentAndSendMessageToTarget:luna2:::Warrior|Battle:luna2|EndEvent:End".Split('|');
+		d.playerObj.GetComponent<NavMeshAgent>().SetDestination(new Vector3(2, 0, 6));
+		Game.Wait(2f);
+		BattleSystem bs = d.GetComponent<BattleSystem>();
+		Assert.Equal("luna2", bs.enemyObj[0].name);
+		Assert.Equal(0, bs.nowTurnNum);
+
+		Assert.True(WaitCommand(bs));
+		Assert.Equal(2000 - (Mathf.Floor(40 * d.weaponStrEffect + d.sp * d.weaponStrBySPEffect) - d.def), d.hp);
+		Assert.Equal(new Vector3(2, 0, 10), bs.enemyObj[0].transform.position);
+	}
+
 	// ---- rules and branches ----
 
 	[Fact]
@@ -286,6 +339,17 @@ public class BattleTests
 		BattleSystem bs = Meet(d, false);
 		Assert.False(bs.battleStart);
 		NothingGivenAndThePointWaits(d, "slime");
+	}
+
+	// all at the same AGT: every icon of the order bar stands at its act point
+	[Fact]
+	public void WithEqualAgtsTheOrderBarIconsStandAtTheActPoint()
+	{
+		DataSet d = Field("slime,slime", data => data.agt = 3);
+		BattleSystem bs = Meet(d);
+		Assert.Equal(new float[] { 3, 3, 3 }, bs.agtList);
+		for (int i = 0; i < 3; i++)
+			Assert.Equal(300, Game.Find("agtPanel/image_" + i).GetComponent<RectTransform>().anchoredPosition.x);
 	}
 
 	[Fact]
@@ -353,5 +417,63 @@ public class BattleTests
 		Assert.Equal(50, d.hp);
 		Assert.Equal(1, bs.nowTurnNum);
 		Assert.False(bs.friendPlayerBeforeActed);
+	}
+
+	// a guest (pieberry) and a pat set to act after Luna both act after each of her turns; the pat heals 20% MP
+	[Fact]
+	public void AGuestAndAPatActingAfterLunaBothActAfterEachOfHerTurns()
+	{
+		DataSet d = Field("crown", data => { data.nowAnimalName = "blueBird-pat"; data.maxHp = 5000; data.hp = 5000; data.maxMp = 100; data.mp = 0; });
+		BattleSystem bs = d.GetComponent<BattleSystem>();
+		bs.subPlayer.GetComponent<SubPlayer>().actAfterPlayerTurn = true;
+		GameObject pieberry = new GameObject("pieberry");
+		pieberry.transform.position = new Vector3(3, 0, 4);
+		pieberry.AddComponent<Animator>();
+		pieberry.AddComponent<NavMeshAgent>();
+		pieberry.AddComponent<SubPlayer>().SetStart("pieberry");
+		Meet(d);
+		Assert.Equal(new float[] { 6, 5 }, bs.agtList);
+
+		WaitCommand(bs);
+		Game.Click(Cmd + "button_attack");
+		WaitCommand(bs);
+		Assert.Equal("fire", bs.nowMagicType);
+		Assert.Equal(20, d.mp);
+		Game.Click(Cmd + "button_attack");
+		WaitCommand(bs);
+		Assert.Equal(40, d.mp);
+	}
+
+	// blackJoe (allowed by the scene's Canvas) takes the enemy's blows; after three it summons its nuke on the living
+	// enemy, and Luna stays where she is
+	[Fact]
+	public void BlackJoesNukeHitsTheLivingEnemyAndLeavesLunaInPlace()
+	{
+		DataSet d = Field("slime,crown", data =>
+		{
+			Game.Find("Canvas").GetComponent<CanvasStarter>().blackJoeOk = true;
+			data.nowAnimalName = "blackJoe";
+			data.maxHp = 5000; data.hp = 5000; data.str = 100;
+			data.myItemList.Add("portion_hp+9");
+		});
+		BattleSystem bs = Meet(d);
+		SubPlayer joe = bs.subPlayer.GetComponent<SubPlayer>();
+		WaitCommand(bs);
+		while (joe.blackJoeHit < 3)
+		{
+			Game.Click(Cmd + "button_attack");
+			WaitCommand(bs);
+		}
+		Assert.Equal(0, bs.hpList[0]);
+		Vector3 luna = d.playerObj.transform.position;
+		float crown = bs.hpList[1];
+		Game.Click(Cmd + "button_item");
+		Game.Wait(0.3f);
+		Game.Click("itemBoxPanel/itemBoxPanel_sub/itemListPanel/Viewport/Content/button_listItem_count(Clone)");
+		Game.Wait(0.3f);
+		Game.Click("itemInfoPanel/itemInfoPanel_sub/button_use");
+		Assert.True(WaitCommand(bs));
+		Assert.True(bs.hpList[1] < crown);
+		Assert.Equal(luna, d.playerObj.transform.position);
 	}
 }
