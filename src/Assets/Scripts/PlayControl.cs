@@ -1067,7 +1067,7 @@ public class PlayControl : MonoBehaviour {
 	}
 	
 	void WarpTalk(){
-		if(playerTrans.rotation.eulerAngles.y == 150){
+		if(Mathf.Round(playerTrans.rotation.eulerAngles.y) == 150){
 		ui.MiniTalkWindow(playerObj,"288");
 		GameObject.Find ("miniTalkBox/Image").GetComponent<itemMiniPopSprite>().enabled = false;
 		}
