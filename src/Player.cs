@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Player : MonoBehaviour {
 	public DataSet dataSet;
@@ -657,20 +658,20 @@ public class Player : MonoBehaviour {
 	}
 	void UseHP_percent(string s){
 		Time.timeScale = 1f;
-		dataSet.hp -= Mathf.Floor(dataSet.maxHp *float.Parse(s)+1f);
+		dataSet.hp -= Mathf.Floor(dataSet.maxHp *float.Parse(s, CultureInfo.InvariantCulture)+1f);
 		if(dataSet.hp < 0f){
 			dataSet.hp = 0f;
 		}
 	}
 	void UseMP_percent(string s){
 		Time.timeScale = 1f;
-		dataSet.mp -= Mathf.Floor(dataSet.maxMp * float.Parse(s)+1f);
+		dataSet.mp -= Mathf.Floor(dataSet.maxMp * float.Parse(s, CultureInfo.InvariantCulture)+1f);
 		if(dataSet.mp < 0f){
 			dataSet.mp = 0f;
 		}
 	}
 	public void UpSP_percent(string s){
-		float num = Mathf.Floor (dataSet.GetSP() * float.Parse(s));
+		float num = Mathf.Floor (dataSet.GetSP() * float.Parse(s, CultureInfo.InvariantCulture));
 		if(num < 3f){
 			num = 3;
 		}else if(num > 50f){
@@ -688,7 +689,7 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void UpHP_percent(string s){
-		float num = Mathf.Floor(dataSet.maxHp * float.Parse(s));
+		float num = Mathf.Floor(dataSet.maxHp * float.Parse(s, CultureInfo.InvariantCulture));
 		if(num < 3f){
 			num = 3f;
 		}else if(num > 50f){
@@ -699,7 +700,7 @@ public class Player : MonoBehaviour {
 		ShowMiniStat(0);
 	}
 	public void UpMP_percent(string s){
-		float per = float.Parse(s);
+		float per = float.Parse(s, CultureInfo.InvariantCulture);
 		float num = Mathf.Floor(dataSet.maxMp * per);
 		if(num < 3f){
 			num = 3f;
@@ -716,13 +717,13 @@ public class Player : MonoBehaviour {
 		ShowMiniStat(2);
 	}
 	void UpSP(string s){
-		dataSet.sp += float.Parse(s);
+		dataSet.sp += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(85,"#power",s);
 		ShowMiniStat(2);
 	}
 	
 	void UpHP(string s){
-		dataSet.maxHp += float.Parse(s);
+		dataSet.maxHp += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(84,"#power",s);
 		ShowMiniStat(0);
 	}
@@ -737,12 +738,12 @@ public class Player : MonoBehaviour {
 		ShowMiniStat(1);
 	}
 	void UpMP(string s){
-		dataSet.maxMp += float.Parse(s);
+		dataSet.maxMp += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(86,"#power",s);
 		ShowMiniStat(1);
 	}
 	void UpSTR(string s){
-		dataSet.str += float.Parse(s);
+		dataSet.str += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(87,"#power",s);
 		ShowMiniStat(3);
 	}
@@ -752,7 +753,7 @@ public class Player : MonoBehaviour {
 		ShowMiniStat(3);
 	}
 	public void UpSTR_percent(string s){
-		float num = Mathf.Floor(dataSet.str * float.Parse(s));
+		float num = Mathf.Floor(dataSet.str * float.Parse(s, CultureInfo.InvariantCulture));
 		if(num < 3f){
 			num = 3f;
 		}else if(num > 50f){
@@ -769,12 +770,12 @@ public class Player : MonoBehaviour {
 	}
 	
 	void UpDEF(string s){
-		dataSet.def += float.Parse(s);
+		dataSet.def += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(88,"#power",s);
 		ShowMiniStat(5);
 	}
 	public void UpDEF_percent(string s){
-		float num = Mathf.Floor(dataSet.def * float.Parse(s));
+		float num = Mathf.Floor(dataSet.def * float.Parse(s, CultureInfo.InvariantCulture));
 		if(num < 3f){
 			num = 3f;
 		}else if(num > 50f){
@@ -790,12 +791,12 @@ public class Player : MonoBehaviour {
 		ShowMiniStat(4);
 	}
 	void UpAGT(string s){
-		dataSet.agt += float.Parse(s);
+		dataSet.agt += float.Parse(s, CultureInfo.InvariantCulture);
 		ui.ShowInstantInfoWindow(89,"#power",s);
 		ShowMiniStat(4);
 	}
 	public void UpAGT_percent(string s){
-		float num = Mathf.Floor(dataSet.agt * float.Parse(s));
+		float num = Mathf.Floor(dataSet.agt * float.Parse(s, CultureInfo.InvariantCulture));
 		if(num < 2f){
 			num = 2f;
 		}else if(num > 50f){

@@ -144,12 +144,12 @@ public class EventTests
 	}
 
 	[Fact]
-	public void AScreenFadeTakesItsDottedTimeOnADeviceWritingDecimalCommas()
+	public void AWaitAndAScreenFadeTakeTheirDottedTimesOnADeviceWritingDecimalCommas()
 	{
 		using DecimalCommas comma = new DecimalCommas();
 		Field();
 		Until(() => GameObject.Find("blackFadePanel") == null);
-		Point(Script("0|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
+		Point(Script("0|Wait:0.5|ScreenColorEffect:0,0,0.5,1:0.5|EndEvent:Reset"), new Vector3(2, 0, 8));
 		Walk(new Vector3(2, 0, 14), 0);
 		GameObject fade = WaitFor("blackFadePanel/blackFadePanel_sub");
 		Assert.Equal("blackScreenFadeIn", fade.GetComponent<Animator>().state);

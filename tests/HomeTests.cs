@@ -293,13 +293,17 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void TheMagicBookExplainsACircleOnADeviceWritingDecimalCommas()
+	public void TheMagicBookExplainsAndComputesACircleOnADeviceWritingDecimalCommas()
 	{
 		using DecimalCommas comma = new DecimalCommas();
-		AtTheBook();
+		DataSet d = AtTheBook();
+		Choose("m#innc3f+0");
 		Game.Click(Book + "smallImage_1");
 		ClickListed(Book + "itemListPanel/Viewport/Content", "m#midc4k+0");
 		Assert.EndsWith("속성:위력 강화 (위력 +29,999996%)\n효과: 29,999996%", Game.Text(MagicInfo + "infoText"));
+		Game.Click(MagicInfo + "button_set");
+		Assert.Equal(43f, d.magicPower[0]);
+		Assert.Equal(6, d.needMPforMagic[0]);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class EnemyBattle : MonoBehaviour
 {
@@ -44,8 +45,8 @@ public class EnemyBattle : MonoBehaviour
 		{
 			if(dataSet.enemyStats[i].enemyID == enemyID)
 			{
-				att = float.Parse(dataSet.enemyStats[i].att);     // 공격력 획득
-				sp = float.Parse(dataSet.enemyStats[i].sp);     // sp 획득
+				att = float.Parse(dataSet.enemyStats[i].att, CultureInfo.InvariantCulture);     // 공격력 획득
+				sp = float.Parse(dataSet.enemyStats[i].sp, CultureInfo.InvariantCulture);     // sp 획득
 				break;
 			}
 		}
@@ -715,7 +716,7 @@ public class EnemyBattle : MonoBehaviour
 				{
 					if(dataSet.magicStats[i].ID == magicName)
 					{
-						shakeTime = float.Parse(dataSet.magicStats[i].shakeTiming);
+						shakeTime = float.Parse(dataSet.magicStats[i].shakeTiming, CultureInfo.InvariantCulture);
 						break;
 					}
 				}

@@ -652,7 +652,7 @@ public class DataSet : MonoBehaviour {
 		string[] disInfo = s.Split('-');
 		instString = disInfo[0];
 		if(!addTipInvoking){
-			Invoke("AddTip",float.Parse(disInfo[1]));
+			Invoke("AddTip",float.Parse(disInfo[1], CultureInfo.InvariantCulture));
 			addTipInvoking = true;
 		}
 	}
@@ -961,7 +961,7 @@ public class DataSet : MonoBehaviour {
 			float mp1 = 1;
 			float mp2 = 1;
 			string[] powString = magicStats[slotNum].power.Split(',');
-			mp2 = float.Parse(powString[1]);
+			mp2 = float.Parse(powString[1], CultureInfo.InvariantCulture);
 			if(materialSlot[0].Contains("6") || materialSlot[0].Contains("7")){
 				magicTargetRange[targetSlotNum] = 1;
 			}else{
@@ -969,21 +969,21 @@ public class DataSet : MonoBehaviour {
 			}
 			if(materialSlot[1].Length > 0){
 				slot2Num = GetMagicNum(materialSlot[1].Split('+')[0]);
-				power1 = float.Parse(magicStats[slot2Num].power);
-				mp1 = float.Parse(magicStats[slot2Num].needMp);
+				power1 = float.Parse(magicStats[slot2Num].power, CultureInfo.InvariantCulture);
+				mp1 = float.Parse(magicStats[slot2Num].needMp, CultureInfo.InvariantCulture);
 			}
 			if(materialSlot[2].Length > 0){
 				slot3Num = GetMagicNum(materialSlot[2].Split('+')[0]);
-				power2 = float.Parse(magicStats[slot3Num].power);
+				power2 = float.Parse(magicStats[slot3Num].power, CultureInfo.InvariantCulture);
 			}
 			if(powString[0] != "?"){
-				oriMagicPower[targetSlotNum] = Mathf.FloorToInt(Mathf.Ceil(float.Parse(powString[0]) + Mathf.Ceil(GetSP()*mp2)));
+				oriMagicPower[targetSlotNum] = Mathf.FloorToInt(Mathf.Ceil(float.Parse(powString[0], CultureInfo.InvariantCulture) + Mathf.Ceil(GetSP()*mp2)));
 			}else{
 				oriMagicPower[targetSlotNum] = Mathf.FloorToInt(Mathf.Ceil(GetSP()*12.0f) + hp*3.0f + mp*4.0f);
 			}
 			magicPower[targetSlotNum] = Mathf.Ceil(oriMagicPower[targetSlotNum]*power1*slotPowerEffect[targetSlotNum]);
 			if(magicStats[slotNum].needMp != "?"){
-				needMPforMagic[targetSlotNum] = Mathf.FloorToInt(float.Parse(magicStats[slotNum].needMp) * mp1 * power2 * slotMPeffect[targetSlotNum]);
+				needMPforMagic[targetSlotNum] = Mathf.FloorToInt(float.Parse(magicStats[slotNum].needMp, CultureInfo.InvariantCulture) * mp1 * power2 * slotMPeffect[targetSlotNum]);
 			}else{
 				needMPforMagic[targetSlotNum] = Mathf.FloorToInt(maxMp);
 			}
@@ -1015,7 +1015,7 @@ public class DataSet : MonoBehaviour {
 	}
 
 	public void AddWorldTime(string s){
-		worldTime = worldTime + float.Parse(s);
+		worldTime = worldTime + float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
 	public void AddMagic(string id,int count){

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class BattleSystem : MonoBehaviour {
 
@@ -152,12 +153,12 @@ public class BattleSystem : MonoBehaviour {
 			battleCenter += obj.transform.position;
 
 			enemyStat eStat = GetEnemyStat(ids[i]);
-			hpList.Add(float.Parse(eStat.hp));
-			maxHpList.Add(float.Parse(eStat.hp));
-			attList.Add(float.Parse(eStat.att));
-			oriAgtList.Add(float.Parse(eStat.agt));
-			aDefList.Add(float.Parse(eStat.aDef));
-			mDefList.Add(float.Parse(eStat.mDef));
+			hpList.Add(float.Parse(eStat.hp, CultureInfo.InvariantCulture));
+			maxHpList.Add(float.Parse(eStat.hp, CultureInfo.InvariantCulture));
+			attList.Add(float.Parse(eStat.att, CultureInfo.InvariantCulture));
+			oriAgtList.Add(float.Parse(eStat.agt, CultureInfo.InvariantCulture));
+			aDefList.Add(float.Parse(eStat.aDef, CultureInfo.InvariantCulture));
+			mDefList.Add(float.Parse(eStat.mDef, CultureInfo.InvariantCulture));
 			bufAgtList.Add(0);
 			bufDefList.Add(0);
 			bufFireDamageList.Add(0);
@@ -186,7 +187,7 @@ public class BattleSystem : MonoBehaviour {
 				float subAgt = dataSet.agt;
 				enemyStat pStat = GetEnemyStat(subPlayer.name);
 				if(pStat != null){
-					subAgt = float.Parse(pStat.agt);
+					subAgt = float.Parse(pStat.agt, CultureInfo.InvariantCulture);
 				}
 				agtList.Add(Mathf.Max(1, subAgt));
 				actedList.Add(false);
@@ -499,7 +500,7 @@ public class BattleSystem : MonoBehaviour {
 
 	void CastMagic(){
 		Instantiate(Resources.Load("MagicPlan/magic_" + nowMagic.ID) as GameObject, magicTarget.transform.position, Quaternion.identity);
-		Invoke("MagicHit", float.Parse(nowMagic.shakeTiming));
+		Invoke("MagicHit", float.Parse(nowMagic.shakeTiming, CultureInfo.InvariantCulture));
 	}
 
 	void MagicHit(){
@@ -518,7 +519,7 @@ public class BattleSystem : MonoBehaviour {
 		}else{
 			SendMagicDamageToTargetEnemy(targetNum, power, 1f, 1f, nowMagic.prop);
 		}
-		ShakeScreen(float.Parse(nowMagic.shakePower), float.Parse(nowMagic.shakeTime));
+		ShakeScreen(float.Parse(nowMagic.shakePower, CultureInfo.InvariantCulture), float.Parse(nowMagic.shakeTime, CultureInfo.InvariantCulture));
 		Invoke("EndMagic", 1.5f);
 	}
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class EventOperator : MonoBehaviour
 {
@@ -210,7 +211,7 @@ public class EventOperator : MonoBehaviour
 	
 	public void WaitSec(string fTime)
 	{
-		waitTime = float.Parse(fTime);
+		waitTime = float.Parse(fTime, CultureInfo.InvariantCulture);
 		waitBegin = true;
 	}
 
@@ -516,10 +517,10 @@ public class EventOperator : MonoBehaviour
 		else//文字による座標指定
 		{
 			string[] positionXYZ = eventData[3].Split(',');
-			movingDestination = new Vector3(float.Parse(positionXYZ[0]), float.Parse(positionXYZ[1]), float.Parse(positionXYZ[2]));
+			movingDestination = new Vector3(float.Parse(positionXYZ[0], CultureInfo.InvariantCulture), float.Parse(positionXYZ[1], CultureInfo.InvariantCulture), float.Parse(positionXYZ[2], CultureInfo.InvariantCulture));
 		}
 		
-		movingSpeed = float.Parse(eventData[5]);//スピード
+		movingSpeed = float.Parse(eventData[5], CultureInfo.InvariantCulture);//スピード
 		
 	//[6]-スタート移動のアニメーション
 		if(eventData.Length > 6 && eventData[6].Length > 0)//moveStart()
@@ -792,9 +793,9 @@ public class EventOperator : MonoBehaviour
 	void TargetRotation()
 	{
 		if(eventData[1] == "playerObj")
-			playerObj.transform.rotation = Quaternion.Euler(0f, float.Parse(eventData[2]), 0f);
+			playerObj.transform.rotation = Quaternion.Euler(0f, float.Parse(eventData[2], CultureInfo.InvariantCulture), 0f);
 		else if(GameObject.Find(eventData[1]))
-			GameObject.Find(eventData[1]).transform.rotation = Quaternion.Euler(0f, float.Parse(eventData[2]), 0f);
+			GameObject.Find(eventData[1]).transform.rotation = Quaternion.Euler(0f, float.Parse(eventData[2], CultureInfo.InvariantCulture), 0f);
 		
 		DoNextEvent();
 	}
@@ -888,7 +889,7 @@ public class EventOperator : MonoBehaviour
 			{
 				GameObject obj = (GameObject)Instantiate(makingObj, 
 				GameObject.Find(parseStr[0] + "_" + i).transform.position, 
-				Quaternion.Euler(0f, float.Parse(eventData[3]), 0f));//向き
+				Quaternion.Euler(0f, float.Parse(eventData[3], CultureInfo.InvariantCulture), 0f));//向き
 				
 				obj.name = eventData[4] + i;//名前
 				CheckAddComponent(obj, eventData[5].Trim());//[5]
@@ -918,7 +919,7 @@ public class EventOperator : MonoBehaviour
 			}
 				
 			GameObject obj = (GameObject)Instantiate(makingObj, pointPosition, 
-			Quaternion.Euler(0f, float.Parse(eventData[3]), 0f));
+			Quaternion.Euler(0f, float.Parse(eventData[3], CultureInfo.InvariantCulture), 0f));
 			
 			obj.name = eventData[4];
 			
@@ -1164,7 +1165,7 @@ public class EventOperator : MonoBehaviour
 		if(nowBattle && eventData[1] == "playerObj")
 			targetSight = basicSight;
 		else if(eventData[2] != "check")//相手
-			targetSight = basicSight + float.Parse(eventData[2]);
+			targetSight = basicSight + float.Parse(eventData[2], CultureInfo.InvariantCulture);
 		else
 		{
 			if(nowEventPoint.GetComponent<EventLoader>().eventName == "EventFiles/event_14"
@@ -1778,13 +1779,13 @@ public class EventOperator : MonoBehaviour
 		if(parseStr[0] == "HP"){
             if (parseStr[1] == "percent")
             {
-                if (dataSet.hp >= Mathf.Floor(dataSet.maxHp * float.Parse(parseStr[2]))){
+                if (dataSet.hp >= Mathf.Floor(dataSet.maxHp * float.Parse(parseStr[2], CultureInfo.InvariantCulture))){
                     ok = true;
                 }
             }
             else
             {
-                if(dataSet.hp >= float.Parse(parseStr[2])){
+                if(dataSet.hp >= float.Parse(parseStr[2], CultureInfo.InvariantCulture)){
                     ok = true;
                 }
             }
@@ -1792,13 +1793,13 @@ public class EventOperator : MonoBehaviour
 		else{
             if (parseStr[1] == "percent")
             {
-                if (dataSet.mp >= Mathf.Floor(dataSet.maxMp * float.Parse(parseStr[2]))){
+                if (dataSet.mp >= Mathf.Floor(dataSet.maxMp * float.Parse(parseStr[2], CultureInfo.InvariantCulture))){
                     ok = true;
                 }
             }
             else
             {
-                if(dataSet.mp >= float.Parse(parseStr[2])){
+                if(dataSet.mp >= float.Parse(parseStr[2], CultureInfo.InvariantCulture)){
                     ok = true;
                 }
             }
@@ -1835,7 +1836,7 @@ public class EventOperator : MonoBehaviour
 			dataSet.instString = eventData[1] + "," + eventData[2];
 		
 		if(eventData[3] != "0")
-			Invoke("AddTip", float.Parse(eventData[3]));
+			Invoke("AddTip", float.Parse(eventData[3], CultureInfo.InvariantCulture));
 		else
 			dataSet.AddTip();
 	}
@@ -1856,9 +1857,9 @@ public class EventOperator : MonoBehaviour
 		GetComponent<BattleSystem>().rCameraPositionWithPlayerObj = rCameraPositionWithPlayerObj;
 		GetComponent<BattleSystem>().eventShaking = true;
 		
-		Invoke("ShakeOff", float.Parse(eventData[2]));
+		Invoke("ShakeOff", float.Parse(eventData[2], CultureInfo.InvariantCulture));
 		
-		GetComponent<BattleSystem>().ShakeScreen(float.Parse(eventData[1]), float.Parse(eventData[2]));
+		GetComponent<BattleSystem>().ShakeScreen(float.Parse(eventData[1], CultureInfo.InvariantCulture), float.Parse(eventData[2], CultureInfo.InvariantCulture));
 	}
 	
 	//-機能化
@@ -1883,32 +1884,32 @@ public class EventOperator : MonoBehaviour
 		switch(eventData[1])
 		{
 		case "maxHP":
-			if(dataSet.maxHp >= float.Parse(eventData[2])){
+			if(dataSet.maxHp >= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
 		case "maxMP":
-			if(dataSet.maxMp	>= float.Parse(eventData[2])){
+			if(dataSet.maxMp	>= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
 		case "str":
-			if(dataSet.str >= float.Parse(eventData[2])){
+			if(dataSet.str >= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
 		case "sp":
-			if(dataSet.sp >= float.Parse(eventData[2])){
+			if(dataSet.sp >= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
 		case "agt":
-			if(dataSet.agt >= float.Parse(eventData[2])){
+			if(dataSet.agt >= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
 		case "def":
-			if(dataSet.def	>= float.Parse(eventData[2])){
+			if(dataSet.def	>= float.Parse(eventData[2], CultureInfo.InvariantCulture)){
 				ok = true;
 			}
 			break;
@@ -2045,7 +2046,7 @@ public class EventOperator : MonoBehaviour
 				DoNextEvent();
 				break;
 			case "TimeScale":
-				Time.timeScale = float.Parse(eventData[1]);
+				Time.timeScale = float.Parse(eventData[1], CultureInfo.InvariantCulture);
 				DoNextEvent();
 				break;
 			case "SwitchOff":
@@ -2086,7 +2087,7 @@ public class EventOperator : MonoBehaviour
 			case "BGM":
 			dataSet.eventBGM = true;
 			noBGMinEvent = true;
-			dataSet.PlayBGM(eventData[1], float.Parse(eventData[2]));
+			dataSet.PlayBGM(eventData[1], float.Parse(eventData[2], CultureInfo.InvariantCulture));
 			DoNextEvent();
 			break;
 			case "CameraMovement":
@@ -2144,8 +2145,8 @@ public class EventOperator : MonoBehaviour
 	{
 		if(eventData.Length > 5)
 	    	Animate(eventData[1], eventData[2], eventData[3], 
-			float.Parse(eventData[4]),//フェード
-			float.Parse(eventData[5]));//スピード
+			float.Parse(eventData[4], CultureInfo.InvariantCulture),//フェード
+			float.Parse(eventData[5], CultureInfo.InvariantCulture));//スピード
 	}
 	
 //エンディング！-------------------------------------------
