@@ -304,7 +304,7 @@ public class Animal : MonoBehaviour
 
                 player = playerObj.GetComponent<Player>();
 
-                transform.rotation = Quaternion.Euler(0f, (float)(UnityEngine.Random.RandomRange(0, 360)), 0f);
+                transform.rotation = Quaternion.Euler(0f, UnityEngine.Random.RandomRange(0, 360), 0f);
                 iniPos = transform.position;
                 gameObject.name = "animal_" + Mathf.Floor(transform.position.x * 10) + Mathf.Floor(transform.position.z * 10);
                 setting = true;

@@ -62,7 +62,7 @@ public class HomeControl : MonoBehaviour {
 	}
 
 	public void SetPosition () {
-		GameObject ss = GameObject.Find ("SystemManager").gameObject as GameObject;
+		GameObject ss = GameObject.Find ("SystemManager").gameObject;
 		eventOperator = ss.GetComponent<EventOperator> ();
 		ui = ss.GetComponent<UIOperator> ();
 		dataSet = ss.GetComponent<DataSet> ();

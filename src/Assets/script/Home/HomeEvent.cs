@@ -34,7 +34,7 @@ public class HomeEvent : MonoBehaviour {
 
 	void LateUpdate () {
 		if (!setting) {
-			sm = GameObject.Find ("SystemManager").gameObject as GameObject;
+			sm = GameObject.Find ("SystemManager").gameObject;
 			dataSet = sm.GetComponent<DataSet> ();
 			ui = sm.GetComponent<UIOperator> ();
 			eventOperator = sm.GetComponent<EventOperator> ();
@@ -244,7 +244,7 @@ public class HomeEvent : MonoBehaviour {
 			}
 		}
 		if (cameraToIniStats) {
-			if ((float)Vector3.Distance (cameraObj.transform.position, iniCameraPos) > 0.1f) {
+			if (Vector3.Distance (cameraObj.transform.position, iniCameraPos) > 0.1f) {
 				cameraObj.transform.LookAt (centerPoint);
 				cameraObj.transform.position += (iniCameraPos - cameraObj.transform.position) * Time.deltaTime * 5f;
 			} else {
@@ -254,7 +254,7 @@ public class HomeEvent : MonoBehaviour {
 		}
 		if (lookingAtPlayer) {
 			cameraObj.transform.LookAt (lookingDestination);
-			if ((float)Vector3.Distance (cameraObj.transform.position, nowLookingPoint) > 0.1f) {
+			if (Vector3.Distance (cameraObj.transform.position, nowLookingPoint) > 0.1f) {
 				cameraObj.transform.position += (nowLookingPoint - cameraObj.transform.position) * Time.deltaTime * 5f;
 			} else {
 				lookingAtPlayer = false;
@@ -318,8 +318,8 @@ public class HomeEvent : MonoBehaviour {
 		Invoke ("SleepMiniTalk2", 3.9f);
 	}
 	public void SetHPMPBar() {
-		homeUI.transform.Find ("BottomCenter/panel/playerHpBar").GetComponent<Slider> ().value = (float)dataSet.hp / dataSet.maxHp;
-		homeUI.transform.Find ("BottomCenter/panel/playerMpBar").GetComponent<Slider> ().value = (float)dataSet.mp / dataSet.maxMp;
+		homeUI.transform.Find ("BottomCenter/panel/playerHpBar").GetComponent<Slider> ().value = dataSet.hp / dataSet.maxHp;
+		homeUI.transform.Find ("BottomCenter/panel/playerMpBar").GetComponent<Slider> ().value = dataSet.mp / dataSet.maxMp;
 		homeUI.transform.Find ("BottomCenter/panel/hpText").GetComponent<Text> ().text = dataSet.hp + "/" + dataSet.maxHp;
 		homeUI.transform.Find ("BottomCenter/panel/mpText").GetComponent<Text> ().text = dataSet.mp + "/" + dataSet.maxMp;
 	}
