@@ -219,7 +219,7 @@ public class EventOperator : MonoBehaviour
 	{
 	//targetの@ObjのAnimatorまたはAnimationを取得
 		
-		if(targetName.ToString() == "playerObj")
+		if(targetName == "playerObj")
 		{
 			if(type != "0")
 				playerObj.GetComponent<Player>().Animate(animName, fade);
@@ -1207,7 +1207,7 @@ public class EventOperator : MonoBehaviour
 		
 		dataSet.eventBGM = false;
 		
-		Application.LoadLevel((sName));
+		Application.LoadLevel(sName);
 	}
 	
 	//イベント中に更新、playerIdlingでインスタンスを探している
@@ -1528,39 +1528,39 @@ public class EventOperator : MonoBehaviour
 	//-質問
 	void QuestionWindow()
 	{
-		GameObject objF = null;
-		GameObject objB = null;
+		GameObject yesObj = null;
+		GameObject noObj = null;
 		int num;
 		
 		num = int.Parse(eventData[1]);
 		
 		if(eventData[3] == "eventOperator")
 		{
-			objF = gameObject;
+			yesObj = gameObject;
 		}
 		else if(GameObject.Find(eventData[3]))
 		{
-			objF = GameObject.Find(eventData[3]).gameObject;
+			yesObj = GameObject.Find(eventData[3]).gameObject;
 		}
 		
 		if(eventData[6] == "eventOperator")
 		{
 		//メッセージ送信対象がEventOperatorのときはオブジェクトを探さず、EventOperatorを代入する
-			objB = gameObject;
+			noObj = gameObject;
 		}
 		else
 		{
-			objB = GameObject.Find(eventData[6]).gameObject;
+			noObj = GameObject.Find(eventData[6]).gameObject;
 		}
 		
 		if(num != 58)
 		{
-			UI.ShowQuestionWindowYN(num, objF, eventData[2], objB, eventData[5]);
+			UI.ShowQuestionWindowYN(num, yesObj, eventData[2], noObj, eventData[5]);
 		}
 		else
 		{
 			//戦闘における特殊ウィンドウ
-			UI.ShowQuestionWindow_battle(num, objF, eventData[2], objB, eventData[5]);
+			UI.ShowQuestionWindow_battle(num, yesObj, eventData[2], noObj, eventData[5]);
 		}
 	}
 	
