@@ -87,11 +87,11 @@ public class PlayControl : MonoBehaviour {
 	string customWarp = string.Empty;
 	
 	public void SetClock(){
-		float aa = dataSet.worldTime;
-		if(aa > 270){
-			aa = 270;
+		float angle = dataSet.worldTime;
+		if(angle > 270){
+			angle = 270;
 		}
-		clockArm.rotation = Quaternion.Euler(0,0,-aa);
+		clockArm.rotation = Quaternion.Euler(0,0,-angle);
 	}
 	
 	void HideCenter() {
@@ -1016,7 +1016,7 @@ public class PlayControl : MonoBehaviour {
 				playerTrans.rotation = Quaternion.Euler(0,150.0f,0);
 			}
 			dataSet.homing = true;
-			GameObject aa = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
+			GameObject effect = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
 			
 			if(dataSet.playerObjName != "luna_2"){
 				Invoke ("WarpTalk",3);
@@ -1041,7 +1041,7 @@ public class PlayControl : MonoBehaviour {
 			if(!dataSet.lose){
 				playerTrans.rotation = Quaternion.Euler(0,150.0f,0);
 			}
-			GameObject aa = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
+			GameObject effect = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
 			dataSet.specificFootSoundMode = false;
 		}
 	}
@@ -1061,7 +1061,7 @@ public class PlayControl : MonoBehaviour {
 			if(!dataSet.lose){
 				playerTrans.rotation = Quaternion.Euler(0,150.0f,0);
 			}
-			GameObject aa = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
+			GameObject effect = Instantiate(Resources.Load("Effect/homeMagic") as GameObject,playerTrans.position + new Vector3(0.3f, 0,-0.3f),Quaternion.identity) as GameObject;
 			dataSet.specificFootSoundMode = false;
 		}
 	}
