@@ -649,11 +649,11 @@ public class Player : MonoBehaviour {
 	}
 	void MakeWhiteBox(string s){
 		if(GameObject.Find(s)){
-			GameObject o2 = GameObject.Find(s).gameObject;
-			GameObject whiteBox = Instantiate(Resources.Load("UI/whiteBox2") as GameObject, o2.transform.position, Quaternion.identity) as GameObject;
+			GameObject statBar = GameObject.Find(s).gameObject;
+			GameObject whiteBox = Instantiate(Resources.Load("UI/whiteBox2") as GameObject, statBar.transform.position, Quaternion.identity) as GameObject;
 			whiteBox.transform.SetParent(ui.canvasTransform);
 			whiteBox.transform.localScale *= ui.multiRatio;
-			whiteBox.transform.SetParent(o2.transform);
+			whiteBox.transform.SetParent(statBar.transform);
 		}
 	}
 	void UseHP_percent(string s){

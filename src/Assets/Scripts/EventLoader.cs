@@ -98,9 +98,9 @@ public class EventLoader : MonoBehaviour {
 			//生成モデル
 			if(destroying==false){
 				if(basicObject!=null && basicObject.Length>0){
-					GameObject obj2=Instantiate((Resources.Load(basicObject) as GameObject),transform.position,Quaternion.Euler(0,iniAngle,0)) as GameObject;
+					GameObject basicObj=Instantiate((Resources.Load(basicObject) as GameObject),transform.position,Quaternion.Euler(0,iniAngle,0)) as GameObject;
 					if(basicObjectName!=null && basicObjectName.Length>0){
-						obj2.name=basicObjectName;
+						basicObj.name=basicObjectName;
 					}
 				}
 
