@@ -165,12 +165,10 @@ public class UIOperator : MonoBehaviour
         }
     }
 
-    public void ShowInfoWindow(string s)
+    public void ShowInfoWindow(string text)
     {
         //정보창. UI0_sub/infoText에 텍스트 처리, UI0_sub/button_close의 값 변경
         CreateWindow("infoWindow");
-
-        string text = s;
 
         nowPanel.transform.Find(nowPanel.name + "_sub/infoText").GetComponent<Text>().text = text;
         nowPanel.transform.Find(nowPanel.name + "_sub/infoText").GetComponent<Text>().font = basicFont;
@@ -237,15 +235,13 @@ public class UIOperator : MonoBehaviour
     public void ShowQuestionWindow_long(GameObject targetObj, int titleNum, int yesString, string yesFunction, int noString, string noFunction)
     {
         //일정 텍스트 입력시 나오는 질문창. 선택지가 길어지면 이걸 쓸 것
-        int num = titleNum;
-
         noPopSound = true;
 
         CreateWindow("questionPanel_long2");
 
         dataSet.PlaySound("questionSound");
 
-        string s = GetInfoText(num);
+        string s = GetInfoText(titleNum);
 
         nowPanel.transform.Find(nowPanel.name + "_sub/infoText").GetComponent<Text>().text = s;
         nowPanel.transform.Find(nowPanel.name + "_sub/infoText").GetComponent<Text>().font = basicFont;
@@ -1227,9 +1223,8 @@ public class UIOperator : MonoBehaviour
     GameObject spriteMiniPopObj;
 
     //이동 중인 대상 오브젝트 위에 sprite 아이템 미니 팝업 표시(fade out 포함)
-    public void SpriteMiniPop(GameObject tObj, Sprite spt)
+    public void SpriteMiniPop(GameObject target, Sprite spt)
     {
-        GameObject target = tObj;
         if (target)
         {
             if (spriteMiniPopObj != null)
@@ -1269,9 +1264,8 @@ public class UIOperator : MonoBehaviour
         }
     }
 
-    public void ItemMiniPop(GameObject tObj, string eName)
+    public void ItemMiniPop(GameObject target, string eName)
     {
-        GameObject target = tObj;
         eName = eName.Split('+')[0];
 
         if (target)
@@ -1355,9 +1349,8 @@ public class UIOperator : MonoBehaviour
         nowSignObj = emotionSpriteObj;
     }
 
-    public void MiniTalkWindow(GameObject tObj, string talkID)
+    public void MiniTalkWindow(GameObject target, string talkID)
     {
-        GameObject target = tObj;
         if (mainCamera == null)
         {
             mainCamera = GameObject.Find("mainCamera").GetComponent<Camera>();
@@ -1374,22 +1367,22 @@ public class UIOperator : MonoBehaviour
         gm.transform.Find("Image/Text").GetComponent<Text>().text = s;
         gm.transform.Find("Image/Text").GetComponent<Text>().font = basicFont;
 
-        int f = 4;
-        int g = 8;
+        int shortLength = 4;
+        int longLength = 8;
         if (language == "en")
         {
-            f = 9;
-            g = 21;
+            shortLength = 9;
+            longLength = 21;
         }
 
-        if (s.Length > f && s.Length < g)
+        if (s.Length > shortLength && s.Length < longLength)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(200, 90);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(320, 500);
 
             gm.transform.Find("Image").GetComponent<Animator>().Play("miniTalkBoxPop");
         }
-        else if (s.Length > g-1)
+        else if (s.Length > longLength-1)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(220, 120);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(400, 800);
@@ -1426,22 +1419,22 @@ public class UIOperator : MonoBehaviour
         gm.transform.Find("Image/Text").GetComponent<Text>().text = s;
         gm.transform.Find("Image/Text").GetComponent<Text>().font = basicFont;
 
-        int f = 4;
-        int g = 8;
+        int shortLength = 4;
+        int longLength = 8;
         if (language == "en")
         {
-            f = 9;
-            g = 21;
+            shortLength = 9;
+            longLength = 21;
         }
 
-        if (s.Length > f && s.Length < g)
+        if (s.Length > shortLength && s.Length < longLength)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(200, 90);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(320, 500);
 
             gm.transform.Find("Image").GetComponent<Animator>().Play("miniTalkBoxPop");
         }
-        else if (s.Length > g - 1)
+        else if (s.Length > longLength - 1)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(220, 120);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(400, 800);
@@ -1467,22 +1460,22 @@ public class UIOperator : MonoBehaviour
         gm.transform.Find("Image/Text").GetComponent<Text>().text = s;
         gm.transform.Find("Image/Text").GetComponent<Text>().font = basicFont;
 
-        int f = 4;
-        int g = 8;
+        int shortLength = 4;
+        int longLength = 8;
         if (language == "en")
         {
-            f = 9;
-            g = 21;
+            shortLength = 9;
+            longLength = 21;
         }
 
-        if (s.Length > f && s.Length < g)
+        if (s.Length > shortLength && s.Length < longLength)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(200, 90);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(320, 500);
 
             gm.transform.Find("Image").GetComponent<Animator>().Play("miniTalkBoxPop");
         }
-        else if (s.Length > g - 1)
+        else if (s.Length > longLength - 1)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(220, 120);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(400, 800);
@@ -1500,9 +1493,8 @@ public class UIOperator : MonoBehaviour
         miniBlackBox = gm;
     }
 
-    public void MiniTalkWindow(GameObject tObj, string talkID, float times)
+    public void MiniTalkWindow(GameObject target, string talkID, float times)
     {
-        GameObject target = tObj;
         if (mainCamera == null)
         {
             mainCamera = GameObject.Find("mainCamera").GetComponent<Camera>();
@@ -1521,22 +1513,22 @@ public class UIOperator : MonoBehaviour
         gm.transform.Find("Image/Text").GetComponent<Text>().text = s;
         gm.transform.Find("Image/Text").GetComponent<Text>().font = basicFont;
 
-        int f = 4;
-        int g = 8;
+        int shortLength = 4;
+        int longLength = 8;
         if (language == "en")
         {
-            f = 9;
-            g = 21;
+            shortLength = 9;
+            longLength = 21;
         }
 
-        if (s.Length > f && s.Length < g)
+        if (s.Length > shortLength && s.Length < longLength)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(200, 90);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(320, 500);
 
             gm.transform.Find("Image").GetComponent<Animator>().Play("miniTalkBoxPop");
         }
-        else if (s.Length > g - 1)
+        else if (s.Length > longLength - 1)
         {
             gm.transform.Find("Image").GetComponent<RectTransform>().sizeDelta = new Vector2(220, 120);
             gm.transform.Find("Image/Text").GetComponent<RectTransform>().sizeDelta = new Vector2(400, 800);
@@ -1869,8 +1861,7 @@ public class UIOperator : MonoBehaviour
     public string GetTalk(string tID)
     {
         int num = talkList_id.IndexOf(tID);
-        string s = talkList_text[num];
-        return s;
+        return talkList_text[num];
     }
 
     public string GetName(string nID)
@@ -1897,8 +1888,7 @@ public class UIOperator : MonoBehaviour
             numR = 1;
         }
 
-        string s = infoTextList[numR];
-        return s;
+        return infoTextList[numR];
     }
 
     void SetXMLFiles()
@@ -1907,17 +1897,17 @@ public class UIOperator : MonoBehaviour
         {
             SetLanguage();
 
-            string pth = string.Empty;
+            string talkPath = string.Empty;
             if (language == "kr")
             {
-                pth = Application.dataPath + "/Resources/XML/talkListXML.xml";
+                talkPath = Application.dataPath + "/Resources/XML/talkListXML.xml";
             }
             else
             {
-                pth = Application.dataPath + "/Resources/XML/talkListXML_" + language + ".xml";
+                talkPath = Application.dataPath + "/Resources/XML/talkListXML_" + language + ".xml";
             }
 
-            List<RecTalk> TalkInfo = TalkIO.Read(pth);
+            List<RecTalk> TalkInfo = TalkIO.Read(talkPath);
 
             talkList_text.Clear();
             talkList_id.Clear();
@@ -1936,17 +1926,17 @@ public class UIOperator : MonoBehaviour
                 talkList_id.Add(TalkInfo[i].talkID);
             }
 
-            string pth2 = string.Empty;
+            string infoPath = string.Empty;
             if (language == "kr")
             {
-                pth2 = Application.dataPath + "/Resources/XML/infoTextXML.xml";
+                infoPath = Application.dataPath + "/Resources/XML/infoTextXML.xml";
             }
             else
             {
-                pth2 = Application.dataPath + "/Resources/XML/infoTextXML_" + language + ".xml";
+                infoPath = Application.dataPath + "/Resources/XML/infoTextXML_" + language + ".xml";
             }
 
-            List<InfoXMLField> InfoInfo = InfoXML.Read(pth2);
+            List<InfoXMLField> InfoInfo = InfoXML.Read(infoPath);
 
             infoTextList.Clear();
             infoTextIdList.Clear();
