@@ -124,9 +124,9 @@ public class MagicPanel : MonoBehaviour {
         if (dataSet.switchList[120] && !dataSet.switchList[121])
         {
             CloseButton();
-            GameObject objObj = GameObject.Find("button_countUp").gameObject;
-            objObj.GetComponent<Button>().interactable = true;
-            ui.SetUISign(objObj);
+            GameObject countUpButton = GameObject.Find("button_countUp").gameObject;
+            countUpButton.GetComponent<Button>().interactable = true;
+            ui.SetUISign(countUpButton);
             dataSet.switchList[121] = true;
         }
     }
@@ -587,9 +587,9 @@ public class MagicPanel : MonoBehaviour {
             }
         }
 
-        string[] magics2 = dataSet.magicSlot[targetSlotNum].Split(',');
+        string[] targetMagics = dataSet.magicSlot[targetSlotNum].Split(',');
 
-        if ((typeNum == 0 && magics2[1].Length > 0) || (typeNum == 0 && magics2[2].Length > 0))
+        if ((typeNum == 0 && targetMagics[1].Length > 0) || (typeNum == 0 && targetMagics[2].Length > 0))
         {
             ui.ShowInfoWindow(137);
         }
@@ -597,9 +597,9 @@ public class MagicPanel : MonoBehaviour {
             dataSet.PlaySound("moonPowerCharged");
             SlotEffect();
 
-            magics2[typeNum] = string.Empty;
+            targetMagics[typeNum] = string.Empty;
 
-            dataSet.magicSlot[targetSlotNum] = magics2[0] + "," + magics2[1] + "," + magics2[2];
+            dataSet.magicSlot[targetSlotNum] = targetMagics[0] + "," + targetMagics[1] + "," + targetMagics[2];
 
             if (typeNum == 0)
             {
