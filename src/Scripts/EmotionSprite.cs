@@ -21,9 +21,9 @@ public class EmotionSprite : MonoBehaviour {
 
 	void Start () {
 		image = GetComponent<Image> ();
-		Sprite[] names = Resources.LoadAll<Sprite> ("Emotions/" + basicName);
+		Sprite[] sprites = Resources.LoadAll<Sprite> ("Emotions/" + basicName);
 		for (int i = 0; i < 4; i++) {
-			sp.Add(names[i]);
+			sp.Add(sprites[i]);
 		}
 		SetSprite ();
 	}
