@@ -41,11 +41,11 @@ public class ItemBoxPanel : MonoBehaviour
 	private bool statItem;
 	void Start ()
 	{
-		GameObject gameManager1 = GameObject.Find ("SystemManager");			//シーン内データ管理オブジェクト確保
-		dataSet = gameManager1.GetComponent <DataSet> ();							//システム内オブジェクト取得
-		ui = gameManager1.GetComponent <UIOperator> ();
+		GameObject systemManager = GameObject.Find ("SystemManager");			//シーン内データ管理オブジェクト確保
+		dataSet = systemManager.GetComponent <DataSet> ();							//システム内オブジェクト取得
+		ui = systemManager.GetComponent <UIOperator> ();
 		if(!dataSet.nowHome){
-			bs=gameManager1.GetComponent<BattleSystem> ();
+			bs=systemManager.GetComponent<BattleSystem> ();
 		}
 		animationPanelRatio=transform.Find(this.gameObject.name+"_sub").transform.localScale.x;
 
@@ -601,7 +601,7 @@ public class ItemBoxPanel : MonoBehaviour
 		}
 		nameText=nowPanel.transform.Find (nowPanel.name+ "_sub/itemNameText").GetComponent<Text>();
 		nameInfoText= "< "+dataSet.itemNameInfo [objectNum].name + " >\n" +colorString1+ ui.GetInfoText (48)+colorString2;
-		nameText.text = nameInfoText.Replace("#num",num.ToString());
+		nameText.text = nameInfoText.Replace("#num",num);
 		GameObject contentsPanel = nowPanel.transform.Find (nowPanel.name+ "_sub/Scroll View/Viewport/Content").gameObject;
 		contentsPanel.transform.Find ("infoText").GetComponent<Text> ().text = dataSet.GetItemExplain (objectNum);
 		statItem = false;
@@ -722,7 +722,7 @@ public class ItemBoxPanel : MonoBehaviour
 		}
 
 		int numb = makingList.Count;
-		float gag=62.5f*-(makingList.Count-1);
+		float startOffset=62.5f*-(makingList.Count-1);
 
 		if (numb>0) {
 			infoText_2.enabled=false;
@@ -739,7 +739,7 @@ public class ItemBoxPanel : MonoBehaviour
 			if (numb < 7) {
 				b = Instantiate (buttonSample, listButtonStartPos2.transform.position, Quaternion.identity) as GameObject;
 				b.transform.SetParent (contentsPanel2.transform);
-				b.GetComponent<RectTransform>().anchoredPosition =b.GetComponent<RectTransform>().anchoredPosition+ new Vector2 (125*i+gag, -3);
+				b.GetComponent<RectTransform>().anchoredPosition =b.GetComponent<RectTransform>().anchoredPosition+ new Vector2 (125*i+startOffset, -3);
 			} else {
 				b = Instantiate (buttonSample, listButtonStartPos3.transform.position, Quaternion.identity) as GameObject;
 				b.transform.SetParent (contentsPanel2.transform);
@@ -782,7 +782,7 @@ public class ItemBoxPanel : MonoBehaviour
 			dataSet.myItemList.Remove(lostDelete[j]);
 		}
 		int numb = makingList.Count;
-		float gag=55*-(makingList.Count-1);
+		float startOffset=55*-(makingList.Count-1);
 
 		if (numb>0) {
 			infoText_1.enabled=false;
@@ -790,7 +790,7 @@ public class ItemBoxPanel : MonoBehaviour
 			infoText_1.enabled=true;
 		}
 
-		float rowRange = Mathf.Ceil(float.Parse(numb.ToString())/6);
+		float rowRange = Mathf.Ceil(numb/6f);
 
 		if (numb > 12) {
 			contentsPanel.GetComponent<RectTransform>().sizeDelta = new Vector2 (750, 150*rowRange);
