@@ -180,7 +180,7 @@ public class TipPanel : MonoBehaviour {
 			string[] nowLine = viewTipList[i].Split(',');
 			nowListButton = Instantiate(panelSample, listButtonStartPos1.transform.position, Quaternion.identity) as GameObject;
 			nowListButton.transform.SetParent(contentsPanel.transform);
-			nowListButton.GetComponent<RectTransform>().anchoredPosition +=  new Vector2(0, (float)(lineDis * 0.5 * (lineLength-1)) - (float)(lineDis * i));
+			nowListButton.GetComponent<RectTransform>().anchoredPosition +=  new Vector2(0, (float)(lineDis * 0.5 * (lineLength-1)) - lineDis * i);
 			nowListButton.transform.localScale *= ui.multiRatio * animationPanelRatio;
 			makingListButton.Add(nowListButton);
 
