@@ -25,7 +25,7 @@ public class NarrationPanel : MonoBehaviour {
 			}
 		}
 		cg = GetComponent<CanvasGroup> ();
-		cg.alpha = 0;;
+		cg.alpha = 0;
 		//いきなり白文字にする場合の対応
 		if (contentText.Contains ("#bFont")) {
 			fontColor = 0;
