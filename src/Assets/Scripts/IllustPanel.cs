@@ -46,11 +46,11 @@ public class IllustPanel : MonoBehaviour {
 
 		for (int i=0; i<30; i++) {
 			if(PlayerPrefs.HasKey("diary_"+i)){
-				string[] tempSS=PlayerPrefs.GetString("diary_"+i).Split('|');
+				string[] diaryFields=PlayerPrefs.GetString("diary_"+i).Split('|');
 
-				if(tempSS.Length>4 && tempSS[4].Length>10){
-					bool[] diary=dataSet.ParseArrayToBool(tempSS[4]);
-					int point = int.Parse(tempSS[13]);
+				if(diaryFields.Length>4 && diaryFields[4].Length>10){
+					bool[] diary=dataSet.ParseArrayToBool(diaryFields[4]);
+					int point = int.Parse(diaryFields[13]);
 					
 					for(int j=0;j<diary.Length;j++){
 						if(diary[43]){
