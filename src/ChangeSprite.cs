@@ -10,10 +10,10 @@ public class ChangeSprite : MonoBehaviour
     {
         if (languageOption.Length > 0)
         {
-            string nowSpriteName = PlayerPrefs.GetString("languageOption");
+            string nowLanguage = PlayerPrefs.GetString("languageOption");
             for (int i = 0; i < languageOption.Length; i++)
             {
-                if (languageOption[i] == nowSpriteName)
+                if (languageOption[i] == nowLanguage)
                 {
                     GetComponent<Image>().sprite = (Sprite)Resources.Load(spriteName[i], typeof(Sprite));
                     break;
