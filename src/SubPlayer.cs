@@ -52,9 +52,6 @@ public class SubPlayer : MonoBehaviour
 	private int actNum;
 	private bool onlyAnimalDash;
 	private float plusPower;
-	public SubPlayer()
-	{
-	}
 	public void SetStart(string id)
 	{
 		plusPower = 0f;
@@ -169,7 +166,7 @@ public class SubPlayer : MonoBehaviour
 	}
 	private void SummonNuke()
 	{
-		nukeObj = (Instantiate(Resources.Load("Enemy/goldNuke") as GameObject, transform.position, transform.rotation) as GameObject);
+		nukeObj = Instantiate(Resources.Load("Enemy/goldNuke") as GameObject, transform.position, transform.rotation) as GameObject;
 		nukeObj.name = "nukeBlackJoe";
 		Invoke("NukeSound", 0.1f);
 		nukeObj.GetComponent<Animation>().Play("start");
@@ -689,8 +686,8 @@ public class SubPlayer : MonoBehaviour
 		{
 			if (i != dashTargetNum && bs.hpList[i] != 0)
 			{
-				float num = UnityEngine.Random.Range(65, 80) * 0.01f;
-				bs.SendMagicDamageToTargetEnemy(i, Mathf.Floor(power * num), 2.2f, 1f, "fire");
+				float ratio = UnityEngine.Random.Range(65, 80) * 0.01f;
+				bs.SendMagicDamageToTargetEnemy(i, Mathf.Floor(power * ratio), 2.2f, 1f, "fire");
 			}
 		}
 	}
@@ -701,8 +698,8 @@ public class SubPlayer : MonoBehaviour
 		{
 			if (i != dashTargetNum && bs.hpList[i] != 0)
 			{
-				float num = UnityEngine.Random.Range(65, 80) * 0.01f;
-				bs.SendAttDamageToEnemy(i, Mathf.Floor(power * num));
+				float ratio = UnityEngine.Random.Range(65, 80) * 0.01f;
+				bs.SendAttDamageToEnemy(i, Mathf.Floor(power * ratio));
 			}
 		}
 	}
@@ -738,15 +735,15 @@ public class SubPlayer : MonoBehaviour
 		selfDashAttack = true;
 		bs.patAttack = true;
 		SetDashTargetObj();
-		float attackStopDistance = dashTargetObj.GetComponent<Obj_basic>().attackStopDistance;
-		float attackStopDistance2 = GetComponent<Obj_basic>().attackStopDistance;
-		if (attackStopDistance > attackStopDistance2)
+		float targetStopDistance = dashTargetObj.GetComponent<Obj_basic>().attackStopDistance;
+		float ownStopDistance = GetComponent<Obj_basic>().attackStopDistance;
+		if (targetStopDistance > ownStopDistance)
 		{
-			dashStopDistance = attackStopDistance;
+			dashStopDistance = targetStopDistance;
 		}
 		else
 		{
-			dashStopDistance = attackStopDistance2;
+			dashStopDistance = ownStopDistance;
 		}
 		agent.stoppingDistance = 0.2f;
 		agent.SetDestination(dashTargetObj.transform.position);
@@ -867,13 +864,13 @@ public class SubPlayer : MonoBehaviour
 					}
 					Animate(attackName);
 					attackName = "attack";
-					float num = 0.5f;
+					float shakeTime = 0.5f;
 					if (GetComponent<Obj_basic>().attackShakeTime > 0f)
 					{
-						num = GetComponent<Obj_basic>().attackShakeTime;
+						shakeTime = GetComponent<Obj_basic>().attackShakeTime;
 					}
-					Invoke("AttackShake", num);
-					Invoke("ToIniPosAnimal", num + 0.5f);
+					Invoke("AttackShake", shakeTime);
+					Invoke("ToIniPosAnimal", shakeTime + 0.5f);
 					attackStep = 2;
 				}
 			}
@@ -962,23 +959,23 @@ public class SubPlayer : MonoBehaviour
 		{
 			SendAttackDamageToAllEnemy();
 		}
-		string text = "punch_1";
+		string sound = "punch_1";
 		if (!attackWithPlayerMode)
 		{
 			if (GetComponent<Obj_basic>().attackSound.Length > 0)
 			{
-				text = GetComponent<Obj_basic>().attackSound;
+				sound = GetComponent<Obj_basic>().attackSound;
 			}
 		}
 		else if (onlyAnimalDash)
 		{
-			text = GetComponent<Obj_basic>().attackSound;
+			sound = GetComponent<Obj_basic>().attackSound;
 		}
 		else if (playerObj.GetComponent<Player>().attackSound != null && playerObj.GetComponent<Player>().attackSound.Length > 0)
 		{
-			text = playerObj.GetComponent<Player>().attackSound;
+			sound = playerObj.GetComponent<Player>().attackSound;
 		}
-		dataSet.PlaySound(text);
+		dataSet.PlaySound(sound);
 		if (dashTargetObj == null)
 		{
 			dashTargetObj = bs.enemyObj[dashTargetNum];
@@ -1040,16 +1037,16 @@ public class SubPlayer : MonoBehaviour
 		bs.ShowGreenText(dataSet.playerObj, "HP+" + power + "\nMP+" + power2);
 		Invoke("EndTurn", 0.5f);
 	}
-	private void MakeShield(float pp)
+	private void MakeShield(float shieldPower)
 	{
 		dataSet.PlaySound("magic_1");
 		if (bs.shieldObj == null)
 		{
-			bs.shieldObj = (Instantiate(Resources.Load("Effect/shieldEffect") as GameObject, playerObj.transform.position, Quaternion.identity) as GameObject);
+			bs.shieldObj = Instantiate(Resources.Load("Effect/shieldEffect") as GameObject, playerObj.transform.position, Quaternion.identity) as GameObject;
 			bs.shieldObj.transform.SetParent(playerObj.transform);
 		}
-		bs.shield = pp;
-		bs.ShowBlueText(dataSet.playerObj, "Def+" + pp);
+		bs.shield = shieldPower;
+		bs.ShowBlueText(dataSet.playerObj, "Def+" + shieldPower);
 		Invoke("EndTurn", 0.5f);
 	}
 	private void EndTurn()
