@@ -157,8 +157,7 @@ public class EnemyBattle : MonoBehaviour
 		Instantiate(Resources.Load("Effect/darkAttack") as GameObject, 
 			dataSet.playerObj.transform.position, Quaternion.identity);
 		bs.ShakeScreen(0.5f, 1f);
-		float pow = (400f + Mathf.Floor(dataSet.maxHp * 0.25f + dataSet.def * 0.5f)) + plusDamage;
-		bs.GetAttackDamage(pow);
+		bs.GetAttackDamage(400f + Mathf.Floor(dataSet.maxHp * 0.25f + dataSet.def * 0.5f) + plusDamage);
 		float p = Mathf.Floor(dataSet.maxHp * 0.05f);
 		if(p < 80)
 		{
@@ -487,16 +486,16 @@ public class EnemyBattle : MonoBehaviour
 			magicNum = 0;
 			float tmpDmg = 0;
 			bool physicalAttack = false;
-			bool gOk = false;
-			if(bs.hpList[0] < dataSet.maxHp * 0.400000f)
+			bool healOk = false;
+			if(bs.hpList[0] < dataSet.maxHp * 0.4f)
 			{
 				int lunaMagicCnt = Random.Range(0, 10);
 				if(lunaMagicCnt < 5) // 50%확률
 				{
-					gOk = true;
+					healOk = true;
 				}
 			}
-			if(gOk)
+			if(healOk)
 			{
 				for(int i = 0; i < 3; i ++)
 				{
