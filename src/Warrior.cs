@@ -56,9 +56,8 @@ public class Warrior : MonoBehaviour {
 			if(fireObstacle == null){
 				fireObstacle = Instantiate(Resources.Load("MagicPlan/ETC/fireObstacle") as GameObject, transform.position + new Vector3(0, 0.2f, 0), Quaternion.identity) as GameObject;
 			}
-			float num = (bs.bufFireDamageList[myNum]-1)*10 + 5;
+			float emission = (bs.bufFireDamageList[myNum]-1)*10 + 5;
 			nowFireTime = bs.maxFireTime;
-			float emission = num;
 			if(emission > 30) emission = 30;
 			fireObstacle.transform.Find("Fire-Smoke").GetComponent<ParticleSystem>().emissionRate = emission;
 			fireObstacle.transform.Find("Fire-Smoke").GetComponent<ParticleSystem>().startSize = 0.3f + 0.1f*(bs.bufFireDamageList[myNum]-1);
