@@ -10,7 +10,7 @@ public class ThunderShooter : MonoBehaviour
     {
         sObj = Resources.Load("Effect/thunderStrike") as GameObject;
 
-        Invoke("Shoot", 2 + float.Parse(Random.Range(0, 10).ToString())*0.2f);
+        Invoke("Shoot", 2 + Random.Range(0, 10)*0.2f);
     }
 
     void Shoot()
