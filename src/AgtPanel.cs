@@ -23,7 +23,7 @@ public class AgtPanel : MonoBehaviour
     private int maxAGT = 0;
     private int minAGT = 0;
     private float minOriAGT = 0;
-    private float oldMinLength = 0;
+    private float oldMinAgt = 0;
     private bool minSetting = false;
 
     //截取初始值，与终止值，以及线条长度 末尾。
@@ -103,11 +103,11 @@ public class AgtPanel : MonoBehaviour
                         {
                             if (minAGT != minObjNum && !minSetting)
                             {
-                                oldMinLength = bs.agtList[minAGT];
+                                oldMinAgt = bs.agtList[minAGT];
                                 minObjNum = minAGT;
                                 minSetting = true;
                             }
-                            oriAGT = oldMinLength;
+                            oriAGT = oldMinAgt;
                         }
                         float actScale = bs.agtList[maxAGT] == oriAGT ? lineLength : lineLength * (bs.agtList[i] - oriAGT) / (bs.agtList[maxAGT] - oriAGT);
 
