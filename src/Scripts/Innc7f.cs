@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class Innc7f : MonoBehaviour {
 	private int step;
 	public List<GameObject> stones = new List<GameObject>();
-	private List<GameObject> stones2 = new List<GameObject>();
+	private List<GameObject> gatheredStones = new List<GameObject>();
 	private List<GameObject> effects = new List<GameObject>();
 
 	private GameObject lightObj;
@@ -83,9 +83,9 @@ public class Innc7f : MonoBehaviour {
 
 	private void Explosion1 () {
 		step = 1;
-		for (int i = 0 ; i < stones2.Count ; i++) {
-			stones2[i].transform.LookAt (transform.position);
-			stones2[i].GetComponent<Rigidbody> ().isKinematic = true;
+		for (int i = 0 ; i < gatheredStones.Count ; i++) {
+			gatheredStones[i].transform.LookAt (transform.position);
+			gatheredStones[i].GetComponent<Rigidbody> ().isKinematic = true;
 		}
 		Invoke ("Step2" , 0.08f);
 
@@ -107,7 +107,7 @@ public class Innc7f : MonoBehaviour {
 				dataSet.PlaySound ("explosion_3");
 				bs.ShakeScreen(0.8f, 1f);
 				for (int i = 0; i < stones.Count; i ++) {
-					stones2.Add (stones [i]);
+					gatheredStones.Add (stones [i]);
 				}
 				stones.Clear ();
 			}
@@ -117,32 +117,32 @@ public class Innc7f : MonoBehaviour {
 				stones [i].transform.LookAt (transform.position);
 				stones [i].transform.Translate (Vector3.forward * 40 * Time.deltaTime);
 			}
-			for (int i = 0 ; i < stones2.Count ; i++) {
-				stones2 [i].transform.LookAt (transform.position);
-				stones2 [i].transform.Translate (Vector3.forward * 0.2f * Time.deltaTime);
+			for (int i = 0 ; i < gatheredStones.Count ; i++) {
+				gatheredStones [i].transform.LookAt (transform.position);
+				gatheredStones [i].transform.Translate (Vector3.forward * 0.2f * Time.deltaTime);
 			}
 		} else if (step == 1) {
-			for (int i = 0 ; i < stones2.Count ; i++){
-				stones2 [i].transform.LookAt (transform.position);
-				stones2 [i].transform.Translate (Vector3.back * 15 * Time.deltaTime);
+			for (int i = 0 ; i < gatheredStones.Count ; i++){
+				gatheredStones [i].transform.LookAt (transform.position);
+				gatheredStones [i].transform.Translate (Vector3.back * 15 * Time.deltaTime);
 			}
 		} else if (step == 2) {
-			for (int i = 0 ; i < stones2.Count ; i++){
-				stones2 [i].transform.LookAt (transform.position);
+			for (int i = 0 ; i < gatheredStones.Count ; i++){
+				gatheredStones [i].transform.LookAt (transform.position);
 			}
 		} else if (step == 3) {
-			for (int i = 0 ; i < stones2.Count ; i++){
-				stones2 [i].transform.LookAt (transform.position);
-				stones2 [i].transform.Translate (Vector3.back * 15 * Time.deltaTime);
+			for (int i = 0 ; i < gatheredStones.Count ; i++){
+				gatheredStones [i].transform.LookAt (transform.position);
+				gatheredStones [i].transform.Translate (Vector3.back * 15 * Time.deltaTime);
 			}
 		} else if (step == 4) {
-			for (int i = 0 ; i < stones2.Count ; i++){
-				stones2 [i].transform.LookAt (transform.position);
+			for (int i = 0 ; i < gatheredStones.Count ; i++){
+				gatheredStones [i].transform.LookAt (transform.position);
 			}
 		} else if (step == 5) {
-			for (int i = 0 ; i < stones2.Count ; i++) {
-				stones2 [i].transform.LookAt (transform.position);
-				stones2 [i].transform.Translate (Vector3.back * 50 * Time.deltaTime);
+			for (int i = 0 ; i < gatheredStones.Count ; i++) {
+				gatheredStones [i].transform.LookAt (transform.position);
+				gatheredStones [i].transform.Translate (Vector3.back * 50 * Time.deltaTime);
 			}
 		}
 	}
