@@ -68,10 +68,10 @@ public class RogoAnimation : MonoBehaviour {
 							Application.LoadLevel("Title");
 						} else {
 							if (!PlayerPrefs.HasKey ("languageOption")) {
-								Transform tracnvas = GameObject.Find ("Canvas").transform;
-								GameObject languagePanel = Instantiate (Resources.Load ("UI/languagePanel")as GameObject, tracnvas.position, Quaternion.identity) as GameObject;
+								Transform canvasTransform = GameObject.Find ("Canvas").transform;
+								GameObject languagePanel = Instantiate (Resources.Load ("UI/languagePanel")as GameObject, canvasTransform.position, Quaternion.identity) as GameObject;
 								languagePanel.transform.localScale *= Screen.height / 800f;
-								languagePanel.transform.SetParent (tracnvas.transform);
+								languagePanel.transform.SetParent (canvasTransform.transform);
 								languagePanel.name = "languagePanel";
 							} else {
 								Application.LoadLevel ("Title");
