@@ -213,7 +213,7 @@ public class TitleManager : MonoBehaviour {
 		}
 		//보물의선장 드왈프
 		if(dwarf){
-			GameObject dwarf1 = Instantiate(Resources.Load("Character/dwarfs") as GameObject, pos_dwarf.transform.position, Quaternion.Euler(0,30,0)) as GameObject;
+			Instantiate(Resources.Load("Character/dwarfs") as GameObject, pos_dwarf.transform.position, Quaternion.Euler(0,30,0));
 		}
 		if(nuke){
 			GameObject nuke1 = Instantiate(Resources.Load("Enemy/goldNuke") as GameObject, pos_nuke.transform.position, Quaternion.Euler(0,125,0)) as GameObject;
