@@ -216,53 +216,52 @@ public class TitleManager : MonoBehaviour {
 			Instantiate(Resources.Load("Character/dwarfs") as GameObject, pos_dwarf.transform.position, Quaternion.Euler(0,30,0));
 		}
 		if(nuke){
-			GameObject nuke1 = Instantiate(Resources.Load("Enemy/goldNuke") as GameObject, pos_nuke.transform.position, Quaternion.Euler(0,125,0)) as GameObject;
-			nuke1.transform.localScale *= 1.3f;
+			GameObject nukeObj = Instantiate(Resources.Load("Enemy/goldNuke") as GameObject, pos_nuke.transform.position, Quaternion.Euler(0,125,0)) as GameObject;
+			nukeObj.transform.localScale *= 1.3f;
 		}
 		//붙잡힌 알라들
 		if(alflady){
-			GameObject aflady1 = Instantiate(Resources.Load("Enemy/alflady") as GameObject, pos_alflady.transform.position, Quaternion.Euler(0,290,0)) as GameObject;
-			aflady1.transform.localScale *= 1.3f;
+			GameObject alfladyObj = Instantiate(Resources.Load("Enemy/alflady") as GameObject, pos_alflady.transform.position, Quaternion.Euler(0,290,0)) as GameObject;
+			alfladyObj.transform.localScale *= 1.3f;
 		}
 		//집에서온 엘프 알프레도
 		if(alfredo){
-			GameObject alfredo1 = Instantiate(Resources.Load("Enemy/alfredo") as GameObject, pos_alfredo.transform.position, Quaternion.Euler(0,120,0)) as GameObject;
-			alfredo1.transform.localScale *= 1.3f;
+			GameObject alfredoObj = Instantiate(Resources.Load("Enemy/alfredo") as GameObject, pos_alfredo.transform.position, Quaternion.Euler(0,120,0)) as GameObject;
+			alfredoObj.transform.localScale *= 1.3f;
 		}
 		//JUSTICE JUSTICE
-		GameObject justice1 = null;
+		GameObject justiceObj = null;
 		if(justice){
-			GameObject justice = Instantiate(Resources.Load("Enemy/justice") as GameObject, pos_justice.transform.position, Quaternion.Euler(0,90,0)) as GameObject;
-			justice.transform.localScale *= 1.3f;
-			justice.GetComponent<Animator>().Play("justice_sitDown");
-			justice1 = justice;
+			justiceObj = Instantiate(Resources.Load("Enemy/justice") as GameObject, pos_justice.transform.position, Quaternion.Euler(0,90,0)) as GameObject;
+			justiceObj.transform.localScale *= 1.3f;
+			justiceObj.GetComponent<Animator>().Play("justice_sitDown");
 			Destroy(GameObject.Find("justiceSword").gameObject);
 		}
 		//피베리 피베리
 		if(pieberry){
-			GameObject pieberry1 = Instantiate(Resources.Load("Character/pieberry") as GameObject, pos_pieberry.transform.position, Quaternion.Euler(314,184,0)) as GameObject;
-			pieberry1.GetComponent<Animator>().Play("sitting_1");
-			pieberry1.transform.localScale *= 1.3f;
+			GameObject pieberryObj = Instantiate(Resources.Load("Character/pieberry") as GameObject, pos_pieberry.transform.position, Quaternion.Euler(314,184,0)) as GameObject;
+			pieberryObj.GetComponent<Animator>().Play("sitting_1");
+			pieberryObj.transform.localScale *= 1.3f;
 			//가끔 습격하는 흑쟈
-			GameObject blackJoe1 = Instantiate(Resources.Load("Character/blackJoe") as GameObject, pos_blackJoe.transform.position, Quaternion.Euler(0,180,0)) as GameObject;
-			blackJoe1.transform.localScale *= 1.3f;
+			GameObject blackJoeObj = Instantiate(Resources.Load("Character/blackJoe") as GameObject, pos_blackJoe.transform.position, Quaternion.Euler(0,180,0)) as GameObject;
+			blackJoeObj.transform.localScale *= 1.3f;
 			int randomPush = Random.Range(0,10);
-			if(justice1 != null && randomPush < 7){
-				blackJoe1.transform.LookAt(justice1.transform.position);
-				blackJoe1.transform.rotation = Quaternion.Euler(0,blackJoe1.transform.rotation.eulerAngles.y,0);
-				blackJoe1.GetComponent<Animator>().Play("downAttack2");
+			if(justiceObj != null && randomPush < 7){
+				blackJoeObj.transform.LookAt(justiceObj.transform.position);
+				blackJoeObj.transform.rotation = Quaternion.Euler(0,blackJoeObj.transform.rotation.eulerAngles.y,0);
+				blackJoeObj.GetComponent<Animator>().Play("downAttack2");
 			}
 		}
 		//청재와 누우리
 		if(noor){
-			GameObject noor1 = Instantiate(Resources.Load("Character/nur") as GameObject, pos_noor.transform.position, Quaternion.Euler(0,180,0)) as GameObject;
-			noor1.transform.localScale *= 1.3f;
+			GameObject noorObj = Instantiate(Resources.Load("Character/nur") as GameObject, pos_noor.transform.position, Quaternion.Euler(0,180,0)) as GameObject;
+			noorObj.transform.localScale *= 1.3f;
 		}
 		//뱅글뱅글 인어배달부
 		if(mishel){
-			GameObject mishel = Instantiate(Resources.Load("Character/mishel") as GameObject, pos_mishel.transform.position, Quaternion.Euler(349,72,0)) as GameObject;
-			mishel.transform.localScale *= 1.3f;
-			mishel.GetComponent<Animator>().Play("sit");
+			GameObject mishelObj = Instantiate(Resources.Load("Character/mishel") as GameObject, pos_mishel.transform.position, Quaternion.Euler(349,72,0)) as GameObject;
+			mishelObj.transform.localScale *= 1.3f;
+			mishelObj.GetComponent<Animator>().Play("sit");
 		}
 	}
 	void CheckSwitch(){
