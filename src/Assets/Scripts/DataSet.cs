@@ -148,10 +148,10 @@ public class DataSet : MonoBehaviour {
 		WWW www = new WWW("http://saves.example/saveFiles.php",form);
 		yield return www;
 		if(!string.IsNullOrEmpty(www.error)) yield break;
-		string[] them = www.text.Trim().Split('}');
-		for(int i=0;i<them.Length;i++){
-			if(them[i].Length > 20){
-				PlayerPrefs.SetString("diary_"+i,them[i]);
+		string[] diaries = www.text.Trim().Split('}');
+		for(int i=0;i<diaries.Length;i++){
+			if(diaries[i].Length > 20){
+				PlayerPrefs.SetString("diary_"+i,diaries[i]);
 			}
 		}
 	}
@@ -675,17 +675,17 @@ public class DataSet : MonoBehaviour {
 			instString = instString.Replace("tutorial","info");
 			string[] scriptID = instString.Split('&');
 			tipString = scriptID[0];
-			bool newBool = false;
+			bool tipAdded = false;
 			for(int i=0;i<scriptID.Length;i++){
 				string newID = scriptID[i];
-				bool alreadyCheck = true;
+				bool newTip = true;
 				for(int t=0;t<tipList.Count;t++){
 					if(tipList[t] == newID){
-						alreadyCheck = false;
+						newTip = false;
 					}
 				}
-				if(alreadyCheck){
-					newBool = true;
+				if(newTip){
+					tipAdded = true;
 					List<string> secondList = new List<string>();
 					secondList.Add(newID);
 					for(int m=0;m<tipList.Count;m++){
@@ -694,7 +694,7 @@ public class DataSet : MonoBehaviour {
 					tipList = secondList;
 				}
 			}
-			if(newBool && !GetComponent<EventOperator>().eventOperating){
+			if(tipAdded && !GetComponent<EventOperator>().eventOperating){
 				if(tipButton == null){
 					if(GameObject.Find("button_tip")){
 						PlaySound("tip");
