@@ -1020,16 +1020,16 @@ public class DataSet : MonoBehaviour {
 
 	public void AddMagic(string id,int count){
 		for (int i=0; i<count; i++) {
-			int miniMax = 0;
+			int nextNum = 0;
 			for(int m=0;m<magicList.Count;m++){
 				if(magicList[m].Contains(id) && magicList[m].Contains("+")){
-					int checkStr = int.Parse(magicList[m].Split('+')[1])+1;
-					if(checkStr>miniMax){
-						miniMax = checkStr;
+					int checkNum = int.Parse(magicList[m].Split('+')[1])+1;
+					if(checkNum>nextNum){
+						nextNum = checkNum;
 					}
 				}
 			}
-			magicList.Add (id+"+"+miniMax);
+			magicList.Add (id+"+"+nextNum);
 		}
 	}
 
@@ -1103,9 +1103,9 @@ public class DataSet : MonoBehaviour {
 		bool alreadyHave = false;
 		for(int i=0;i<myItemList.Count;i++){
 			if(myItemList[i].Split('+')[0] == id){
-				string[] max = myItemList[i].Split('+');
-				if(max.Length>1){
-					myItemList[i] = id+"+"+(int.Parse(max[1])+count);
+				string[] countString = myItemList[i].Split('+');
+				if(countString.Length>1){
+					myItemList[i] = id+"+"+(int.Parse(countString[1])+count);
 				}else{
 					myItemList[i] = id+"+"+(count+1);
 				}
