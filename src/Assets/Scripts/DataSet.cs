@@ -510,8 +510,7 @@ public class DataSet : MonoBehaviour {
 				nowHomeString = nowHomeString+","+instDiaryTitle;
 			}
 			if(!nowHomeString.Contains(",")){
-				var fileStringSet = PlayerPrefs.GetString("diary_"+num);
-				var fileString = fileStringSet.Split('|');
+				var fileString = PlayerPrefs.GetString("diary_"+num).Split('|');
 				if(fileString.Length>10 && fileString[1].Contains(",")){
 					nowHomeString = Application.loadedLevelName+","+(fileString[1].Split(',')[1]);
 				}
@@ -804,7 +803,7 @@ public class DataSet : MonoBehaviour {
 		if(!afterHomeMagic){
 			playerObj.GetComponent<Animator>().Play("idle_standing");
 		}else{
-			GameObject effect = Instantiate(Resources.Load("Effect/homeMagicAfter") as GameObject, playerObj.transform.position, Quaternion.identity) as GameObject;
+			Instantiate(Resources.Load("Effect/homeMagicAfter") as GameObject, playerObj.transform.position, Quaternion.identity);
 			playerObj.GetComponent<Animator>().Play("afterHomeMagic");
 		}
 
@@ -931,12 +930,10 @@ public class DataSet : MonoBehaviour {
 	}
 
 	public string GetItemExplain(int num){
-		string getString = itemNameInfo[num].explain.Replace("#power",itemInfo[num].power);
-		return getString;
+		return itemNameInfo[num].explain.Replace("#power",itemInfo[num].power);
 	}
 	public string GetMagicExplain(int num){
-		string getString = magicNameStats[num].explain.Replace("#power",magicStats[num].power);
-		return getString;
+		return magicNameStats[num].explain.Replace("#power",magicStats[num].power);
 	}
 
 	int GetMagicNum(string id){
