@@ -83,7 +83,7 @@ public class StartPanel : MonoBehaviour
 			}else{
 				mainText.color = new Color(0f, 0f, 0f, 0f);
 				mainText.text = ui.GetInfoText(444);
-				step++;;
+				step++;
 			}
 			break;
 		case 9:
@@ -140,7 +140,7 @@ public class StartPanel : MonoBehaviour
 			}else{
 				mainText.color = new Color(0f, 0f, 0f, 0f);
 				mainText.text = ui.GetInfoText(445);
-				step++;;
+				step++;
 			}
 			break;
 		case 18:
