@@ -166,51 +166,51 @@ public class GooglePlayPanel : MonoBehaviour {
 				//미리 적힌 바 추출
 				//체크
 				if(diaryStat.Length>4 && diaryStat[4].Length > 10){
-					bool[] comBattle = dataSet.ParseArrayToBool(diaryStat[4]);
-					for(int j=0; j<comBattle.Length; j++){
-						if(comBattle[106] || PlayerPrefs.GetInt("robin") == 1){
+					bool[] switchList = dataSet.ParseArrayToBool(diaryStat[4]);
+					for(int j=0; j<switchList.Length; j++){
+						if(switchList[106] || PlayerPrefs.GetInt("robin") == 1){
 							robin = true;
 						}
-						if(comBattle[156] || PlayerPrefs.GetInt("alfredo") == 1){
+						if(switchList[156] || PlayerPrefs.GetInt("alfredo") == 1){
 							alfredo = true;
 						}
-						if(comBattle[107] || PlayerPrefs.GetInt("mishel") == 1){
+						if(switchList[107] || PlayerPrefs.GetInt("mishel") == 1){
 							mishel = true;
 						}
-						if(comBattle[72]){
+						if(switchList[72]){
 							pieberry = true;
 						}
-						if(comBattle[140]){
+						if(switchList[140]){
 							sophia = true;
 						}
-						if(comBattle[200]){
+						if(switchList[200]){
 							alflady = true;
 						}
-						if(comBattle[90]){
+						if(switchList[90]){
 							dwarf = true;
 						}
-						if(comBattle[163]){
+						if(switchList[163]){
 							pandaKum = true;
 						}
-						if(comBattle[136]){
+						if(switchList[136]){
 							rudina = true;
 						}
-						if(comBattle[138]){
+						if(switchList[138]){
 							nuke = true;
 						}
-						if(comBattle[151]){
+						if(switchList[151]){
 							merchant = true;
 						}
-						if(comBattle[88]){
+						if(switchList[88]){
 							ralph = true;
 						}
-						if(comBattle[56]){
+						if(switchList[56]){
 							sera = true;
 						}
-						if(comBattle[193]){
+						if(switchList[193]){
 							justice = true;
 						}
-						if(comBattle[96]){
+						if(switchList[96]){
 							teacher = true;
 						}
 					}
