@@ -148,10 +148,10 @@ public class DataSet : MonoBehaviour {
 		WWW www = new WWW("http://saves.example/saveFiles.php",form);
 		yield return www;
 		if(!string.IsNullOrEmpty(www.error)) yield break;
-		string[] them = www.text.Trim().Split('}');
-		for(int i=0;i<them.Length;i++){
-			if(them[i].Length > 20){
-				PlayerPrefs.SetString("diary_"+i,them[i]);
+		string[] diaries = www.text.Trim().Split('}');
+		for(int i=0;i<diaries.Length;i++){
+			if(diaries[i].Length > 20){
+				PlayerPrefs.SetString("diary_"+i,diaries[i]);
 			}
 		}
 	}
@@ -510,8 +510,7 @@ public class DataSet : MonoBehaviour {
 				nowHomeString = nowHomeString+","+instDiaryTitle;
 			}
 			if(!nowHomeString.Contains(",")){
-				var fileStringSet = PlayerPrefs.GetString("diary_"+num);
-				var fileString = fileStringSet.Split('|');
+				var fileString = PlayerPrefs.GetString("diary_"+num).Split('|');
 				if(fileString.Length>10 && fileString[1].Contains(",")){
 					nowHomeString = Application.loadedLevelName+","+(fileString[1].Split(',')[1]);
 				}
@@ -675,17 +674,17 @@ public class DataSet : MonoBehaviour {
 			instString = instString.Replace("tutorial","info");
 			string[] scriptID = instString.Split('&');
 			tipString = scriptID[0];
-			bool newBool = false;
+			bool tipAdded = false;
 			for(int i=0;i<scriptID.Length;i++){
 				string newID = scriptID[i];
-				bool alreadyCheck = true;
+				bool newTip = true;
 				for(int t=0;t<tipList.Count;t++){
 					if(tipList[t] == newID){
-						alreadyCheck = false;
+						newTip = false;
 					}
 				}
-				if(alreadyCheck){
-					newBool = true;
+				if(newTip){
+					tipAdded = true;
 					List<string> secondList = new List<string>();
 					secondList.Add(newID);
 					for(int m=0;m<tipList.Count;m++){
@@ -694,7 +693,7 @@ public class DataSet : MonoBehaviour {
 					tipList = secondList;
 				}
 			}
-			if(newBool && !GetComponent<EventOperator>().eventOperating){
+			if(tipAdded && !GetComponent<EventOperator>().eventOperating){
 				if(tipButton == null){
 					if(GameObject.Find("button_tip")){
 						PlaySound("tip");
@@ -804,7 +803,7 @@ public class DataSet : MonoBehaviour {
 		if(!afterHomeMagic){
 			playerObj.GetComponent<Animator>().Play("idle_standing");
 		}else{
-			GameObject effect = Instantiate(Resources.Load("Effect/homeMagicAfter") as GameObject, playerObj.transform.position, Quaternion.identity) as GameObject;
+			Instantiate(Resources.Load("Effect/homeMagicAfter") as GameObject, playerObj.transform.position, Quaternion.identity);
 			playerObj.GetComponent<Animator>().Play("afterHomeMagic");
 		}
 
@@ -931,12 +930,10 @@ public class DataSet : MonoBehaviour {
 	}
 
 	public string GetItemExplain(int num){
-		string getString = itemNameInfo[num].explain.Replace("#power",itemInfo[num].power);
-		return getString;
+		return itemNameInfo[num].explain.Replace("#power",itemInfo[num].power);
 	}
 	public string GetMagicExplain(int num){
-		string getString = magicNameStats[num].explain.Replace("#power",magicStats[num].power);
-		return getString;
+		return magicNameStats[num].explain.Replace("#power",magicStats[num].power);
 	}
 
 	int GetMagicNum(string id){
@@ -1020,16 +1017,16 @@ public class DataSet : MonoBehaviour {
 
 	public void AddMagic(string id,int count){
 		for (int i=0; i<count; i++) {
-			int miniMax = 0;
+			int nextNum = 0;
 			for(int m=0;m<magicList.Count;m++){
 				if(magicList[m].Contains(id) && magicList[m].Contains("+")){
-					int checkStr = int.Parse(magicList[m].Split('+')[1])+1;
-					if(checkStr>miniMax){
-						miniMax = checkStr;
+					int checkNum = int.Parse(magicList[m].Split('+')[1])+1;
+					if(checkNum>nextNum){
+						nextNum = checkNum;
 					}
 				}
 			}
-			magicList.Add (id+"+"+miniMax);
+			magicList.Add (id+"+"+nextNum);
 		}
 	}
 
@@ -1103,9 +1100,9 @@ public class DataSet : MonoBehaviour {
 		bool alreadyHave = false;
 		for(int i=0;i<myItemList.Count;i++){
 			if(myItemList[i].Split('+')[0] == id){
-				string[] max = myItemList[i].Split('+');
-				if(max.Length>1){
-					myItemList[i] = id+"+"+(int.Parse(max[1])+count);
+				string[] countString = myItemList[i].Split('+');
+				if(countString.Length>1){
+					myItemList[i] = id+"+"+(int.Parse(countString[1])+count);
 				}else{
 					myItemList[i] = id+"+"+(count+1);
 				}
